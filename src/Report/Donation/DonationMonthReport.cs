@@ -1,0 +1,157 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using DevExpress.XtraGrid;
+using DevExpress.XtraGrid.Columns;
+using DevExpress.XtraGrid.Views.Grid;
+using DevExpress.Utils;
+using System.Data;
+
+namespace rental.Report.Donation
+{
+    /// <summary>
+    /// 捐獻紀錄月報表
+    /// </summary>
+    public class DonationMonthReport : GridReport
+    {
+        private DateTime _StartDate = DateTime.Now.Date;
+        private DateTime _EndDate = DateTime.Now.Date;
+        private IContainer components = null;
+
+        public DonationMonthReport()
+        {
+            this.InitializeComponent();
+            this.InitGrid();
+        }
+
+        #region Grid 儲存
+        public void InitGrid()
+        {
+            var _Grid = this.GetGridView();
+            Common.AddNewColumn(_Grid, "分類", "type_name", 250, DevExpress.Utils.FormatType.None, "", HorzAlignment.Near, false, false);
+            Common.AddNewColumn(_Grid, "其他名稱", "coa_othername", 200, DevExpress.Utils.FormatType.None, "", HorzAlignment.Near, false, false);
+            Common.AddNewColumn(_Grid, "收款項目", "coa_name", 200, DevExpress.Utils.FormatType.None, "", HorzAlignment.Near, false, false);
+            Common.AddNewColumn(_Grid, "月份", "year_month", 100, DevExpress.Utils.FormatType.Numeric, "f0", HorzAlignment.Far, false, false);
+            Common.AddNewColumn(_Grid, "金額", "total", 150, DevExpress.Utils.FormatType.Numeric, "n2", HorzAlignment.Far, false, false);
+        }
+        #endregion
+
+        #region Grid加入資料
+        /// <summary>
+        /// Replaces the grid data with one total per account item and calendar month. A customer id
+        /// of zero or less adds no donor filter.
+        /// </summary>
+        public void LoadData(string pCaption, DateTime pStartDate, DateTime pEndDate, long pCustomerAutoID)
+        {
+            _StartDate = pStartDate;
+            _EndDate = pEndDate;
+
+            string branchSql = "";
+            if (pCustomerAutoID > 0) branchSql = string.Format(" and Donation.don_cus_auto_id = {0} ", pCustomerAutoID);
+
+            // Line breaks in the caption are flattened before each "{r}" becomes a break, so the
+            // marker is the only way to split the title.
+            GridViewCaption = string.Format("{0}\r\n{1} - {2}", pCaption.Replace("\r\n", " ").Replace("{r}", "\r\n"), pStartDate.ToString("yyyy/MM/dd"), pEndDate.ToString("yyyy/MM/dd"));
+
+            // The upper bound is the day after the end date, used exclusively, so the whole end
+            // date is included. Grouping on year and month folds every day of a month into one
+            // row. Left joins keep donations whose account item or type is missing, with empty
+            // names.
+            string SqlCmd = string.Format(@"select Donation.don_coa_auto_id
+                                                , ChartOfAccount.coa_name, ChartOfAccount.coa_othername
+                                                , Listings.lst_name as type_name
+                                                , year(Donation.don_date) as date_year, month(Donation.don_date) as date_month
+                                                , sum( Donation.don_amount ) as total
+                                            from Donation
+                                                 left join ChartOfAccount on ChartOfAccount._auto_id = Donation.don_coa_auto_id
+                                                 left join Listings on Listings._auto_id = ChartOfAccount.coa_type_auto_id
+
+                                                 where don_date >= '{0}' and don_date < '{1}'
+                                                 {2}
+
+                                                 group by Donation.don_coa_auto_id
+                                                 , ChartOfAccount.coa_name, ChartOfAccount.coa_othername
+                                                 , Listings.lst_name
+                                                 , year(Donation.don_date), month(Donation.don_date)
+                                                ", pStartDate.ToString("yyyy/MM/dd"), pEndDate.AddDays(1).ToString("yyyy/MM/dd"), branchSql);
+
+            DataTable _DataSource = Common.DBController.Fill(SqlCmd);
+            // The month label is built here from the year and month returned by the query, because
+            // the grid shows it as one column.
+            _DataSource.Columns.Add("year_month", typeof(string));
+            foreach (DataRow dr in _DataSource.Rows)
+            {
+                // The month is zero-padded, so month 3 becomes "03" and the labels sort as text in
+                // calendar order.
+                dr["year_month"] = string.Format("{0}/{1:00}", dr["date_year"], dr["date_month"]);
+            }
+
+            MainDataView = new DataView(_DataSource);
+            GetGrid().DataSource = MainDataView;
+        }
+        #endregion
+
+        #region 主要執行函數
+        public static void OnShowForm(string pCaption)
+        {
+            DonationMonthReport _Grid = new DonationMonthReport();
+            DonationSearch _Search = new DonationSearch();
+
+            DateTime now = Common.DBController.GetSystemDateTime().Date;
+            // The default range is the whole calendar year of the database server's current date.
+            _Search.StartDate = new DateTime(now.Year, 1, 1);
+            _Search.EndDate = new DateTime(now.Year, 12, 31);
+
+            _Grid.LoadData(pCaption + " " + _Search.GetFilterTitle(), _Search.StartDate, _Search.EndDate, -1);
+
+            // Every search reloads with the same caption prefix and no donor filter, then returns
+            // focus to the grid.
+            _Search.OnSearch += (s, e) => {
+                _Grid.LoadData(pCaption + " " + _Search.GetFilterTitle(), _Search.StartDate, _Search.EndDate, -1);
+                _Grid.FocusGrid();
+            };
+
+            GridReport.OnShowForm(pCaption, _Grid, _Search, false, false, false);
+        }
+        #endregion
+
+        #region 報表列印
+        public override void PrintPreview(bool pPreview) { }
+        #endregion
+
+        #region 輸出EXCEL
+        /// <summary>
+        /// 輸出EXCEL
+        /// </summary>
+        /// <param name="pSheetName">工作表名稱 不可用特殊符號</param>
+        /// <param name="pType">輸出類型</param>
+        public override void ExportExcel(string pSheetName = "", DevExpress.Export.ExportType pType = DevExpress.Export.ExportType.Default)
+        {
+            // The requested export type is ignored and the export is always data-aware.
+            base.ExportExcel(pSheetName, DevExpress.Export.ExportType.DataAware);
+        }
+        #endregion
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && components != null)
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            this.SuspendLayout();
+            this.AutoScaleDimensions = new SizeF(10F, 20F);
+            this.AutoScaleMode = AutoScaleMode.Font;
+            this.Margin = new Padding(8, 8, 8, 8);
+            this.Name = "DonationMonthReport";
+            this.Size = new Size(797, 483);
+            this.ResumeLayout(false);
+        }
+    }
+
+}
