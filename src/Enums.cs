@@ -136,4 +136,26 @@ namespace rental
         Standard = 0,
     }
 
+    /// <summary>
+    /// The kind of a Listings row, stored as lst_type, so the numbers must not change. Bank is the
+    /// same rows as BankAndCash: a mortgage bank is paid through its ListingsBank account.
+    /// </summary>
+    public enum ListingType : int
+    {
+        Area = 1,
+        Sales = 2,
+        SalesType = 3,
+        BankAndCash = 4,
+        Bank = BankAndCash,
+        COAType = 5,
+        CustomerLocationArea = 6,
+        SickType = 7,
+        SickPeriod = 8,
+        Hospital = 9,
+        CancerType = 10,
+        DonationMethod = 11,
+        DonationType = 12,
+        CreditCardType = 13
+    }
+
 }

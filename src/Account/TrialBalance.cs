@@ -1,11 +1,6 @@
 using SeasonWorkshopCore.Database;
 using SeasonWorkshopCore.General;
 
-using DevExpress.XtraSpreadsheet;
-using DevExpress.XtraPivotGrid;
-using DevExpress.XtraEditors;
-using DevExpress.Spreadsheet;
-
 namespace rental.Account
 {
     /// <summary>
