@@ -1,6 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Windows.Forms;
 using memdb;
 using SeasonWorkshopCore.Database;
 using CommandType = SeasonWorkshopCore.Database.CommandType;
@@ -30,6 +36,19 @@ namespace rental
             {
                 return false;
             }
+        }
+
+        public class DatabaseInfo
+        {
+            public string Type = "";
+        }
+
+        /// <summary>
+        /// The program always works on a SQL Server database.
+        /// </summary>
+        public static DatabaseInfo GetDatabaseInfo()
+        {
+            return new DatabaseInfo { Type = DBController != null ? DatabaseType.Server.ToString() : "" };
         }
 
         public static string GetAppPath(string pSubFolder)
@@ -125,6 +144,115 @@ namespace rental
         /// Null until a user logs in.
         /// </summary>
         public static User LoginUser { get; set; }
+
+        /// <summary>
+        /// Seconds between two online pings of the logged-in user.
+        /// </summary>
+        public const int PingSeconds = 60;
+
+        /// <summary>
+        /// Every right asked for in this session, with its answer.
+        /// </summary>
+        public static Dictionary<string, bool> CheckedKeyList { get; } = new Dictionary<string, bool>();
+
+        private static HashSet<string> _UserKeys = new HashSet<string>();
+
+        public static bool IsAdmin()
+        {
+            return LoginUser != null && DBController.ExecuteScalar<int>(string.Format("select usr_admin from [User] where _auto_id = {0}", LoginUser.ID)) == 1;
+        }
+
+        /// <summary>
+        /// Loads the rights the logged-in user holds.
+        /// </summary>
+        public static void RefreshUserSecurity()
+        {
+            _UserKeys = new HashSet<string>();
+            if (LoginUser == null) return;
+            DataTable _DT = DBController.Fill(string.Format(@"select SecurityList.sec_key from UserSecurity
+                                        inner join SecurityList on SecurityList._auto_id = UserSecurity.uss_sec_auto_id
+                                        where UserSecurity.uss_usr_auto_id = {0}", LoginUser.ID));
+            foreach (DataRow _DR in _DT.Rows) _UserKeys.Add(_DR["sec_key"].ToString());
+        }
+
+        /// <summary>
+        /// Whether the logged-in user holds a right; an administrator holds every right. Each key
+        /// asked for is recorded in CheckedKeyList.
+        /// </summary>
+        public static bool CheckUserKey(string pKey)
+        {
+            bool _Result = IsAdmin() || _UserKeys.Contains(pKey);
+            CheckedKeyList[pKey] = _Result;
+            return _Result;
+        }
+        #endregion
+
+        #region program
+        /// <summary>
+        /// Set at start from the registration check.
+        /// </summary>
+        public static bool IsRegistered { get; set; }
+
+        /// <summary>
+        /// The number of users the registration allows online at once; 0 means no limit.
+        /// </summary>
+        public static int MaxUser { get; set; }
+
+        /// <summary>
+        /// This machine's key, shown when the server cannot be reached.
+        /// </summary>
+        public static string HDKey
+        {
+            get
+            {
+                using (MD5 _MD5 = MD5.Create())
+                {
+                    byte[] _Hash = _MD5.ComputeHash(Encoding.UTF8.GetBytes(Environment.MachineName));
+                    return string.Join("-", Enumerable.Range(0, 4).Select(i => BitConverter.ToString(_Hash, i * 2, 2).Replace("-", "")));
+                }
+            }
+        }
+
+        public static bool CheckSystemParameter(string pParameter)
+        {
+            return Environment.GetCommandLineArgs().Skip(1).Any(_Arg => string.Equals(_Arg, pParameter, StringComparison.OrdinalIgnoreCase));
+        }
+
+        public static FileVersionInfo GetCurrentFileInfo()
+        {
+            return FileVersionInfo.GetVersionInfo(typeof(Common).Assembly.Location);
+        }
+
+        public static string GetVersion()
+        {
+            return typeof(Common).Assembly.GetName().Version.ToString();
+        }
+
+        public static DialogResult ShowMessage(string pMessage)
+        {
+            return ShowMessage(pMessage, SeasonWorkshopCore.General.Message.MessageType.Normal);
+        }
+
+        /// <summary>
+        /// Question and YesNo ask with Yes and No, and give OK for Yes.
+        /// </summary>
+        public static DialogResult ShowMessage(string pMessage, SeasonWorkshopCore.General.Message.MessageType pType)
+        {
+            string _Caption = GetCurrentFileInfo().ProductName;
+            switch (pType)
+            {
+                case SeasonWorkshopCore.General.Message.MessageType.Question:
+                case SeasonWorkshopCore.General.Message.MessageType.YesNo:
+                    return MessageBox.Show(pMessage, _Caption, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes ? DialogResult.OK : DialogResult.Cancel;
+                case SeasonWorkshopCore.General.Message.MessageType.Error:
+                    return MessageBox.Show(pMessage, _Caption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                case SeasonWorkshopCore.General.Message.MessageType.Warning:
+                case SeasonWorkshopCore.General.Message.MessageType.Hint:
+                    return MessageBox.Show(pMessage, _Caption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                default:
+                    return MessageBox.Show(pMessage, _Caption, MessageBoxButtons.OK, MessageBoxIcon.Information);
+            }
+        }
         #endregion
     }
 }

@@ -1,4 +1,4 @@
-using rental.Master.Donation;
+//STAGED using rental.Master.Donation;
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -36,42 +36,42 @@ namespace rental
             // The argument after the null handler is the result of the user-rights check, so a
             // button's availability is decided once, here, and does not follow later changes to
             // rights.
-            AddButton("捐款資料", "card", Keys.F1, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
-            {
-                rental.Master.Donation.DonationEdit.OnShowListing("捐款資料");
-            }, null, Common.CheckUserKey("customer-menu"), "");
+//STAGED             AddButton("捐款資料", "card", Keys.F1, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+//STAGED             {
+//STAGED                 rental.Master.Donation.DonationEdit.OnShowListing("捐款資料");
+//STAGED             }, null, Common.CheckUserKey("customer-menu"), "");
 
-            AddButton("會員資料", "card", Keys.F2, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
-            {
-                rental.Master.Donation.Customer.OnShowListing("會員資料", false, true);
-            }, null, Common.CheckUserKey("member-menu"), "");
+//STAGED             AddButton("會員資料", "card", Keys.F2, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+//STAGED             {
+//STAGED                 rental.Master.Donation.Customer.OnShowListing("會員資料", false, true);
+//STAGED             }, null, Common.CheckUserKey("member-menu"), "");
 
-            AddButton("會員捐款設定", "card", Keys.F5, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
-            {
-                rental.Master.Donation.CustomerDonation.OnShowListing("會員捐款設定");
-            }, null, Common.CheckUserKey("customer-donate-menu"), "");
+//STAGED             AddButton("會員捐款設定", "card", Keys.F5, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+//STAGED             {
+//STAGED                 rental.Master.Donation.CustomerDonation.OnShowListing("會員捐款設定");
+//STAGED             }, null, Common.CheckUserKey("customer-donate-menu"), "");
 
-            AddButton("會計科目", "card", Keys.F6, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
-            {
-                rental.Master.ChartOfAccountEdit.OnShowListing("會計科目", -1, false);
-            }, null, Common.CheckUserKey("acc"), "");
+//STAGED             AddButton("會計科目", "card", Keys.F6, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+//STAGED             {
+//STAGED                 rental.Master.ChartOfAccountEdit.OnShowListing("會計科目", -1, false);
+//STAGED             }, null, Common.CheckUserKey("acc"), "");
 
             // The two report buttons get Keys.None, so they have no shortcut and can only be
             // clicked.
-            AddButton("捐款日計報表", "card", Keys.None, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
-            {
-                rental.Report.Donation.DonationDayReport.OnShowForm("捐款日計報表");
-            }, null, Common.CheckUserKey("report-daily"), "");
+//STAGED             AddButton("捐款日計報表", "card", Keys.None, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+//STAGED             {
+//STAGED                 rental.Report.Donation.DonationDayReport.OnShowForm("捐款日計報表");
+//STAGED             }, null, Common.CheckUserKey("report-daily"), "");
 
-            AddButton("捐款月計報表", "card", Keys.None, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
-            {
-                rental.Report.Donation.DonationMonthReport.OnShowForm("捐款月計報表");
-            }, null, Common.CheckUserKey("report-monthly"), "");
+//STAGED             AddButton("捐款月計報表", "card", Keys.None, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+//STAGED             {
+//STAGED                 rental.Report.Donation.DonationMonthReport.OnShowForm("捐款月計報表");
+//STAGED             }, null, Common.CheckUserKey("report-monthly"), "");
 
-            AddButton("系統設定", "master", Keys.F9, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
-            {
-                new rental.Menu.SystemSetupForm().ShowForm(this, "系統設定", "4");
-            }, null, Common.CheckUserKey("setup"), "");
+//STAGED             AddButton("系統設定", "master", Keys.F9, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+//STAGED             {
+//STAGED                 new rental.Menu.SystemSetupForm().ShowForm(this, "系統設定", "4");
+//STAGED             }, null, Common.CheckUserKey("setup"), "");
 
             // Exit is always enabled, so a user with no rights can still close the menu.
             AddButton("退出", "cancel", Keys.Escape, 2, delegate (object sender, memdb.controls.ButtonClickArgs e)

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 
 using SeasonWorkshop;
-using SeasonWorkshop.View;
 
 using SeasonWorkshopCore.Database;
 

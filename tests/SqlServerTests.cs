@@ -35,9 +35,6 @@ namespace rental.Tests
         public void ReportDialectRunsWithTypedColumns()
         {
             TestDb.Create();
-            // Program.Upgrade's steps for the columns the reports read.
-            Assert.True(Common.DBController.ExecuteQuery("alter table Donation Add don_coa_auto_id bigint"));
-            Assert.True(Common.DBController.ExecuteQuery("alter table ChartOfAccount Add coa_type_auto_id bigint"));
             long _COA = TestDb.Insert("ChartOfAccount", new { coa_code = "4001", coa_name = "捐款", coa_othername = "Donation", coa_kind = 4 });
             TestDb.Insert("Donation", new { don_coa_auto_id = _COA, don_date = new DateTime(2024, 1, 31, 15, 0, 0), don_amount = 100.5m });
             TestDb.Insert("Donation", new { don_coa_auto_id = _COA, don_date = new DateTime(2024, 2, 1), don_amount = 20m });

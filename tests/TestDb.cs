@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using SeasonWorkshopCore.Database;
 
 // The program keeps one connection and one logged-in user in static members, so tests run one at a time.
@@ -13,14 +14,29 @@ namespace rental.Tests
     {
         /// <summary>
         /// A fresh database from db/schema.sql, in its own temporary folder, as the program's
-        /// connection.
+        /// connection, upgraded as Program.Main does unless pUpgrade is false.
         /// </summary>
-        public static DBController Create()
+        public static DBController Create(bool pUpgrade = true)
         {
             string _Folder = Path.Combine(Path.GetTempPath(), "rental-tests", Guid.NewGuid().ToString("N"));
             Common.LoginUser = null;
             Common.DBController = new DBController("localhost", "test", _Folder);
+            if (pUpgrade) Upgrade();
             return Common.DBController;
+        }
+
+        public static void Upgrade()
+        {
+            typeof(Program).GetMethod("Upgrade", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+        }
+
+        /// <summary>
+        /// Logs the seeded administrator in, as LoginForm does.
+        /// </summary>
+        public static void LoginAdmin()
+        {
+            Common.LoginUser = new Common.User { ID = 1, Name = "管理員" };
+            Common.RefreshUserSecurity();
         }
 
         /// <summary>

@@ -11,6 +11,16 @@ namespace memdb
     /// </summary>
     public static partial class main
     {
+        private static string _ProductKey = "";
+
+        /// <summary>
+        /// Starts the library for the program with the product key it is built for.
+        /// </summary>
+        public static void Update(string pProductKey)
+        {
+            _ProductKey = pProductKey ?? "";
+        }
+
         /// <summary>
         /// The program's INI file: rental.ini beside the exe, plain key=value lines.
         /// </summary>

@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+
+namespace rental.Tests
+{
+    /// <summary>
+    /// Drives the program's modal windows as a user would: while an action runs, each new window
+    /// goes to the next handler; a message box is recorded in Messages and answered.
+    /// </summary>
+    public static class Ui
+    {
+        public static readonly List<string> Messages = new List<string>();
+
+        /// <summary>
+        /// How message boxes are answered: Yes (or OK) unless set to No.
+        /// </summary>
+        public static DialogResult MessageAnswer = DialogResult.Yes;
+
+        public static void Run(Action pAction, params Action<Form>[] pHandlers)
+        {
+            Messages.Clear();
+            Queue<Action<Form>> _Handlers = new Queue<Action<Form>>(pHandlers);
+            HashSet<Form> _Seen = new HashSet<Form>(Application.OpenForms.Cast<Form>());
+            using (Timer _Timer = new Timer { Interval = 50 })
+            {
+                _Timer.Tick += (sender, e) =>
+                {
+                    foreach (Form _Form in Application.OpenForms.Cast<Form>().ToList())
+                    {
+                        if (!_Form.Visible || !_Seen.Add(_Form)) continue;
+                        FieldInfo _Text = _Form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                        if (_Text != null)
+                        {
+                            Messages.Add((string)_Text.GetValue(_Form));
+                            Button[] _Buttons = _Form.Controls.OfType<Button>().ToArray();
+                            Button _Answer = _Buttons.FirstOrDefault(_B => _B.DialogResult == MessageAnswer)
+                                ?? _Buttons.FirstOrDefault(_B => _B.DialogResult == DialogResult.OK) ?? _Buttons.First();
+                            _Form.BeginInvoke(new Action(() => _Answer.PerformClick()));
+                        }
+                        else if (_Handlers.Count > 0)
+                        {
+                            Action<Form> _Handler = _Handlers.Dequeue();
+                            _Form.BeginInvoke(new Action(() => _Handler(_Form)));
+                        }
+                        else _Form.BeginInvoke(new Action(() => _Form.Close()));
+                    }
+                };
+                _Timer.Start();
+                pAction();
+            }
+            MessageAnswer = DialogResult.Yes;
+            if (_Handlers.Count > 0) throw new Exception(_Handlers.Count + " expected window(s) never opened");
+        }
+
+        /// <summary>
+        /// The control of a type with this name anywhere on the form.
+        /// </summary>
+        public static T Find<T>(Control pParent, string pName) where T : Control
+        {
+            return pParent.Controls.Find(pName, true).OfType<T>().First();
+        }
+
+        /// <summary>
+        /// The button whose text starts with this caption anywhere on the form.
+        /// </summary>
+        public static void Click(Control pParent, string pCaption)
+        {
+            All(pParent).OfType<Button>().First(_B => _B.Text.StartsWith(pCaption)).PerformClick();
+        }
+
+        public static IEnumerable<Control> All(Control pParent)
+        {
+            foreach (Control _Child in pParent.Controls)
+            {
+                yield return _Child;
+                foreach (Control _Grand in All(_Child)) yield return _Grand;
+            }
+        }
+    }
+}
