@@ -117,6 +117,50 @@ namespace rental
         }
 
         /// <summary>
+        /// The accounting start date; today (server time) until one is set.
+        /// </summary>
+        public static DateTime GetSystemStartDate()
+        {
+            DateTime _Result;
+            return DateTime.TryParse(GetSetting("system_startdate", ""), out _Result) ? _Result : DBController.GetSystemDateTime().Date;
+        }
+
+        /// <summary>
+        /// The ChartOfAccountKind members by value (_auto_id) and description (kind_name).
+        /// </summary>
+        public static DataTable GetChartOfAccountKindTable()
+        {
+            DataTable _Result = new DataTable();
+            _Result.Columns.Add("_auto_id", typeof(int));
+            _Result.Columns.Add("kind_name", typeof(string));
+            foreach (ChartOfAccountKind _Kind in Enum.GetValues(typeof(ChartOfAccountKind)))
+            {
+                EvlaViaCore.Attribute.EnumDescriptions _Description = (EvlaViaCore.Attribute.EnumDescriptions)Attribute.GetCustomAttribute(
+                    typeof(ChartOfAccountKind).GetField(_Kind.ToString()), typeof(EvlaViaCore.Attribute.EnumDescriptions));
+                _Result.Rows.Add((int)_Kind, _Description != null ? _Description.Text1 : _Kind.ToString());
+            }
+            return _Result;
+        }
+
+        /// <summary>
+        /// Asks the user first, then refuses while any count query finds a row that uses the
+        /// record, else deletes it.
+        /// </summary>
+        public static bool DeleteRecord(string pTable, long pAutoID, params string[] pCountSqls)
+        {
+            if (ShowMessage("是否刪除這筆記錄？", SeasonWorkshopCore.General.Message.MessageType.Question) != DialogResult.OK) return false;
+            foreach (string _CountSql in pCountSqls)
+            {
+                if (DBController.ExecuteScalar<int>(_CountSql) > 0)
+                {
+                    ShowMessage("這筆記錄已被使用，不能刪除！", SeasonWorkshopCore.General.Message.MessageType.Hint);
+                    return false;
+                }
+            }
+            return DBController.ExecuteQuery(string.Format("delete from [{0}] where _auto_id = {1}", pTable, pAutoID));
+        }
+
+        /// <summary>
         /// The next member number.
         /// </summary>
         public static void SetCustomerCode(int pNext)

@@ -51,10 +51,10 @@ namespace rental
 //STAGED                 rental.Master.Donation.CustomerDonation.OnShowListing("會員捐款設定");
 //STAGED             }, null, Common.CheckUserKey("customer-donate-menu"), "");
 
-//STAGED             AddButton("會計科目", "card", Keys.F6, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
-//STAGED             {
-//STAGED                 rental.Master.ChartOfAccountEdit.OnShowListing("會計科目", -1, false);
-//STAGED             }, null, Common.CheckUserKey("acc"), "");
+            AddButton("會計科目", "card", Keys.F6, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+            {
+                rental.Master.ChartOfAccountEdit.OnShowListing("會計科目", -1, false);
+            }, null, Common.CheckUserKey("acc"), "");
 
             // The two report buttons get Keys.None, so they have no shortcut and can only be
             // clicked.

@@ -22,8 +22,10 @@ namespace rental.Tests
         public static void Run(Action pAction, params Action<Form>[] pHandlers)
         {
             Messages.Clear();
+            Exception _Error = null;
             Queue<Action<Form>> _Handlers = new Queue<Action<Form>>(pHandlers);
-            HashSet<Form> _Seen = new HashSet<Form>(Application.OpenForms.Cast<Form>());
+            HashSet<Form> _Before = new HashSet<Form>(Application.OpenForms.Cast<Form>());
+            HashSet<Form> _Seen = new HashSet<Form>(_Before);
             using (Timer _Timer = new Timer { Interval = 50 })
             {
                 _Timer.Tick += (sender, e) =>
@@ -35,15 +37,26 @@ namespace rental.Tests
                         if (_Text != null)
                         {
                             Messages.Add((string)_Text.GetValue(_Form));
-                            Button[] _Buttons = _Form.Controls.OfType<Button>().ToArray();
-                            Button _Answer = _Buttons.FirstOrDefault(_B => _B.DialogResult == MessageAnswer)
-                                ?? _Buttons.FirstOrDefault(_B => _B.DialogResult == DialogResult.OK) ?? _Buttons.First();
+                            Button[] _Buttons = ((Button[])_Form.GetType().GetField("buttons", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_Form)).Where(_B => _B != null).ToArray();
+                            Button _Answer = _Buttons.FirstOrDefault(_B => _B.Text.Replace("&", "") == MessageAnswer.ToString()) ?? _Buttons.First();
                             _Form.BeginInvoke(new Action(() => _Answer.PerformClick()));
                         }
                         else if (_Handlers.Count > 0)
                         {
                             Action<Form> _Handler = _Handlers.Dequeue();
-                            _Form.BeginInvoke(new Action(() => _Handler(_Form)));
+                            _Form.BeginInvoke(new Action(() =>
+                            {
+                                try
+                                {
+                                    _Handler(_Form);
+                                }
+                                catch (Exception ex)
+                                {
+                                    // Unwinds every window this run opened, then fails the test.
+                                    if (_Error == null) _Error = ex;
+                                    foreach (Form _Open in Application.OpenForms.Cast<Form>().Where(_F => !_Before.Contains(_F)).Reverse().ToList()) _Open.Close();
+                                }
+                            }));
                         }
                         else _Form.BeginInvoke(new Action(() => _Form.Close()));
                     }
@@ -52,6 +65,7 @@ namespace rental.Tests
                 pAction();
             }
             MessageAnswer = DialogResult.Yes;
+            if (_Error != null) throw new Exception("a window handler failed", _Error);
             if (_Handlers.Count > 0) throw new Exception(_Handlers.Count + " expected window(s) never opened");
         }
 

@@ -5,7 +5,6 @@ using memdb.controls;
 using System.Data;
 using SeasonWorkshopCore.General;
 using SeasonWorkshopCore.Database;
-using SeasonWorkshopCore.Excel;
 
 namespace rental.Master
 {

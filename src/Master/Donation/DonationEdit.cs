@@ -158,7 +158,7 @@ public class DonationEdit : UserControl
             aCustomerCode.Text = "";
         };
         aCOA.BrowseClick += delegate {
-            DataRow dataRow = ChartOfAccountEdit.OnShowListing("選擇機構", -1L, pEnableAdd: true);
+            DataRow dataRow = ChartOfAccountEdit.OnShowListing("選擇機構", -1L, pForSelection: true);
             if (dataRow != null)
             {
                 aCOA.AutoID = Conversions.ToLong(dataRow["_auto_id"]);
