@@ -145,6 +145,10 @@ namespace rental.Tests
             DateTime _Ping = Convert.ToDateTime(Common.DBController.Fill("select usr_ping from [User] where _auto_id = 1").Rows[0][0]);
             Assert.True(Math.Abs((Common.DBController.GetSystemDateTime() - _Ping).TotalMinutes) < 1);
             Assert.True(Program.Logout());
+
+            // The start's backup is a dated copy of the database.
+            Assert.True(SeasonWorkshop.backup.Backup());
+            Assert.True(System.IO.File.Exists(Common.GetAppPath(string.Format("backup/test_{0:yyyyMMdd}.bak", DateTime.Now))));
             Assert.Equal(0, Common.DBController.ExecuteScalar<int>("select usr_isin from [User] where _auto_id = 1"));
         }
     }

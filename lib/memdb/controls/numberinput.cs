@@ -28,8 +28,8 @@ namespace memdb.controls
         public void SetValue(string pValue, string pFormat)
         {
             decimal _Value;
-            decimal.TryParse(pValue, NumberStyles.Number, CultureInfo.InvariantCulture, out _Value);
-            Text = _Value.ToString(pFormat, CultureInfo.InvariantCulture);
+            decimal.TryParse(pValue, NumberStyles.Number, CultureInfo.CurrentCulture, out _Value);
+            Text = _Value.ToString(pFormat, CultureInfo.CurrentCulture);
         }
 
         /// <summary>
@@ -38,7 +38,7 @@ namespace memdb.controls
         public decimal GetValue()
         {
             decimal _Value;
-            return decimal.TryParse(Text, NumberStyles.Number, CultureInfo.InvariantCulture, out _Value) ? _Value : 0;
+            return decimal.TryParse(Text, NumberStyles.Number, CultureInfo.CurrentCulture, out _Value) ? _Value : 0;
         }
     }
 }
