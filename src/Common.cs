@@ -82,7 +82,7 @@ namespace rental
         public static string GetSetting(string pKey, string pDefault)
         {
             CommandInfo _CI = new CommandInfo("select set_value from [Setting] where set_key = @1", CommandType.Query, false);
-            _CI.ParameterList.Add(DBController.GetParameter("@1", DbType.String, pKey));
+            _CI.AddParameter("@1", DbType.String, pKey);
             if (DBController.Execute(_CI) && _CI.ResultDataTable.Rows.Count > 0 && !_CI.ResultDataTable.Rows[0].IsNull("set_value"))
             {
                 return _CI.ResultDataTable.Rows[0]["set_value"].ToString();
@@ -111,8 +111,8 @@ namespace rental
             bool _Exists = GetSetting(pKey, (string)null) != null;
             CommandInfo _CI = new CommandInfo(_Exists ? "update [Setting] set set_value = @2 where set_key = @1"
                 : "insert into [Setting] (set_key, set_value) values (@1, @2)", CommandType.Text, false);
-            _CI.ParameterList.Add(DBController.GetParameter("@1", DbType.String, pKey));
-            _CI.ParameterList.Add(DBController.GetParameter("@2", DbType.String, pValue ?? ""));
+            _CI.AddParameter("@1", DbType.String, pKey);
+            _CI.AddParameter("@2", DbType.String, pValue ?? "");
             return DBController.Execute(_CI);
         }
 
@@ -200,6 +200,7 @@ namespace rental
         public static Dictionary<string, bool> CheckedKeyList { get; } = new Dictionary<string, bool>();
 
         private static HashSet<string> _UserKeys = new HashSet<string>();
+        private static bool _UserIsAdmin = false;
 
         public static bool IsAdmin()
         {
@@ -207,11 +208,12 @@ namespace rental
         }
 
         /// <summary>
-        /// Loads the rights the logged-in user holds.
+        /// Loads the rights the logged-in user holds, for CheckUserKey.
         /// </summary>
         public static void RefreshUserSecurity()
         {
             _UserKeys = new HashSet<string>();
+            _UserIsAdmin = IsAdmin();
             if (LoginUser == null) return;
             DataTable _DT = DBController.Fill(string.Format(@"select SecurityList.sec_key from UserSecurity
                                         inner join SecurityList on SecurityList._auto_id = UserSecurity.uss_sec_auto_id
@@ -225,7 +227,7 @@ namespace rental
         /// </summary>
         public static bool CheckUserKey(string pKey)
         {
-            bool _Result = IsAdmin() || _UserKeys.Contains(pKey);
+            bool _Result = _UserIsAdmin || _UserKeys.Contains(pKey);
             CheckedKeyList[pKey] = _Result;
             return _Result;
         }

@@ -53,7 +53,7 @@ namespace rental.Tests
                 object _Value = _Properties[i].GetValue(pValues);
                 DbType _Type = _Value is long ? DbType.Int64 : _Value is int ? DbType.Int32 : _Value is decimal ? DbType.Decimal
                     : _Value is DateTime ? DbType.DateTime : DbType.String;
-                _CI.ParameterList.Add(Common.DBController.GetParameter("@" + i, _Type, _Value));
+                _CI.AddParameter("@" + i, _Type, _Value);
             }
             if (!Common.DBController.Execute(_CI)) throw new Exception("insert into " + pTable + " failed");
             return _CI.ResultAutoID;

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace memdb.controls
@@ -16,5 +18,18 @@ namespace memdb.controls
         public string Key { get; set; }
         public Keys ShortcutKey { get; set; }
         public int WidthCount { get; set; } = 1;
+
+        /// <summary>
+        /// Clicks the enabled button of pButtons whose shortcut key was pressed.
+        /// </summary>
+        public static void PerformShortcut(IEnumerable<button> pButtons, KeyEventArgs e)
+        {
+            button _Button = pButtons.FirstOrDefault(_Item => _Item.ShortcutKey != Keys.None && _Item.ShortcutKey == e.KeyData);
+            if (_Button != null && _Button.Enabled)
+            {
+                e.Handled = true;
+                _Button.PerformClick();
+            }
+        }
     }
 }

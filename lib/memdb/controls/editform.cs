@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Linq;
 using System.Windows.Forms;
 
 namespace memdb.controls
@@ -30,15 +29,7 @@ namespace memdb.controls
             Font = new Font(Font.FontFamily, 12f);
             StartPosition = FormStartPosition.CenterParent;
             KeyPreview = true;
-            KeyDown += (sender, e) =>
-            {
-                button _Button = _Buttons.FirstOrDefault(_Item => _Item.ShortcutKey != Keys.None && _Item.ShortcutKey == e.KeyData);
-                if (_Button != null && _Button.Enabled)
-                {
-                    e.Handled = true;
-                    _Button.PerformClick();
-                }
-            };
+            KeyDown += (sender, e) => button.PerformShortcut(_Buttons, e);
         }
 
         /// <summary>

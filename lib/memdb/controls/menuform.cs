@@ -33,15 +33,7 @@ namespace memdb.controls
             Font = new Font(Font.FontFamily, 12f);
             StartPosition = FormStartPosition.CenterScreen;
             KeyPreview = true;
-            KeyDown += (sender, e) =>
-            {
-                button _Button = _Items.OfType<button>().FirstOrDefault(_Item => _Item.ShortcutKey != Keys.None && _Item.ShortcutKey == e.KeyData);
-                if (_Button != null && _Button.Enabled)
-                {
-                    e.Handled = true;
-                    _Button.PerformClick();
-                }
-            };
+            KeyDown += (sender, e) => button.PerformShortcut(_Items.OfType<button>(), e);
         }
 
         /// <summary>
