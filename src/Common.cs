@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
 using memdb;
+using Microsoft.Win32;
 using SeasonWorkshopCore.Database;
 using CommandType = SeasonWorkshopCore.Database.CommandType;
 
@@ -174,6 +176,72 @@ namespace rental
         public static void SetInvoiceCode(int pNext)
         {
             SetSetting("invoice_nextnumber", pNext.ToString());
+        }
+
+        /// <summary>
+        /// The next member number without its "CH" prefix. It moves on only when the number is
+        /// taken (pUseNext false: the save), never for a preview or a number only shown.
+        /// </summary>
+        public static string GetCustomerCode(bool pUseNext, bool pIsPreview)
+        {
+            return GetNextNumber("customer_nextnumber", pUseNext, pIsPreview);
+        }
+
+        /// <summary>
+        /// The next donation number, as GetCustomerCode.
+        /// </summary>
+        public static string GetInvoiceCode(bool pUseNext, bool pIsPreview)
+        {
+            return GetNextNumber("invoice_nextnumber", pUseNext, pIsPreview);
+        }
+
+        /// <summary>
+        /// The next number of an invoice series.
+        /// </summary>
+        public static string GetInvoiceCode(int pSeries, bool pUseNext, bool pIsPreview)
+        {
+            return GetNextNumber("invoice" + pSeries + "_nextnumber", pUseNext, pIsPreview);
+        }
+
+        private static string GetNextNumber(string pKey, bool pUseNext, bool pIsPreview)
+        {
+            int _Next = Math.Max(1, GetSetting<int>(pKey, 1));
+            if (!pUseNext && !pIsPreview) SetSetting(pKey, (_Next + 1).ToString());
+            return _Next.ToString("00000");
+        }
+        #endregion
+
+        #region machine
+        /// <summary>
+        /// Values of this machine (printers, paths), kept in the registry of the user.
+        /// </summary>
+        public static string GetRegisterValue(string pSection, string pKey, string pDefault)
+        {
+            using (RegistryKey _Key = Registry.CurrentUser.OpenSubKey(@"Software\rental\" + pSection))
+            {
+                object _Value = _Key == null ? null : _Key.GetValue(pKey);
+                return _Value == null ? pDefault : _Value.ToString();
+            }
+        }
+
+        public static void SetRegisterValue(string pSection, string pKey, string pValue)
+        {
+            using (RegistryKey _Key = Registry.CurrentUser.CreateSubKey(@"Software\rental\" + pSection))
+            {
+                _Key.SetValue(pKey, pValue ?? "");
+            }
+        }
+        #endregion
+
+        #region appearance
+        public static Font GetFont(float pSize, FontStyle pStyle)
+        {
+            return new Font("Microsoft JhengHei UI", pSize, pStyle);
+        }
+
+        public static string GetEventCaption(EventType pType)
+        {
+            return pType == EventType.Car ? "車牌" : "物業";
         }
         #endregion
 

@@ -667,5 +667,13 @@ namespace rental
         {
             pInfo.ParameterList.Add(Common.DBController.GetParameter(pName, pType, pValue));
         }
+
+        /// <summary>
+        /// A column's value, or the default when the column is missing or empty.
+        /// </summary>
+        public static object GetValue(this DataRow pRow, string pColumn, object pDefault)
+        {
+            return memdb.main.GetValue(pRow, pColumn, pDefault);
+        }
     }
 }
