@@ -42,9 +42,9 @@ namespace rental.Report
         /// </summary>
         internal static void PrintFlatReport(XtraReport pReport, long pFlatAutoID, DateTime pStartDate, DateTime pEndDate, string pTitle, string pSubTitle, IWin32Window pOwner, bool pPreview, DataTable pRows, string pDateCaption, params string[] pFooters)
         {
-            DataTable lFlat = Common.DBController.Fill(string.Format(@"select flat_code, cus_name from Flat
-                                                                       left join Customer on Customer._auto_id = Flat.flat_cus_auto_id
-                                                                       where Flat._auto_id = {0}", pFlatAutoID));
+            DataTable lFlat = GetRows(@"select flat_code, cus_name from Flat
+                                        left join Customer on Customer._auto_id = Flat.flat_cus_auto_id
+                                        where Flat._auto_id = @0", pFlatAutoID, pStartDate, pEndDate);
             pReport.Name = pTitle;
             pReport.PrinterName = Common.GetRegisterValue("Printer", "reportprinter", "");
             pReport.HeaderLines.Add(Common.GetSetting("comp_name", "DEMO Company"));
