@@ -245,6 +245,18 @@ namespace rental
         }
         #endregion
 
+        #region donation
+        /// <summary>
+        /// The group number (組別編號) of a donation: its date and that date's own counter, which
+        /// moves on as GetInvoiceCode's does.
+        /// </summary>
+        public static string GetInvoiceGroupCode(DateTime pDate, bool pUseNext, bool pIsPreview)
+        {
+            string _Date = pDate.ToString("yyyyMMdd");
+            return _Date + "-" + GetNextNumber("invoicegroup_" + _Date, pUseNext, pIsPreview);
+        }
+        #endregion
+
         #region user
         public class User
         {
