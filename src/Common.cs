@@ -245,6 +245,51 @@ namespace rental
         }
         #endregion
 
+        #region grid
+        /// <summary>
+        /// A grid in the program's look. pReadOnly makes it a listing: rows are picked whole and no
+        /// cell is edited.
+        /// </summary>
+        public static DevExpress.XtraGrid.GridControl GetNewGridControl(Font pFont, bool pReadOnly)
+        {
+            DevExpress.XtraGrid.GridControl _Result = new DevExpress.XtraGrid.GridControl();
+            _Result.Font = pFont;
+            DevExpress.XtraGrid.Views.Grid.GridView _View = _Result.MainView as DevExpress.XtraGrid.Views.Grid.GridView;
+            SetApperance(_View, pFont);
+            _View.OptionsBehavior.Editable = !pReadOnly;
+            return _Result;
+        }
+
+        /// <summary>
+        /// Adds a bound column: pWidth -1 takes the room left, pFormatString is a .NET format such as
+        /// "n2" or "yyyy/MM/dd". No caller in the build reads pFlag1 and pFlag2 yet.
+        /// </summary>
+        public static DevExpress.XtraGrid.Columns.GridColumn AddNewColumn(DevExpress.XtraGrid.Views.Grid.GridView pView, string pCaption, string pFieldName, int pWidth,
+            DevExpress.Utils.FormatType pFormatType, string pFormatString, DevExpress.Utils.HorzAlignment pAlignment, bool pFlag1 = false, bool pFlag2 = false)
+        {
+            DevExpress.XtraGrid.Columns.GridColumn _Column = new DevExpress.XtraGrid.Columns.GridColumn { FieldName = pFieldName, Caption = pCaption, Width = pWidth };
+            _Column.DisplayFormat.FormatType = pFormatType;
+            _Column.DisplayFormat.FormatString = pFormatString;
+            _Column.AppearanceCell.TextOptions.HAlignment = pAlignment;
+            _Column.AppearanceHeader.TextOptions.HAlignment = DevExpress.Utils.HorzAlignment.Center;
+            pView.Columns.Add(_Column);
+            return _Column;
+        }
+
+        public static void SetApperance(DevExpress.XtraGrid.Views.Grid.GridView pView, Font pFont)
+        {
+            SetApperance(pView.Appearance.Row, pFont);
+            SetApperance(pView.Appearance.HeaderPanel, pFont);
+            SetApperance(pView.Appearance.FooterPanel, pFont);
+            pView.LayoutChanged();
+        }
+
+        public static void SetApperance(DevExpress.Utils.AppearanceObject pAppearance, Font pFont)
+        {
+            pAppearance.Font = pFont;
+        }
+        #endregion
+
         #region user
         public class User
         {
