@@ -62,7 +62,13 @@ namespace DevExpress.XtraEditors.Controls
         public EditorButton(ButtonPredefines pKind) { Kind = pKind; }
     }
 
-    public class EditorButtonCollection : Collection<EditorButton> { }
+    public class EditorButtonCollection : Collection<EditorButton>
+    {
+        public void AddRange(EditorButton[] pButtons)
+        {
+            foreach (EditorButton _Button in pButtons) Add(_Button);
+        }
+    }
 
     public delegate void ButtonPressedEventHandler(object sender, ButtonPressedEventArgs e);
 
