@@ -17,7 +17,7 @@ namespace rental.Master.DB
     /// fld_index, status and error) take the file's columns in order. With no columns named, the
     /// file's own columns (the header's captions) are shown.
     /// </summary>
-    public class ImportForm : Form
+    public partial class ImportForm : Form
     {
         /// <summary>
         /// The rows read from the file: fld_index, the data columns, status, error and the source
@@ -52,6 +52,7 @@ namespace rental.Master.DB
 
         public virtual void InitGrid()
         {
+            InitFlatGrid();
         }
 
         /// <summary>
@@ -268,8 +269,7 @@ namespace rental.Master.DB
         /// </summary>
         protected virtual bool ImportRow(object pRow, DataRow pDataRow, ref string pMessage)
         {
-            pMessage = "未能匯入。";
-            return false;
+            return ImportFlat(pDataRow, ref pMessage);
         }
         #endregion
 
