@@ -14,7 +14,7 @@ namespace rental.Report
     /// </summary>
     public class ReportViewer : Form
     {
-        private PrintPreviewControl aPreview;
+        private FlowLayoutPanel aPages;
         private XtraReport _Report = null;
         private string _FileName = "";
 
@@ -23,7 +23,7 @@ namespace rental.Report
             Font = new Font(Font.FontFamily, 12f);
             Size = new Size(900, 700);
             StartPosition = FormStartPosition.CenterParent;
-            aPreview = new PrintPreviewControl { Name = "aPreview", Dock = DockStyle.Fill, Zoom = 0.8 };
+            aPages = new FlowLayoutPanel { Name = "aPages", Dock = DockStyle.Fill, AutoScroll = true, FlowDirection = FlowDirection.TopDown, WrapContents = false, BackColor = Color.Gray };
             FlowLayoutPanel lPanel = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
             lPanel.Controls.Add(NewButton("列印", (sender, e) =>
             {
@@ -32,10 +32,8 @@ namespace rental.Report
                     lTool.Print();
                 }
             }));
-            lPanel.Controls.Add(NewButton("上一頁", (sender, e) => aPreview.StartPage = Math.Max(0, aPreview.StartPage - 1)));
-            lPanel.Controls.Add(NewButton("下一頁", (sender, e) => aPreview.StartPage++));
             lPanel.Controls.Add(NewButton("關閉", (sender, e) => Close()));
-            Controls.Add(aPreview);
+            Controls.Add(aPages);
             Controls.Add(lPanel);
         }
 
@@ -50,7 +48,14 @@ namespace rental.Report
         {
             _Report = pReport;
             _FileName = pFileName;
-            aPreview.Document = pReport.CreateDocument();
+            aPages.Controls.Clear();
+            using (ReportDocument lDocument = pReport.CreateDocument())
+            {
+                foreach (Bitmap lPage in lDocument.RenderPages())
+                {
+                    aPages.Controls.Add(new PictureBox { Image = lPage, SizeMode = PictureBoxSizeMode.AutoSize, Margin = new Padding(10) });
+                }
+            }
         }
 
         /// <summary>

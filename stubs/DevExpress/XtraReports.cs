@@ -81,9 +81,9 @@ namespace DevExpress.XtraReports.UI
         /// A document that prints the header lines (the first one as the title) and the column
         /// captions on every page, the rows below them, and the footer lines after the last row.
         /// </summary>
-        public PrintDocument CreateDocument()
+        public ReportDocument CreateDocument()
         {
-            PrintDocument _Document = new PrintDocument { DocumentName = Name };
+            ReportDocument _Document = new ReportDocument { DocumentName = Name };
             int _Row = 0;
             int _Footer = 0;
             _Document.BeginPrint += (sender, e) => { _Row = 0; _Footer = 0; };
@@ -157,6 +157,37 @@ namespace DevExpress.XtraReports.UI
     }
 
     /// <summary>
+    /// A report's document, which also draws its pages as images for a preview, with no printer
+    /// needed.
+    /// </summary>
+    public class ReportDocument : PrintDocument
+    {
+        /// <summary>
+        /// The pages on A4 at 100 dots an inch, with half-inch margins.
+        /// </summary>
+        public List<Bitmap> RenderPages()
+        {
+            List<Bitmap> _Pages = new List<Bitmap>();
+            OnBeginPrint(new PrintEventArgs());
+            PrintPageEventArgs _Args;
+            do
+            {
+                Bitmap _Page = new Bitmap(827, 1169);
+                using (Graphics _Graphics = Graphics.FromImage(_Page))
+                {
+                    _Graphics.Clear(Color.White);
+                    _Graphics.PageUnit = GraphicsUnit.Display;
+                    _Args = new PrintPageEventArgs(_Graphics, new Rectangle(50, 50, 727, 1069), new Rectangle(0, 0, 827, 1169), null);
+                    OnPrintPage(_Args);
+                }
+                _Pages.Add(_Page);
+            } while (_Args.HasMorePages && !_Args.Cancel);
+            OnEndPrint(new PrintEventArgs());
+            return _Pages;
+        }
+    }
+
+    /// <summary>
     /// Prints a report on its printer, or on the default printer when it names none.
     /// </summary>
     public class ReportPrintTool : IDisposable
@@ -170,9 +201,17 @@ namespace DevExpress.XtraReports.UI
 
         public void Print()
         {
+            // A printer that is not installed is told to the user, as a failed print is.
+            List<string> _Installed = PrinterSettings.InstalledPrinters.Cast<string>().ToList();
+            string _Printer = string.IsNullOrEmpty(_Report.PrinterName) ? _Installed.FirstOrDefault(_P => new PrinterSettings { PrinterName = _P }.IsDefaultPrinter) : _Report.PrinterName;
+            if (_Printer == null || !_Installed.Contains(_Printer))
+            {
+                System.Windows.Forms.MessageBox.Show(_Printer == null ? "No printers are installed." : string.Format("Printer '{0}' is not installed.", _Printer), _Report.Name);
+                return;
+            }
             using (PrintDocument _Document = _Report.CreateDocument())
             {
-                if (!string.IsNullOrEmpty(_Report.PrinterName)) _Document.PrinterSettings.PrinterName = _Report.PrinterName;
+                _Document.PrinterSettings.PrinterName = _Printer;
                 _Document.Print();
             }
         }
