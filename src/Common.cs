@@ -245,6 +245,31 @@ namespace rental
         }
         #endregion
 
+        #region flats
+        /// <summary>
+        /// The display format of sizes and prices.
+        /// </summary>
+        public const string NumberFormat = "n2";
+
+        /// <summary>
+        /// The selected value as an id, or the default when nothing is selected.
+        /// </summary>
+        public static long GetComboID(ComboBox pCombo, long pDefault)
+        {
+            return pCombo.SelectedValue == null ? pDefault : Convert.ToInt64(pCombo.SelectedValue);
+        }
+
+        public static long GetComboID(ListingCommand pListing, long pDefault)
+        {
+            return pListing.GetValue(pDefault);
+        }
+
+        public static void SetApperance(DevExpress.XtraTab.XtraTabControl pTabControl, Font pFont)
+        {
+            pTabControl.Font = pFont;
+        }
+        #endregion
+
         #region user
         public class User
         {

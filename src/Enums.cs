@@ -155,7 +155,11 @@ namespace rental
         CancerType = 10,
         DonationMethod = 11,
         DonationType = 12,
-        CreditCardType = 13
+        CreditCardType = 13,
+        /// <summary>
+        /// A flat contact's department (FlatContact.flc_depart_auto_id).
+        /// </summary>
+        Department = 14
     }
 
 }

@@ -46,6 +46,16 @@ namespace rental
 //STAGED                 rental.Master.Donation.Customer.OnShowListing("會員資料", false, true);
 //STAGED             }, null, Common.CheckUserKey("member-menu"), "");
 
+            AddButton("物業資料", "card", Keys.F3, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+            {
+                rental.Master.FlatEdit.OnShowListing("物業資料", EventType.Flat);
+            }, null, true, "");
+
+            AddButton("車牌資料", "card", Keys.F4, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+            {
+                rental.Master.FlatEdit.OnShowListing("車牌資料", EventType.Car);
+            }, null, true, "");
+
 //STAGED             AddButton("會員捐款設定", "card", Keys.F5, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
 //STAGED             {
 //STAGED                 rental.Master.Donation.CustomerDonation.OnShowListing("會員捐款設定");

@@ -2,19 +2,10 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using XLib.InputWindow;
-using XLib.DataGrid;
-using XLib.File;
-using XLib.MaskedTextBoxWorkshop;
-using XLib.RemarkBox;
-using XLib.LineEditor;
-using MyControl;
 using SeasonWorkshopCore.General.Message;
 using SeasonWorkshopCore.Database;
 using rental.Parameter;
 
-using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraEditors;
 using memdb;
 using CommandType = SeasonWorkshopCore.Database.CommandType;
 

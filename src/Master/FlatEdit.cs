@@ -43,6 +43,7 @@ namespace rental.Master
             {
                 aEditContract.PerformClick();
             };
+            this.panel2.Controls.Add(_FlatContractGrid);
             this.aCarContractTabPage.Controls.Add(_CarRentalEdit);
             _CarRentalEdit.Dock = DockStyle.Fill;
 

@@ -103,7 +103,7 @@ namespace rental.Master
             if (_row != null)
             {
                 // Delete only after the user confirms with OK.
-                if (Common.ShowMessage("是否確定刪除租約？", EvlaViaCore.General.Message.MessageType.Question) == DialogResult.OK)
+                if (Common.ShowMessage("是否確定刪除租約？", SeasonWorkshopCore.General.Message.MessageType.Question) == DialogResult.OK)
                 {
                     _FlatContractGrid.DeleteRow();
                 }

@@ -6,10 +6,7 @@ using System.Windows.Forms;
 
 using rental.Master.DB;
 using rental.General;
-using rental.Report;
 using System.Data.SqlClient;
-using DevExpress.XtraReports.UI;
-using DevExpress.XtraReports.Parameters;
 using SeasonWorkshopCore.Database;
 
 namespace rental.Master
@@ -107,10 +104,10 @@ namespace rental.Master
                     {
                         // A row with no _auto_id has never been stored and is added; any other row
                         // updates its existing record.
-                        if (aRow.IsNull("_auto_id"))
-                            InvoiceEdit.AddExpense(aRow, -1, ExpenseType.Maintenance);
-                        else
-                            InvoiceEdit.UpdateExpense(aRow, Convert.ToInt64(aRow["_auto_id"]));
+//STAGED                         if (aRow.IsNull("_auto_id"))
+//STAGED                             InvoiceEdit.AddExpense(aRow, -1, ExpenseType.Maintenance);
+//STAGED                         else
+//STAGED                             InvoiceEdit.UpdateExpense(aRow, Convert.ToInt64(aRow["_auto_id"]));
                     }
                 }
             }
@@ -205,12 +202,12 @@ namespace rental.Master
                     DateTime _EndDate = Convert.ToDateTime(aRow["fcc_enddate"]);
                     string _Driver = aRow["fcc_driver"].ToString();
                     string _SubDriver1 = aRow["fcc_subdriver1"].ToString();
-                    string _SubDriver2 = aRow["fcc_subdriver1"].ToString();
+                    string _SubDriver2 = aRow["fcc_subdriver2"].ToString();
 
                     // The third argument is true only for existing rows, so UseAutoID is set for
                     // updates and not for inserts, and the update statement relies on @0 to find
                     // its row.
-                    CommandInfo acmd = new CommandInfo(_SaveCommand, CommandType.TEXT, _AutoID > 0);
+                    CommandInfo acmd = new CommandInfo(_SaveCommand, SeasonWorkshopCore.Database.CommandType.Text, _AutoID > 0);
                     acmd.AddParameter("@0", DbType.Int64, _AutoID);
                     acmd.AddParameter("@1", DbType.Int64, pAutoID);
                     acmd.AddParameter("@2", DbType.Int64, _Customer);

@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Windows.Forms;
+
+namespace rental.Master
+{
+    /// <summary>
+    /// A flat's recurring charges (FlatRules), edited in place: account, name, amount, day of the
+    /// month (-1 the last day), interval, repeat and 暫停 (flr_enabled 0). Rules are added and
+    /// removed in memory; the ids of removed stored rules wait in DeletedList for the save.
+    /// </summary>
+    public class RulesGridControl : UserControl
+    {
+        private DataGridView aGrid;
+        private DataGridViewComboBoxColumn aAccount;
+        private FlowLayoutPanel aButtonPanel;
+        private DataView _View = null;
+
+        public List<long> DeletedList { get; } = new List<long>();
+
+        public RulesGridControl()
+        {
+            aGrid = new DataGridView { Name = "aGrid", Dock = DockStyle.Fill, AutoGenerateColumns = false, AllowUserToAddRows = false, AllowUserToDeleteRows = false, RowHeadersVisible = false };
+            aAccount = new DataGridViewComboBoxColumn { HeaderText = "項目", DataPropertyName = "flr_acc_auto_id", Name = "flr_acc_auto_id", Width = 150, ValueMember = "_auto_id", DisplayMember = "acc_name" };
+            aGrid.Columns.Add(aAccount);
+            AddTextColumn("名稱", "flr_name", 150, "");
+            AddTextColumn("金額", "flr_amount", 90, "n2");
+            DataTable _Days = new DataTable();
+            _Days.Columns.Add("day", typeof(int));
+            _Days.Columns.Add("day_display", typeof(string));
+            _Days.Rows.Add(-1, "最後一日");
+            for (int i = 1; i <= 31; i++) _Days.Rows.Add(i, i.ToString());
+            aGrid.Columns.Add(new DataGridViewComboBoxColumn { HeaderText = "日", DataPropertyName = "flr_day", Name = "flr_day", Width = 90, DataSource = _Days, ValueMember = "day", DisplayMember = "day_display" });
+            AddTextColumn("間隔(月)", "flr_interval", 70, "");
+            AddTextColumn("重複", "flr_repeat", 60, "");
+            aGrid.Columns.Add(new DataGridViewCheckBoxColumn { HeaderText = "暫停", DataPropertyName = "flr_enabled", Name = "flr_enabled", Width = 50, TrueValue = 0, FalseValue = 1 });
+            AddTextColumn("已產生", "totalcount", 60, "").ReadOnly = true;
+
+            aButtonPanel = new FlowLayoutPanel { Dock = DockStyle.Right, FlowDirection = FlowDirection.TopDown, Width = 90 };
+            Button _Add = new Button { Name = "aAdd", Text = "加入", Size = new System.Drawing.Size(80, 32) };
+            _Add.Click += (sender, e) => AddRule();
+            Button _Delete = new Button { Name = "aDelete", Text = "刪除", Size = new System.Drawing.Size(80, 32) };
+            _Delete.Click += (sender, e) => DeleteRule();
+            aButtonPanel.Controls.Add(_Add);
+            aButtonPanel.Controls.Add(_Delete);
+            Controls.Add(aGrid);
+            Controls.Add(aButtonPanel);
+        }
+
+        private DataGridViewTextBoxColumn AddTextColumn(string pCaption, string pField, int pWidth, string pFormat)
+        {
+            DataGridViewTextBoxColumn _Column = new DataGridViewTextBoxColumn { HeaderText = pCaption, DataPropertyName = pField, Name = pField, Width = pWidth };
+            _Column.DefaultCellStyle.Format = pFormat;
+            aGrid.Columns.Add(_Column);
+            return _Column;
+        }
+
+        public void SetDataSource(DataView pView)
+        {
+            aAccount.DataSource = Common.DBController.Fill("select _auto_id, acc_name from Account order by acc_name");
+            DataTable _Table = pView.Table;
+            _Table.Columns["flr_amount"].DefaultValue = 0m;
+            _Table.Columns["flr_day"].DefaultValue = 1;
+            _Table.Columns["flr_interval"].DefaultValue = 1;
+            _Table.Columns["flr_repeat"].DefaultValue = 0;
+            _Table.Columns["flr_enabled"].DefaultValue = 1;
+            _View = pView;
+            DeletedList.Clear();
+            aGrid.DataSource = pView;
+        }
+
+        public DataView GetDataSource()
+        {
+            return _View;
+        }
+
+        private void AddRule()
+        {
+            if (_View != null) _View.Table.Rows.Add(_View.Table.NewRow());
+        }
+
+        private void DeleteRule()
+        {
+            DataRow _Row = aGrid.GetDataRow();
+            if (_Row == null) return;
+            if (!_Row.IsNull("_auto_id")) DeletedList.Add(Convert.ToInt64(_Row["_auto_id"]));
+            _View.Table.Rows.Remove(_Row);
+        }
+    }
+}
