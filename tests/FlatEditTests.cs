@@ -54,9 +54,16 @@ namespace rental.Tests
             F<ListingCommand>(pEdit, "aSalesType").SetValue(_SalesType);
         }
 
-        private long InsertFlat(string pCode, string pContract, EventType pType)
+        private long InsertFlat(string pCode, string pContract, EventType pType, bool pRented = false, int pEnabled = 1)
         {
-            return TestDb.Insert("Flat", new { flat_code = pCode, flat_contract = pContract, flat_type = (int)pType, flat_blg_auto_id = _Building, flat_lst_auto_id = _SalesType, flat_own_auto_id = _Owner, flat_autopay = 0, flat_enabled = 1 });
+            long _ID = TestDb.Insert("Flat", new { flat_code = pCode, flat_contract = pContract, flat_type = (int)pType, flat_blg_auto_id = _Building, flat_lst_auto_id = _SalesType, flat_own_auto_id = _Owner, flat_autopay = 0, flat_enabled = pEnabled, flat_number = "1", flat_floor = "2", flat_block = "A" });
+            if (pRented) Common.DBController.ExecuteQuery(string.Format("update Flat set flat_startdate = '{0:yyyy/MM/dd}', flat_enddate = '{1:yyyy/MM/dd}' where _auto_id = {2}", DateTime.Today.AddDays(-10), DateTime.Today.AddDays(20), _ID));
+            return _ID;
+        }
+
+        private static int Count(string pSql)
+        {
+            return Common.DBController.ExecuteScalar<int>(pSql);
         }
 
         private static FlatEdit Show(FlatEdit pEdit)
@@ -280,6 +287,141 @@ namespace rental.Tests
             Ui.Click(_Rules, "刪除");
             Assert.True(_Third.SaveData(ref _SameID));
             Assert.Equal(new[] { "管理費" }, Fill("select flr_name from FlatRules").Rows.Cast<DataRow>().Select(_R => _R[0].ToString()));
+        }
+
+        [Fact]
+        public void AChangedDateFieldReplacesItsEvent()
+        {
+            Setup();
+            FlatEdit _Car = Show(new FlatEdit { Type = EventType.Car });
+            F<TextBox>(_Car, "aCode2").Text = "CAR1";
+            long _ID = -1;
+            Assert.True(_Car.SaveData(ref _ID));
+            Assert.Equal(10, Count("select count(*) from Event where eve_type = 2"));
+
+            FlatEdit _Update = Show(new FlatEdit { Type = EventType.Car });
+            _Update.LoadData(ListingRow(EventType.Car, "CAR1"));
+            F<DateTimePicker>(_Update, "37").Value = new DateTime(2031, 6, 30);
+            F<DateTimePicker>(_Update, "8").Checked = false;
+            long _SameID = -1;
+            Assert.True(_Update.SaveData(ref _SameID));
+            Assert.Equal(new[] { "2031/06/30" }, Fill("select eve_startdate from Event where eve_remark = '租約到期日'").Rows.Cast<DataRow>().Select(_R => Convert.ToDateTime(_R[0]).ToString("yyyy/MM/dd")));
+            Assert.Equal(10, Count("select count(*) from Event where eve_type_auto_id = " + _ID));
+            Assert.Equal("", Fill("select ref_8 from FlatRef").Rows[0][0]);
+        }
+
+        [Fact]
+        public void CostsListTheUnitsEarlierRecordsAsHistory()
+        {
+            Setup();
+            long _Repair = TestDb.Insert("Account", new { acc_name = "維修" });
+            long _Other = TestDb.Insert("Account", new { acc_name = "雜項" });
+            Common.SetSetting("maintenance", _Repair.ToString());
+            long _Old = InsertFlat("A1-001", "", EventType.Flat, false, 0);
+            long _New = InsertFlat("A1", "", EventType.Flat);
+            long _Elsewhere = TestDb.Insert("Flat", new { flat_code = "B1", flat_blg_auto_id = _Building, flat_number = "9", flat_floor = "2", flat_block = "A" });
+            foreach (var _E in new[] { new { f = _New, a = _Repair, t = 1, m = 100m }, new { f = _Old, a = _Repair, t = 1, m = 50m },
+                new { f = _Elsewhere, a = _Repair, t = 1, m = 70m }, new { f = _New, a = _Other, t = 1, m = 30m }, new { f = _New, a = _Repair, t = 2, m = 20m } })
+                TestDb.Insert("FlatExpense", new { exp_flat_auto_id = _E.f, exp_acc_auto_id = _E.a, exp_type = _E.t, exp_amount = _E.m, exp_date = DateTime.Today });
+
+            FlatEdit _Edit = Show(new FlatEdit());
+            _Edit.LoadData(ListingRow(EventType.Flat, "A1"));
+            Assert.Equal(new[] { "A1 100 ", "A1-001 50 *" }, F<CostGridControl>(_Edit, "aCost").GetDataSource().Cast<DataRowView>()
+                .Select(_R => string.Format("{0} {1:0} {2}", _R["flat_code"], _R["exp_amount"], _R["is_history_result"])));
+        }
+
+        [Fact]
+        public void ListingShowsStatusAndDeletesOnlyAnUnusedFlatWithItsParts()
+        {
+            Setup();
+            InsertFlat("A1", "", EventType.Flat, true);
+            InsertFlat("A2", "", EventType.Flat, true, 0);
+            long _Vacant = InsertFlat("A3", "", EventType.Flat);
+            long _Invoiced = InsertFlat("A4", "", EventType.Flat, true);
+            InsertFlat("C1", "", EventType.Car, true);
+            TestDb.Insert("Invoice", new { inv_flat_auto_id = _Invoiced });
+            TestDb.Insert("FlatRules", new { flr_flat_auto_id = _Vacant });
+            TestDb.Insert("FlatRef", new { ref_flat_auto_id = _Vacant });
+            TestDb.Insert("FlatMortgage", new { mor_flat_auto_id = _Vacant });
+            TestDb.Insert("FlatExpense", new { exp_flat_auto_id = _Vacant });
+
+            Ui.Run(() => FlatEdit.OnShowListing("物業資料", EventType.Flat),
+                _Listing =>
+                {
+                    Assert.Equal(new[] { "A1 已租 20", "A2 停租 20", "A3 未租 ", "A4 已租 20" }, Rows(_Listing, "flat_code", "status", "days_diff"));
+                    Select(_Listing, "A4");
+                    Ui.Click(_Listing, "刪除");
+                    Select(_Listing, "A3");
+                    Ui.Click(_Listing, "刪除");
+                    Assert.Equal(new[] { "A1", "A2", "A4" }, Rows(_Listing, "flat_code"));
+                    _Listing.Close();
+                });
+            Assert.Equal(new[] { "是否刪除這筆記錄？", "這筆記錄已被使用，不能刪除！", "是否刪除這筆記錄？" }, Ui.Messages);
+            Assert.Equal(0, Count("select count(*) from FlatRules") + Count("select count(*) from FlatRef") + Count("select count(*) from FlatMortgage") + Count("select count(*) from FlatExpense"));
+        }
+
+        [Fact]
+        public void StopRentCopiesARentedRecordAndResumesAStoppedOne()
+        {
+            Setup();
+            Common.SetSetting("coa_mortgage", "7");
+            long _A1 = InsertFlat("A1", "C1", EventType.Flat, true);
+            InsertFlat("A1-004", "", EventType.Flat, false, 0);
+            InsertFlat("A2", "", EventType.Flat);
+            TestDb.Insert("FlatMortgage", new { mor_flat_auto_id = _A1, mor_price = 1000m });
+            TestDb.Insert("FlatPayment", new { flp_flat_auto_id = _A1, flp_coa_auto_id = 7L });
+            TestDb.Insert("FlatPayment", new { flp_flat_auto_id = _A1, flp_coa_auto_id = 8L });
+            TestDb.Insert("FlatRef", new { ref_flat_auto_id = _A1 });
+            long _Car = InsertFlat("CAR", "", EventType.Car, true);
+            TestDb.Insert("FlatRef", new { ref_flat_auto_id = _Car, ref_6 = "甲公司" });
+            TestDb.Insert("Event", new { eve_type_auto_id = _Car, eve_type = 2, eve_remark = "行駛證", eve_startdate = DateTime.Today });
+
+            Ui.Run(() => FlatEdit.OnShowListing("物業資料", EventType.Flat),
+                _Listing =>
+                {
+                    Select(_Listing, "A2");
+                    Ui.Click(_Listing, "停租");
+                    Select(_Listing, "A1");
+                    Ui.Click(_Listing, "停租");
+                    Assert.Equal(new[] { "A1 未租", "A1-004 停租", "A1-005 停租", "A2 未租" }, Rows(_Listing, "flat_code", "status"));
+                    Select(_Listing, "A1-005");
+                    Ui.Click(_Listing, "停租");
+                    _Listing.Close();
+                });
+            Assert.Equal(new[] { "只有物業狀態是「已租」才可停租！",
+                "是否確定停租？\r\n此物業 A1 將會停租，並複製至新的物業，按揭資料將轉移至新的記錄。\r\n此物業編號將會改為: A1-xxx 。",
+                "新物業已複製，舊物業編號是 A1-005。", "此物業已停租，是否確定取消停租？" }, Ui.Messages);
+            long _Copy = Count("select _auto_id from Flat where flat_code = 'A1'");
+            Assert.Equal(1, Count("select flat_enabled from Flat where _auto_id = " + _A1));
+            Assert.Equal(_A1, Count("select flat_base_auto_id from Flat where _auto_id = " + _Copy));
+            Assert.Equal(1000, Count("select mor_price from FlatMortgage where mor_flat_auto_id = " + _Copy));
+            Assert.Equal(new long[] { _Copy, _A1 }, Fill("select flp_flat_auto_id from FlatPayment order by flp_coa_auto_id").Rows.Cast<DataRow>().Select(_R => Convert.ToInt64(_R[0])));
+            Assert.Equal(0, Count("select count(*) from FlatRef where ref_flat_auto_id = " + _Copy));
+
+            // Resumed, A1-005 is the base of a copy, so it is only stopped again.
+            Ui.Run(() => FlatEdit.OnShowListing("物業資料", EventType.Flat),
+                _Listing =>
+                {
+                    Select(_Listing, "A1-005");
+                    Ui.Click(_Listing, "停租");
+                    Assert.Equal(new[] { "A1 未租", "A1-004 停租", "A1-005 停租", "A2 未租" }, Rows(_Listing, "flat_code", "status"));
+                    _Listing.Close();
+                });
+            Assert.Equal(new[] { "是否確定停租？\r\n此物業 A1-005 將會停租。", "物業已停租 A1-005。" }, Ui.Messages);
+            Assert.Equal(4, Count("select count(*) from Flat where flat_type = 1"));
+
+            // A car's copy takes its FlatRef and events.
+            Ui.Run(() => FlatEdit.OnShowListing("車牌資料", EventType.Car),
+                _Listing =>
+                {
+                    Select(_Listing, "CAR");
+                    Ui.Click(_Listing, "停租");
+                    _Listing.Close();
+                });
+            Assert.Equal("新車牌已複製，舊車牌編號是 CAR-001。", Ui.Messages.Last());
+            long _CarCopy = Count("select _auto_id from Flat where flat_code = 'CAR'");
+            Assert.Equal("甲公司", Fill("select ref_6 from FlatRef where ref_flat_auto_id = " + _CarCopy).Rows[0][0]);
+            Assert.Equal(1, Count("select count(*) from Event where eve_remark = '行駛證' and eve_type_auto_id = " + _CarCopy));
         }
     }
 }
