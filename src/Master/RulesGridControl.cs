@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace rental.Master
@@ -36,6 +37,17 @@ namespace rental.Master
             AddTextColumn("重複", "flr_repeat", 60, "");
             aGrid.Columns.Add(new DataGridViewCheckBoxColumn { HeaderText = "暫停", DataPropertyName = "flr_enabled", Name = "flr_enabled", Width = 50, TrueValue = 0, FalseValue = 1 });
             AddTextColumn("已產生", "totalcount", 60, "").ReadOnly = true;
+            // The combo cells show the name of their value (Mono's cells would show the value).
+            aGrid.CellFormatting += (sender, e) =>
+            {
+                DataGridViewComboBoxColumn _Column = aGrid.Columns[e.ColumnIndex] as DataGridViewComboBoxColumn;
+                DataTable _Items = _Column == null ? null : _Column.DataSource as DataTable;
+                if (_Items == null || e.Value == null || e.Value == DBNull.Value) return;
+                DataRow _Item = _Items.Rows.Cast<DataRow>().FirstOrDefault(_Row => Convert.ToInt64(_Row[_Column.ValueMember]) == Convert.ToInt64(e.Value));
+                if (_Item == null) return;
+                e.Value = _Item[_Column.DisplayMember];
+                e.FormattingApplied = true;
+            };
 
             aButtonPanel = new FlowLayoutPanel { Dock = DockStyle.Right, FlowDirection = FlowDirection.TopDown, Width = 90 };
             Button _Add = new Button { Name = "aAdd", Text = "加入", Size = new System.Drawing.Size(80, 32) };
