@@ -115,25 +115,25 @@ namespace rental
 
             #region check cmd parameter
             // The command-line modes below run without login and exit when their window closes.
-//STAGED             if (Common.CheckSystemParameter("/gen"))
-//STAGED             {
-//STAGED                 Application.Run(new RulesGenerateForm());
-//STAGED                 return;
-//STAGED             }
+            if (Common.CheckSystemParameter("/gen"))
+            {
+                Application.Run(new RulesGenerateForm());
+                return;
+            }
 
-//STAGED             if (Common.CheckSystemParameter("/auto"))
-//STAGED             {
-//STAGED                 using (RulesGenerateForm _GenerateForm = new RulesGenerateForm())
-//STAGED                 {
-//STAGED                     // Uses the server's date rather than the local clock, and start and end are
-//STAGED                     // the same single day.
-//STAGED                     DateTime _Date = Common.DBController.GetSystemDateTime().Date;
-//STAGED                     _GenerateForm.MinForm = true;
-//STAGED                     _GenerateForm.Start(_Date, _Date);
-//STAGED                     _GenerateForm.ShowDialog();
-//STAGED                 }
-//STAGED                 return;
-//STAGED             }
+            if (Common.CheckSystemParameter("/auto"))
+            {
+                using (RulesGenerateForm _GenerateForm = new RulesGenerateForm())
+                {
+                    // Uses the server's date rather than the local clock, and start and end are
+                    // the same single day.
+                    DateTime _Date = Common.DBController.GetSystemDateTime().Date;
+                    _GenerateForm.MinForm = true;
+                    _GenerateForm.Start(_Date, _Date);
+                    _GenerateForm.ShowDialog();
+                }
+                return;
+            }
 
 //STAGED             if (Common.CheckSystemParameter("/event"))
 //STAGED             {
@@ -167,12 +167,12 @@ namespace rental
             #region 產生款項
             // AutoGenerate shows this form modeless, so it must stay undisposed until the main
             // menu's message loop ends. The using block spans that loop.
-//STAGED             using (RulesGenerateForm _RulesForm = new RulesGenerateForm())
+            using (RulesGenerateForm _RulesForm = new RulesGenerateForm())
             {
                 //不是管理者，不做事。
                 if (Common.IsAdmin())
                 {
-//STAGED                     AutoGenerate(_RulesForm);
+                    AutoGenerate(_RulesForm);
                 }
 
                 //get user security.
@@ -369,41 +369,41 @@ namespace rental
             }
             catch (Exception) { }
         }
-//STAGED         /// <summary>
-//STAGED         /// Generates fees at most once per server day. The date is stored before generation starts,
-//STAGED         /// so a failed or cancelled run is not repeated that day.
-//STAGED         /// </summary>
-//STAGED         public static void AutoGenerate(RulesGenerateForm _RulesForm)
-//STAGED         {
-//STAGED             DateTime _Now = Common.DBController.GetSystemDateTime().Date;
-//STAGED             bool _Generate = false;
-//STAGED             string _LastGenerateDate = Common.GetSetting("generate_date", "");
-//STAGED             string _NowStr = _Now.ToString("yyyy/MM/dd");
-//STAGED             // A string comparison works as a date comparison because yyyy/MM/dd is fixed-width and
-//STAGED             // zero-padded, so month 09 sorts before 10. Only a later date triggers generation.
-//STAGED             if (string.IsNullOrEmpty(_LastGenerateDate))
-//STAGED             {
-//STAGED                 _Generate = true;
-//STAGED             }
-//STAGED             else
-//STAGED             { 
-//STAGED                 //timeout。
-//STAGED                 if(string.Compare(_NowStr, _LastGenerateDate, true)>0)_Generate = true;
-//STAGED             }
-//STAGED 
-//STAGED             if (_Generate)
-//STAGED             {
-//STAGED                 Common.SetSetting("generate_date", _NowStr);
-//STAGED                 // auto generate.
-//STAGED                 _RulesForm.CloseIfNoRecord = true;
-//STAGED                 _RulesForm.MinForm = true;
-//STAGED                 _RulesForm.Start(_Now, _Now);
-//STAGED                 _RulesForm.DisableButton();
-//STAGED                 // Shown modeless so startup continues to the main menu. CloseIfNoRecord lets the
-//STAGED                 // form close itself when nothing is generated.
-//STAGED                 _RulesForm.Show();
-//STAGED             }
-//STAGED         }
+        /// <summary>
+        /// Generates fees at most once per server day. The date is stored before generation starts,
+        /// so a failed or cancelled run is not repeated that day.
+        /// </summary>
+        public static void AutoGenerate(RulesGenerateForm _RulesForm)
+        {
+            DateTime _Now = Common.DBController.GetSystemDateTime().Date;
+            bool _Generate = false;
+            string _LastGenerateDate = Common.GetSetting("generate_date", "");
+            string _NowStr = _Now.ToString("yyyy/MM/dd");
+            // A string comparison works as a date comparison because yyyy/MM/dd is fixed-width and
+            // zero-padded, so month 09 sorts before 10. Only a later date triggers generation.
+            if (string.IsNullOrEmpty(_LastGenerateDate))
+            {
+                _Generate = true;
+            }
+            else
+            { 
+                //timeout。
+                if(string.Compare(_NowStr, _LastGenerateDate, true)>0)_Generate = true;
+            }
+
+            if (_Generate)
+            {
+                Common.SetSetting("generate_date", _NowStr);
+                // auto generate.
+                _RulesForm.CloseIfNoRecord = true;
+                _RulesForm.MinForm = true;
+                _RulesForm.Start(_Now, _Now);
+                _RulesForm.DisableButton();
+                // Shown modeless so startup continues to the main menu. CloseIfNoRecord lets the
+                // form close itself when nothing is generated.
+                _RulesForm.Show();
+            }
+        }
         /// <summary>
         /// Each step probes with a query that returns no rows. Only a failed probe runs the
         /// statements, in order: the ALTER or CREATE first, then a backfill so existing rows get -1
