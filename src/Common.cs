@@ -245,6 +245,21 @@ namespace rental
         }
         #endregion
 
+        #region system setup
+        public static void SetSystemStartDate(DateTime pDate)
+        {
+            SetSetting("system_startdate", pDate.ToString("yyyy/MM/dd"));
+        }
+
+        /// <summary>
+        /// The selected value of a combo as a long, or pDefault when nothing is selected.
+        /// </summary>
+        public static long GetComboID(ComboBox pComboBox, long pDefault)
+        {
+            return pComboBox.SelectedValue == null || pComboBox.SelectedValue == DBNull.Value ? pDefault : Convert.ToInt64(pComboBox.SelectedValue);
+        }
+        #endregion
+
         #region user
         public class User
         {

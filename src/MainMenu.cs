@@ -68,10 +68,10 @@ namespace rental
 //STAGED                 rental.Report.Donation.DonationMonthReport.OnShowForm("捐款月計報表");
 //STAGED             }, null, Common.CheckUserKey("report-monthly"), "");
 
-//STAGED             AddButton("系統設定", "master", Keys.F9, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
-//STAGED             {
-//STAGED                 new rental.Menu.SystemSetupForm().ShowForm(this, "系統設定", "4");
-//STAGED             }, null, Common.CheckUserKey("setup"), "");
+            AddButton("系統設定", "master", Keys.F9, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+            {
+                new rental.Menu.SystemSetupForm().ShowForm(this, "系統設定", "4");
+            }, null, Common.CheckUserKey("setup"), "");
 
             // Exit is always enabled, so a user with no rights can still close the menu.
             AddButton("退出", "cancel", Keys.Escape, 2, delegate (object sender, memdb.controls.ButtonClickArgs e)

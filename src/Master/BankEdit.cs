@@ -2,8 +2,7 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using EvlaViaCore.Database;
-using EvlaViaCore.Winform;
+using SeasonWorkshopCore.Database;
 using memdb;
 using memdb.controls;
 using rental.Master.DB;
@@ -257,12 +256,12 @@ namespace rental.Master
             // Only the first failing check is reported.
             if (string.IsNullOrEmpty(aName.Text))
             {
-                Common.ShowMessage("請輸入名稱！",EvlaViaCore.General.Message.MessageType.Critical);
+                Common.ShowMessage("請輸入名稱！",SeasonWorkshopCore.General.Message.MessageType.Error);
                 pass = false;
             }
             else if (aChartOfAccount.SelectedValue == null)
             {
-                Common.ShowMessage("請選擇會計科目！",EvlaViaCore.General.Message.MessageType.Critical);
+                Common.ShowMessage("請選擇會計科目！",SeasonWorkshopCore.General.Message.MessageType.Error);
                 pass = false;
             }
             return pass;
@@ -298,7 +297,7 @@ namespace rental.Master
             // this block.
             if (!string.IsNullOrEmpty(sql))
             {
-                var cmd = new CommandInfo(sql, EvlaViaCore.Database.CommandType.Text, id == -1);
+                var cmd = new CommandInfo(sql, SeasonWorkshopCore.Database.CommandType.Text, id == -1);
                 cmd.AddParameter("@0", DbType.Int64, id);
                 cmd.AddParameter("@1", DbType.String, aName.Text);
                 blnResult = Common.DBController.Execute(cmd);
@@ -324,7 +323,7 @@ namespace rental.Master
                                    ,@3
                                    ,@4
                                    ,@5)";
-                    var cmd = new CommandInfo(sql, EvlaViaCore.Database.CommandType.Text, true);
+                    var cmd = new CommandInfo(sql, SeasonWorkshopCore.Database.CommandType.Text, true);
                     cmd.AddParameter("@1", DbType.Int64, id);
                     cmd.AddParameter("@2", DbType.String, aAccount.Text);
                     cmd.AddParameter("@3", DbType.Int64, Common.GetComboID(aChartOfAccount, -1));

@@ -7,21 +7,12 @@ using System.Windows.Forms;
 
 using rental.Master;
 
-using DevExpress.Skins;
-using DevExpress.LookAndFeel;
 
 using memdb;
-using memdb.general;
 using SeasonWorkshopCore.Database;
 using SeasonWorkshopCore.General;
-using DevExpress.XtraEditors;
-using DevExpress.XtraPivotGrid;
-using DevExpress.Spreadsheet;
-using DevExpress.XtraSpreadsheet;
 using rental.Account;
 using SeasonWorkshopCore;
-using DevExpress.XtraBars.Helpers;
-using DevExpress.Office.Utils;
 
 namespace rental.Menu
 {
@@ -41,9 +32,9 @@ namespace rental.Menu
 
             AddButton("銀行資料", "card", Keys.F2, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
             {
-                Donation.Bank.OnShowListing("銀行資料", false);
+                BankEdit.OnShowListing(sender, e);
             }, null, Common.CheckUserKey("setup-bank"));
-            AddButton("地區資料", "card", Keys.F3, 1, Donation.LocationArea.OnShowListing, null, Common.CheckUserKey("setup-location"));
+            AddButton("地區資料", "card", Keys.F3, 1, Master.Donation.LocationArea.OnShowListing, null, Common.CheckUserKey("setup-location"));
             AddButton("其他設定", "setup", Keys.F6, 1, OnSetup, new OnSetupArgs(false, true), Common.CheckUserKey("setup-other"));
             AddButton("選擇設定", "setup", Keys.F7, 1, OnSetup, new OnSetupArgs(true, false), Common.CheckUserKey("setup-choose"));
             AddButtonSpace(2);
@@ -121,7 +112,7 @@ namespace rental.Menu
                 }
                 catch (Exception exp)
                 {
-                    Common.ShowMessage("發生錯誤\r\n" + exp.Message, SeasonWorkshopCore.General.Message.MessageType.ERROR);
+                    Common.ShowMessage("發生錯誤\r\n" + exp.Message, SeasonWorkshopCore.General.Message.MessageType.Error);
                 }
 
                 // The 選擇設定 button opens the form on its listing page alone with just a close
