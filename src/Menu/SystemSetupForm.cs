@@ -7,7 +7,6 @@ using System.Windows.Forms;
 
 using rental.Master;
 
-
 using memdb;
 using SeasonWorkshopCore.Database;
 using SeasonWorkshopCore.General;
