@@ -302,6 +302,38 @@ namespace rental
         }
         #endregion
 
+        #region system setup
+        public static void SetSystemStartDate(DateTime pDate)
+        {
+            SetSetting("system_startdate", pDate.ToString("yyyy/MM/dd"));
+        }
+
+        /// <summary>
+        /// The selected value of a combo as a long, or pDefault when nothing is selected.
+        /// </summary>
+        public static long GetComboID(ComboBox pComboBox, long pDefault)
+        {
+            return pComboBox.SelectedValue == null || pComboBox.SelectedValue == DBNull.Value ? pDefault : Convert.ToInt64(pComboBox.SelectedValue);
+        }
+        #endregion
+
+        #region flats
+        /// <summary>
+        /// The display format of sizes and prices.
+        /// </summary>
+        public const string NumberFormat = "n2";
+
+        public static long GetComboID(ListingCommand pListing, long pDefault)
+        {
+            return pListing.GetValue(pDefault);
+        }
+
+        public static void SetApperance(DevExpress.XtraTab.XtraTabControl pTabControl, Font pFont)
+        {
+            pTabControl.Font = pFont;
+        }
+        #endregion
+
         #region user
         public class User
         {

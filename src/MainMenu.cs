@@ -46,6 +46,16 @@ namespace rental
 //STAGED                 rental.Master.Donation.Customer.OnShowListing("會員資料", false, true);
 //STAGED             }, null, Common.CheckUserKey("member-menu"), "");
 
+            AddButton("物業資料", "card", Keys.F3, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+            {
+                rental.Master.FlatEdit.OnShowListing("物業資料", EventType.Flat);
+            }, null, true, "");
+
+            AddButton("車牌資料", "card", Keys.F4, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+            {
+                rental.Master.FlatEdit.OnShowListing("車牌資料", EventType.Car);
+            }, null, true, "");
+
 //STAGED             AddButton("會員捐款設定", "card", Keys.F5, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
 //STAGED             {
 //STAGED                 rental.Master.Donation.CustomerDonation.OnShowListing("會員捐款設定");
@@ -68,10 +78,10 @@ namespace rental
 //STAGED                 rental.Report.Donation.DonationMonthReport.OnShowForm("捐款月計報表");
 //STAGED             }, null, Common.CheckUserKey("report-monthly"), "");
 
-//STAGED             AddButton("系統設定", "master", Keys.F9, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
-//STAGED             {
-//STAGED                 new rental.Menu.SystemSetupForm().ShowForm(this, "系統設定", "4");
-//STAGED             }, null, Common.CheckUserKey("setup"), "");
+            AddButton("系統設定", "master", Keys.F9, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+            {
+                new rental.Menu.SystemSetupForm().ShowForm(this, "系統設定", "4");
+            }, null, Common.CheckUserKey("setup"), "");
 
             // Exit is always enabled, so a user with no rights can still close the menu.
             AddButton("退出", "cancel", Keys.Escape, 2, delegate (object sender, memdb.controls.ButtonClickArgs e)
