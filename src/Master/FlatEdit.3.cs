@@ -8,8 +8,9 @@ using System.Net.Mail;
 using Message = SeasonWorkshopCore.General.Message;
 
 using memdb.controls;
-//STAGED using rental.Report;
-//STAGED using DevExpress.XtraReports.UI;
+using rental.Report;
+using DevExpress.XtraReports.UI;
+using rental.Master.DB;
 
 namespace rental.Master
 {
@@ -17,11 +18,11 @@ namespace rental.Master
     {
         public static void OnDesign(object sender, ButtonClickArgs e)
         {
-//STAGED             // open report design form
-//STAGED             FlatExpiryReport lReport = new FlatExpiryReport();
-//STAGED             lReport.Title = e.MainForm.Text;
-//STAGED             lReport.Name = lReport.Title;
-//STAGED             ReportViewer.DesignReport(lReport);
+            // open report design form
+            FlatExpiryReport lReport = new FlatExpiryReport();
+            lReport.Title = e.MainForm.Text;
+            lReport.Name = lReport.Title;
+            ReportViewer.DesignReport(lReport);
         }
 
         public static void OnPrintDebitNote(object sender, ButtonClickArgs e)
@@ -35,10 +36,10 @@ namespace rental.Master
                     long lFlatAutoID = Convert.ToInt64(lDataRow["_auto_id"]);
                     if (Common.ShowMessage("是否列印 Debit Note？", Message.MessageType.Question) == DialogResult.OK)
                     {
-//STAGED                         using (DateRangeForm lForm = new DateRangeForm())
+                        using (DateRangeForm lForm = new DateRangeForm())
                         {
-//STAGED                             if (lForm.ShowDialog() == DialogResult.OK)
-//STAGED                                 Report.DebitNote.PrintReportByFlat(lFlatAutoID, lForm.StartDate, lForm.EndDate, "Debit Note", "", null, true);
+                            if (lForm.ShowDialog() == DialogResult.OK)
+                                Report.DebitNote.PrintReportByFlat(lFlatAutoID, lForm.StartDate, lForm.EndDate, "Debit Note", "", null, true);
                         }
                     }
 
@@ -57,10 +58,10 @@ namespace rental.Master
                     long lFlatAutoID = Convert.ToInt64(lDataRow["_auto_id"]);
                     if (Common.ShowMessage("是否列印收據？", Message.MessageType.Question) == DialogResult.OK)
                     {
-//STAGED                         using (DateRangeForm lForm = new DateRangeForm())
+                        using (DateRangeForm lForm = new DateRangeForm())
                         {
-//STAGED                             if (lForm.ShowDialog() == DialogResult.OK)
-//STAGED                                 Report.Receipt.PrintReportByFlat(lFlatAutoID, lForm.StartDate, lForm.EndDate, "收據", "", null, true);
+                            if (lForm.ShowDialog() == DialogResult.OK)
+                                Report.Receipt.PrintReportByFlat(lFlatAutoID, lForm.StartDate, lForm.EndDate, "收據", "", null, true);
                         }
                     }
 
@@ -78,70 +79,70 @@ namespace rental.Master
                 {
                     // Preview is chosen by the clicked button's caption, so renaming that button
                     // switches this to direct printing.
-//STAGED                     PrintExpiryReport(e.MainForm.Text, lDataView, (e.ClickButton.Caption == "預覽"));
+                    PrintExpiryReport(e.MainForm.Text, lDataView, (e.ClickButton.Caption == "預覽"));
                 }
             }
         }
 
-//STAGED         /// <summary>
-//STAGED         /// Copies the visible grid rows into the report's own table, mapping
-//STAGED         /// status_start/status_end/days_diff to the report's column names, then previews or prints
-//STAGED         /// to the printer stored in the registry.
-//STAGED         /// </summary>
-//STAGED         private static void PrintExpiryReport(string pTitle, DataView pDataView, bool pPreview)
-//STAGED         {
-//STAGED             string lFileName = "";
-//STAGED             // OpenReport may substitute a saved layout and returns its file name through
-//STAGED             // lFileName, which the viewer reuses.
-//STAGED             FlatExpiryReport lReport = ReportViewer.OpenReport(new FlatExpiryReport(), ref lFileName) as FlatExpiryReport;
-//STAGED             lReport.PrinterName = Common.GetRegisterValue("Printer", "reportprinter", "");
-//STAGED             lReport.Title = pTitle;
-//STAGED             lReport.Name = pTitle;
-//STAGED             lReport.DataSource = lReport.aMainDataSet;
-//STAGED             lReport.DataMember = lReport.aMainDataSet.Tables[0].TableName;
+        /// <summary>
+        /// Copies the visible grid rows into the report's own table, mapping
+        /// status_start/status_end/days_diff to the report's column names, then previews or prints
+        /// to the printer stored in the registry.
+        /// </summary>
+        private static void PrintExpiryReport(string pTitle, DataView pDataView, bool pPreview)
+        {
+            string lFileName = "";
+            // OpenReport may substitute a saved layout and returns its file name through
+            // lFileName, which the viewer reuses.
+            FlatExpiryReport lReport = ReportViewer.OpenReport(new FlatExpiryReport(), ref lFileName) as FlatExpiryReport;
+            lReport.PrinterName = Common.GetRegisterValue("Printer", "reportprinter", "");
+            lReport.Title = pTitle;
+            lReport.Name = pTitle;
+            lReport.DataSource = lReport.aMainDataSet;
+            lReport.DataMember = lReport.aMainDataSet.Tables[0].TableName;
 
-//STAGED             DataTable lTable = lReport.aMainDataSet.Tables[0];
-//STAGED             foreach (DataRowView lView in pDataView)
-//STAGED             {
-//STAGED                 DataRow lRow = lTable.NewRow();
-//STAGED                 lRow["blg_name"] = lView["blg_name"];
-//STAGED                 lRow["flat_code"] = lView["flat_code"];
-//STAGED                 lRow["flat_contract"] = lView["flat_contract"];
-//STAGED                 lRow["flat_number"] = lView["flat_number"];
-//STAGED                 lRow["flat_floor"] = lView["flat_floor"];
-//STAGED                 lRow["flat_block"] = lView["flat_block"];
-//STAGED                 lRow["start_date"] = lView["status_start"];
-//STAGED                 lRow["end_date"] = lView["status_end"];
-//STAGED                 lRow["days"] = lView["days_diff"];
-//STAGED                 lRow["own_name"] = lView["own_name"];
-//STAGED                 lTable.Rows.Add(lRow);
-//STAGED             }
+            DataTable lTable = lReport.aMainDataSet.Tables[0];
+            foreach (DataRowView lView in pDataView)
+            {
+                DataRow lRow = lTable.NewRow();
+                lRow["blg_name"] = lView["blg_name"];
+                lRow["flat_code"] = lView["flat_code"];
+                lRow["flat_contract"] = lView["flat_contract"];
+                lRow["flat_number"] = lView["flat_number"];
+                lRow["flat_floor"] = lView["flat_floor"];
+                lRow["flat_block"] = lView["flat_block"];
+                lRow["start_date"] = lView["status_start"];
+                lRow["end_date"] = lView["status_end"];
+                lRow["days"] = lView["days_diff"];
+                lRow["own_name"] = lView["own_name"];
+                lTable.Rows.Add(lRow);
+            }
 
-//STAGED             if (pPreview)
-//STAGED             {
-//STAGED                 using (ReportViewer lFormViewer = new ReportViewer())
-//STAGED                 {
-//STAGED                     lFormViewer.Text = pTitle;
-//STAGED                     lFormViewer.ShowReport(lReport, lFileName);
-//STAGED                     lFormViewer.ShowDialog();
-//STAGED                 }
-//STAGED             }
-//STAGED             else
-//STAGED             {
-//STAGED                 using (ReportPrintTool lTool = new ReportPrintTool(lReport))
-//STAGED                 {
-//STAGED                     lTool.Print();
-//STAGED                 }
-//STAGED             }
-//STAGED         }
+            if (pPreview)
+            {
+                using (ReportViewer lFormViewer = new ReportViewer())
+                {
+                    lFormViewer.Text = pTitle;
+                    lFormViewer.ShowReport(lReport, lFileName);
+                    lFormViewer.ShowDialog();
+                }
+            }
+            else
+            {
+                using (ReportPrintTool lTool = new ReportPrintTool(lReport))
+                {
+                    lTool.Print();
+                }
+            }
+        }
 
         public static void OnImport(object sender, ButtonClickArgs e)
         {
-//STAGED             using (ImportForm lForm = new ImportForm())
+            using (ImportForm lForm = new ImportForm())
             {
                 // The grid is reloaded whatever the dialog result, since an import may have
                 // written rows before being cancelled.
-//STAGED                 if (lForm.ShowDialog() == DialogResult.OK)
+                if (lForm.ShowDialog() == DialogResult.OK)
                 {
                 }
 
@@ -155,9 +156,9 @@ namespace rental.Master
 
         public static void OnImportAutoGen(object sender, ButtonClickArgs e)
         {
-//STAGED             using (ImportAutoGenForm lForm = new ImportAutoGenForm())
+            using (ImportAutoGenForm lForm = new ImportAutoGenForm())
             {
-//STAGED                 if (lForm.ShowDialog() == DialogResult.OK)
+                if (lForm.ShowDialog() == DialogResult.OK)
                 {
                 }
 
@@ -345,8 +346,8 @@ namespace rental.Master
                     _ListForm.AddButton(lCaption, "money", Keys.None, true,
                         new EventHandler<ButtonClickArgs>((sender, e) =>
                         {
-//STAGED                             e.Args = new InvoiceEdit.InvoiceArgs("", _AutoID, _FlatAutoID, false, ExpenseType.Normal);
-//STAGED                             InvoiceEdit.OnShowListing(sender, e, pType);
+                            e.Args = new InvoiceEdit.InvoiceArgs("", _AutoID, _FlatAutoID, false, ExpenseType.Normal);
+                            InvoiceEdit.OnShowListing(sender, e, pType);
                         }), null,
                         (pDataRow != null && Common.CheckUserKey(lPayKey)), "");
                 }
@@ -825,18 +826,18 @@ namespace rental.Master
                         return;
                     }
 
-//STAGED                     using (MortgageGenerateForm lForm = new MortgageGenerateForm())
+                    using (MortgageGenerateForm lForm = new MortgageGenerateForm())
                     {
-//STAGED                         lForm.Caption = "物業號︰" + lDataRow["flat_code"].ToString();
-//STAGED                         if (!String.IsNullOrEmpty(lBankName)) lForm.Caption = lForm.Caption + " , " + "銀行︰" + lBankName;
-//STAGED                         lForm.LoadCOAAutoID();
-//STAGED                         lForm.BankAutoID = lBankAutoID;
-//STAGED                         lForm.Price = lPrice;
-//STAGED                         lForm.Period = lPeriod;
-//STAGED                         lForm.Rate = lRate;
-//STAGED                         lForm.Date = lDate;
-//STAGED                         lForm.LoadData(lFlatAutoID);
-//STAGED                         if (lForm.ShowDialog() == DialogResult.OK)
+                        lForm.Caption = "物業號︰" + lDataRow["flat_code"].ToString();
+                        if (!String.IsNullOrEmpty(lBankName)) lForm.Caption = lForm.Caption + " , " + "銀行︰" + lBankName;
+                        lForm.LoadCOAAutoID();
+                        lForm.BankAutoID = lBankAutoID;
+                        lForm.Price = lPrice;
+                        lForm.Period = lPeriod;
+                        lForm.Rate = lRate;
+                        lForm.Date = lDate;
+                        lForm.LoadData(lFlatAutoID);
+                        if (lForm.ShowDialog() == DialogResult.OK)
                         {
                             lListControl.ReloadData();
                         }

@@ -62,6 +62,15 @@ namespace rental.Master
                 _ListForm.AddButton("更改", "edit", Keys.F3, true, (sender2, e2) => OnEdit(sender2, e2, pType), null, true, "");
                 _ListForm.AddButton("刪除", "delete", Keys.F4, true, OnDelete, null, true, "");
                 _ListForm.AddButton("停租", "setup", Keys.F5, true, OnStopRent, null, true, "");
+                if (pType == EventType.Flat) _ListForm.AddButton("按揭", "money", Keys.F6, true, OnMortgage, null, true, "");
+                _ListForm.AddButton("Debit Note", "print", Keys.F7, true, OnPrintDebitNote, null, true, "");
+                _ListForm.AddButton("收據", "print", Keys.F8, true, OnPrintReceipt, null, true, "");
+                _ListForm.AddButton("預覽", "preview", Keys.F9, true, OnPrintExpiry, null, true, "");
+                _ListForm.AddButton("列印", "print", Keys.F11, true, OnPrintExpiry, null, true, "");
+                _ListForm.AddButton("設計", "setup", Keys.None, true, OnDesign, null, true, "");
+                // The import adds flats, so the car listing does not offer it.
+                if (pType == EventType.Flat) _ListForm.AddButton("匯入", "import", Keys.None, true, OnImport, null, true, "");
+                _ListForm.AddButton("匯入自動收費", "import", Keys.None, true, OnImportAutoGen, null, true, "");
                 _ListForm.AddButton("說明", "help", Keys.F1, true, null, null, true, "");
                 _ListForm.AddButton("關閉", "cancel", Keys.F12, true, (sender2, e2) =>
                 {

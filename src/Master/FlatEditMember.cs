@@ -104,10 +104,10 @@ namespace rental.Master
                     {
                         // A row with no _auto_id has never been stored and is added; any other row
                         // updates its existing record.
-//STAGED                         if (aRow.IsNull("_auto_id"))
-//STAGED                             InvoiceEdit.AddExpense(aRow, -1, ExpenseType.Maintenance);
-//STAGED                         else
-//STAGED                             InvoiceEdit.UpdateExpense(aRow, Convert.ToInt64(aRow["_auto_id"]));
+                        if (aRow.IsNull("_auto_id"))
+                            InvoiceEdit.AddExpense(aRow, -1, ExpenseType.Maintenance);
+                        else
+                            InvoiceEdit.UpdateExpense(aRow, Convert.ToInt64(aRow["_auto_id"]));
                     }
                 }
             }
