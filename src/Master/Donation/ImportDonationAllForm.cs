@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Data;
-using Common;
+using static rental.Common;
 using rental.Master.DB;
-using SeasonWorkshopCore.Controller;
 
 namespace rental.Master.Donation
 {
