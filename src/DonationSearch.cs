@@ -48,6 +48,15 @@ namespace rental
         }
 
         /// <summary>
+        /// The panel searches once when it is shown, so a listing opens with its rows.
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            if (OnSearch != null) OnSearch(this, EventArgs.Empty);
+        }
+
+        /// <summary>
         /// Puts one tick per membership on the panel.
         /// </summary>
         public void Init()

@@ -831,7 +831,7 @@ namespace rental.Master.DB
             {
                 if (!string.IsNullOrEmpty(_DataTable.Rows[0]["max_code"].ToString()))
                 {
-                    string _Value = _DataTable.Rows[0]["max_code"].ToString().Replace(_InvoiceCode, "");
+                    string _Value = _DataTable.Rows[0]["max_code"].ToString().Substring(_InvoiceCode.Length);
                     int _Number = 0;
                     if (int.TryParse(_Value, out _Number))
                     {

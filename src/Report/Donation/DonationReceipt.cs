@@ -102,7 +102,14 @@ namespace rental.Report.Donation
             using (DonationReceipt _Receipt = new DonationReceipt(pDonationAutoID, _DT.Rows[0]))
             {
                 string _Printer = Common.GetRegisterValue("Printer", "generalprinter", "");
-                if (!string.IsNullOrEmpty(_Printer)) _Receipt.PrinterSettings.PrinterName = _Printer;
+                try
+                {
+                    if (!string.IsNullOrEmpty(_Printer)) _Receipt.PrinterSettings.PrinterName = _Printer;
+                }
+                catch (Exception)
+                {
+                    // A printer this machine cannot reach leaves the default printer.
+                }
                 if (pPreview)
                 {
                     using (PrintPreviewDialog _Preview = new PrintPreviewDialog { Document = _Receipt, Text = pTitle, Width = 800, Height = 900 })
