@@ -115,8 +115,26 @@ CREATE TABLE [CustomerDonation] (
     [_auto_id] bigint NOT NULL IDENTITY(1,1) PRIMARY KEY,
     [cud_method_auto_id] bigint NULL,
     [cud_type_auto_id] bigint NULL,
-    [cud_cardtype_auto_id] bigint NULL
+    [cud_cardtype_auto_id] bigint NULL,
+    [cud_cus_auto_id] bigint NULL
 )
+GO
+-- The memberships a member can hold, created as Program.Upgrade creates it (the upgrade adds
+-- mem_nocode), with the two that the code names.
+CREATE TABLE [Membership] (
+    [_auto_id] bigint NOT NULL IDENTITY(1,1) PRIMARY KEY,
+    [mem_caption] nvarchar(50) NOT NULL,
+    [mem_index] int NOT NULL,
+    [mem_enabled] int NOT NULL,
+    [mem_autocode] nvarchar(50) NOT NULL,
+    [mem_remark] nvarchar(MAX) NOT NULL
+)
+GO
+INSERT INTO [Membership] ([mem_caption], [mem_index], [mem_enabled], [mem_autocode], [mem_remark])
+VALUES ('泰山之友', 1, 1, '', '')
+GO
+INSERT INTO [Membership] ([mem_caption], [mem_index], [mem_enabled], [mem_autocode], [mem_remark])
+VALUES ('生命之光', 2, 1, '', '')
 GO
 CREATE TABLE [LocationArea] (
     [_auto_id] bigint NOT NULL IDENTITY(1,1) PRIMARY KEY,

@@ -1,4 +1,4 @@
-//STAGED using rental.Master.Donation;
+using rental.Master.Donation;
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -41,10 +41,10 @@ namespace rental
 //STAGED                 rental.Master.Donation.DonationEdit.OnShowListing("捐款資料");
 //STAGED             }, null, Common.CheckUserKey("customer-menu"), "");
 
-//STAGED             AddButton("會員資料", "card", Keys.F2, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
-//STAGED             {
-//STAGED                 rental.Master.Donation.Customer.OnShowListing("會員資料", false, true);
-//STAGED             }, null, Common.CheckUserKey("member-menu"), "");
+            AddButton("會員資料", "card", Keys.F2, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+            {
+                rental.Master.Donation.Customer.OnShowListing("會員資料", false, true);
+            }, null, Common.CheckUserKey("member-menu"), "");
 
 //STAGED             AddButton("會員捐款設定", "card", Keys.F5, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
 //STAGED             {

@@ -88,7 +88,7 @@ namespace DevExpress.XtraEditors.Repository
         /// </summary>
         internal virtual DataGridViewColumn CreateGridColumn()
         {
-            DataGridViewTextBoxColumn _Result = new DataGridViewTextBoxColumn();
+            DataGridViewTextBoxColumn _Result = new DataGridViewTextBoxColumn { CellTemplate = new EditCell() };
             _Result.DefaultCellStyle.Format = DisplayFormat.FormatString;
             if (Appearance.Font != null) _Result.DefaultCellStyle.Font = Appearance.Font;
             return _Result;
@@ -96,7 +96,14 @@ namespace DevExpress.XtraEditors.Repository
 
         internal virtual void FormatCell(DataGridViewCellFormattingEventArgs e) { }
 
-        internal virtual void ParseCell(DataGridViewCellParsingEventArgs e) { }
+        /// <summary>
+        /// Turns the text of a cell into the value kept in the row; false leaves it to the cell.
+        /// </summary>
+        internal virtual bool TryParse(object pText, Type pType, out object pValue)
+        {
+            pValue = null;
+            return false;
+        }
 
         internal virtual void ContentClick(ColumnView pView) { }
     }
@@ -141,20 +148,20 @@ namespace DevExpress.XtraEditors.Repository
     /// </summary>
     public class RepositoryItemDateEdit : RepositoryItemButtonEdit
     {
-        internal override void ParseCell(DataGridViewCellParsingEventArgs e)
+        internal override bool TryParse(object pText, Type pType, out object pValue)
         {
-            string _Text = Convert.ToString(e.Value).Trim();
+            string _Text = Convert.ToString(pText).Trim();
             string _Format = !string.IsNullOrEmpty(Mask.EditMask) ? Mask.EditMask : DisplayFormat.FormatString;
             DateTime _Date;
-            if (_Text == "")
-                e.Value = DBNull.Value;
-            else if (!string.IsNullOrEmpty(_Format) && DateTime.TryParseExact(_Text, _Format, CultureInfo.InvariantCulture, DateTimeStyles.None, out _Date))
-                e.Value = _Date;
-            else if (DateTime.TryParse(_Text, out _Date))
-                e.Value = _Date;
-            else
-                return;
-            e.ParsingApplied = true;
+            pValue = DBNull.Value;
+            if (_Text == "") return true;
+            if ((!string.IsNullOrEmpty(_Format) && DateTime.TryParseExact(_Text, _Format, CultureInfo.InvariantCulture, DateTimeStyles.None, out _Date))
+                || DateTime.TryParse(_Text, out _Date))
+            {
+                pValue = _Date;
+                return true;
+            }
+            return false;
         }
     }
 
@@ -179,6 +186,7 @@ namespace DevExpress.XtraEditors.Repository
         {
             DataGridViewComboBoxColumn _Result = new DataGridViewComboBoxColumn
             {
+                CellTemplate = new LookUpCell(),
                 DataSource = DataSource,
                 DisplayMember = DisplayMember,
                 ValueMember = ValueMember,
@@ -191,11 +199,26 @@ namespace DevExpress.XtraEditors.Repository
 
         internal override void FormatCell(DataGridViewCellFormattingEventArgs e)
         {
-            if (FindRow(e.Value) == null)
+            DataRowView _Row = FindRow(e.Value);
+            e.Value = _Row == null ? NullText : Convert.ToString(_Row[DisplayMember]);
+            e.FormattingApplied = true;
+        }
+
+        /// <summary>
+        /// The chosen text is turned into its value here: the list cell cannot do it under Mono.
+        /// </summary>
+        internal override bool TryParse(object pText, Type pType, out object pValue)
+        {
+            DataView _View = DataSource is DataTable ? ((DataTable)DataSource).DefaultView : DataSource as DataView;
+            pValue = DBNull.Value;
+            if (_View == null) return false;
+            foreach (DataRowView _Row in _View)
             {
-                e.Value = NullText;
-                e.FormattingApplied = true;
+                if (Convert.ToString(_Row[DisplayMember]) != Convert.ToString(pText)) continue;
+                pValue = pType == null || _Row[ValueMember] is DBNull ? _Row[ValueMember] : Convert.ChangeType(_Row[ValueMember], Nullable.GetUnderlyingType(pType) ?? pType, CultureInfo.InvariantCulture);
+                return true;
             }
+            return false;
         }
 
         private DataRowView FindRow(object pValue)
@@ -207,6 +230,37 @@ namespace DevExpress.XtraEditors.Repository
                 if (Equals(Convert.ToString(_Row[ValueMember]), Convert.ToString(pValue))) return _Row;
             }
             return null;
+        }
+    }
+
+    /// <summary>
+    /// A cell that lets its column's repository item read the typed text.
+    /// </summary>
+    internal class EditCell : DataGridViewTextBoxCell
+    {
+        public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, System.ComponentModel.TypeConverter formattedValueTypeConverter, System.ComponentModel.TypeConverter valueTypeConverter)
+        {
+            object _Value;
+            return EditCellParser.TryParse(this, formattedValue, out _Value) ? _Value : base.ParseFormattedValue(formattedValue, cellStyle, formattedValueTypeConverter, valueTypeConverter);
+        }
+    }
+
+    internal class LookUpCell : DataGridViewComboBoxCell
+    {
+        public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, System.ComponentModel.TypeConverter formattedValueTypeConverter, System.ComponentModel.TypeConverter valueTypeConverter)
+        {
+            object _Value;
+            return EditCellParser.TryParse(this, formattedValue, out _Value) ? _Value : base.ParseFormattedValue(formattedValue, cellStyle, formattedValueTypeConverter, valueTypeConverter);
+        }
+    }
+
+    internal static class EditCellParser
+    {
+        public static bool TryParse(DataGridViewCell pCell, object pText, out object pValue)
+        {
+            XtraGrid.Columns.GridColumn _Column = pCell.OwningColumn == null ? null : pCell.OwningColumn.Tag as XtraGrid.Columns.GridColumn;
+            pValue = null;
+            return _Column != null && _Column.ColumnEdit != null && _Column.ColumnEdit.TryParse(pText, pCell.ValueType, out pValue);
         }
     }
 }

@@ -1,8 +1,10 @@
 // Stand-in for DevExpress XtraGrid (GridControl, GridView, GridColumn and the column summaries),
 // which cannot be had here. A GridControl hosts a WinForms DataGridView bound to its DataSource (a
 // DataView); its GridView turns the columns, options and repository editors into DataGridView
-// columns, edits the bound DataRows (the new-item row adds one), keeps the focused row and draws
-// the column summaries in a footer.
+// columns, edits the bound DataRows, keeps the focused row and draws the column summaries in a
+// footer. The new-item row is a second one-row DataGridView below the rows (Mono's DataGridView
+// does not add rows to a DataView soundly); a row begun there is added to the table when it is
+// updated (UpdateCurrentRow) or left.
 using System;
 using System.Collections.ObjectModel;
 using System.Data;
@@ -23,6 +25,7 @@ namespace DevExpress.XtraGrid
         public const int NewItemRowHandle = int.MinValue + 1;
 
         internal readonly DataGridView aGrid;
+        internal readonly DataGridView aNewItemGrid;
         internal readonly Panel aFooter;
         private object _DataSource = null;
 
@@ -38,8 +41,21 @@ namespace DevExpress.XtraGrid
                 AllowUserToDeleteRows = false,
                 BackgroundColor = SystemColors.Window
             };
+            aNewItemGrid = new DataGridView
+            {
+                Dock = DockStyle.Bottom,
+                AutoGenerateColumns = false,
+                MultiSelect = false,
+                AllowUserToAddRows = false,
+                AllowUserToDeleteRows = false,
+                ColumnHeadersVisible = false,
+                ScrollBars = ScrollBars.None,
+                Visible = false,
+                BackgroundColor = SystemColors.Window
+            };
             aFooter = new Panel { Dock = DockStyle.Bottom, Height = 28, Visible = false };
             Controls.Add(aGrid);
+            Controls.Add(aNewItemGrid);
             Controls.Add(aFooter);
             MainView = new GridView(this);
         }
@@ -122,7 +138,7 @@ namespace DevExpress.XtraGrid.Views.Base
 
     /// <summary>
     /// Row handles are the rows' positions in the grid, which are the positions in the bound
-    /// DataView (sorting a column sorts the DataView itself).
+    /// DataView (sorting a column sorts the DataView itself); the new-item row has its own handle.
     /// </summary>
     public abstract class ColumnView : BaseView
     {
@@ -136,6 +152,12 @@ namespace DevExpress.XtraGrid.Views.Base
         }
 
         protected DataGridView Grid { get { return GridControl == null ? null : GridControl.aGrid; } }
+        protected DataGridView NewItemGrid { get { return GridControl == null ? null : GridControl.aNewItemGrid; } }
+
+        /// <summary>
+        /// Whether the user is in the new-item row rather than in the rows.
+        /// </summary>
+        protected bool InNewItemRow { get; set; }
 
         internal virtual void OnDataSourceChanged(DataView pView) { }
 
@@ -143,22 +165,20 @@ namespace DevExpress.XtraGrid.Views.Base
         {
             get
             {
-                if (Grid == null || Grid.CurrentCell == null) return GridControl.InvalidRowHandle;
-                return ToRowHandle(Grid.CurrentCell.RowIndex);
+                if (Grid == null) return GridControl.InvalidRowHandle;
+                if (InNewItemRow) return GridControl.NewItemRowHandle;
+                return Grid.CurrentCell == null ? GridControl.InvalidRowHandle : Grid.CurrentCell.RowIndex;
             }
             set
             {
-                int _Index = value == GridControl.NewItemRowHandle ? Grid.NewRowIndex : value;
-                if (Grid == null || _Index < 0 || _Index >= Grid.Rows.Count) return;
-                DataGridViewColumn _Column = Grid.Columns.GetFirstColumn(DataGridViewElementStates.Visible);
-                if (_Column != null) Grid.CurrentCell = Grid.Rows[_Index].Cells[_Column.Index];
+                if (Grid == null) return;
+                DataGridView _Target = value == GridControl.NewItemRowHandle ? NewItemGrid : Grid;
+                int _Index = value == GridControl.NewItemRowHandle ? 0 : value;
+                if (_Index < 0 || _Index >= _Target.Rows.Count) return;
+                DataGridViewColumn _Column = _Target.Columns.GetFirstColumn(DataGridViewElementStates.Visible);
+                if (_Column != null) _Target.CurrentCell = _Target.Rows[_Index].Cells[_Column.Index];
+                InNewItemRow = _Target == NewItemGrid;
             }
-        }
-
-        protected int ToRowHandle(int pRowIndex)
-        {
-            if (pRowIndex < 0) return GridControl.InvalidRowHandle;
-            return Grid.Rows[pRowIndex].IsNewRow ? GridControl.NewItemRowHandle : pRowIndex;
         }
 
         /// <summary>
@@ -166,7 +186,7 @@ namespace DevExpress.XtraGrid.Views.Base
         /// </summary>
         public DataRow GetDataRow(int pRowHandle)
         {
-            if (Grid == null || pRowHandle < 0 || pRowHandle >= Grid.Rows.Count || Grid.Rows[pRowHandle].IsNewRow) return null;
+            if (Grid == null || pRowHandle < 0 || pRowHandle >= Grid.Rows.Count) return null;
             DataRowView _Row = Grid.Rows[pRowHandle].DataBoundItem as DataRowView;
             return _Row == null ? null : _Row.Row;
         }
@@ -189,17 +209,33 @@ namespace DevExpress.XtraGrid.Views.Base
         public void UpdateCurrentRow()
         {
             if (Grid == null || Grid.DataSource == null) return;
-            if (Grid.IsCurrentCellInEditMode) Grid.EndEdit();
-            if (Grid.BindingContext != null)
+            DataGridView _Target = InNewItemRow ? NewItemGrid : Grid;
+            // Inside CellValueChanged the cell's value is already in the row.
+            if (_Target.IsCurrentCellInEditMode && !InCellValueChanged) _Target.EndEdit();
+            if (_Target.DataSource != null && _Target.BindingContext != null)
             {
-                CurrencyManager _Manager = Grid.BindingContext[Grid.DataSource] as CurrencyManager;
-                if (_Manager != null) _Manager.EndCurrentEdit();
+                CurrencyManager _Manager = _Target.BindingContext[_Target.DataSource] as CurrencyManager;
+                if (_Manager != null && _Manager.Count > 0) _Manager.EndCurrentEdit();
             }
+            if (InNewItemRow) PostNewItemRow();
         }
 
-        protected void RaiseCellValueChanged(int pRowIndex, GridColumn pColumn, object pValue)
+        internal virtual void PostNewItemRow() { }
+
+        protected bool InCellValueChanged { get; private set; }
+
+        protected void RaiseCellValueChanged(int pRowHandle, GridColumn pColumn, object pValue)
         {
-            if (CellValueChanged != null) CellValueChanged(this, new CellValueChangedEventArgs(ToRowHandle(pRowIndex), pColumn, pValue));
+            if (CellValueChanged == null || InCellValueChanged) return;
+            InCellValueChanged = true;
+            try
+            {
+                CellValueChanged(this, new CellValueChangedEventArgs(pRowHandle, pColumn, pValue));
+            }
+            finally
+            {
+                InCellValueChanged = false;
+            }
         }
     }
 }
@@ -228,7 +264,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool ShowIndicator { get { return _ShowIndicator; } set { _ShowIndicator = value; _Changed(); } }
 
         /// <summary>
-        /// Top is shown at the bottom as well: the DataGridView's new row is always the last.
+        /// Top is shown at the bottom as well.
         /// </summary>
         public NewItemRowPosition NewItemRowPosition { get { return _NewItemRowPosition; } set { _NewItemRowPosition = value; _Changed(); } }
     }
@@ -255,6 +291,10 @@ namespace DevExpress.XtraGrid.Views.Grid
     public class GridView : ColumnView
     {
         private DataView _DataView = null;
+        // The new-item row's one row, in a table shaped as the bound one (with its defaults).
+        private DataTable _NewItemTable = null;
+        private bool _NewItemChanged = false;
+        private bool _PostPending = false;
 
         public GridOptionsView OptionsView { get; private set; }
         public GridOptionsBehavior OptionsBehavior { get; private set; }
@@ -270,48 +310,75 @@ namespace DevExpress.XtraGrid.Views.Grid
             OptionsView = new GridOptionsView(ApplyOptions);
             OptionsBehavior = new GridOptionsBehavior(ApplyOptions);
             if (Grid == null) return;
-            Grid.DataError += (sender, e) =>
-            {
-                // A lookup cell whose value is not in its list shows the editor's NullText.
-                if (GetColumn(e.ColumnIndex) != null && GetColumn(e.ColumnIndex).ColumnEdit is XtraEditors.Repository.RepositoryItemGridLookUpEdit) e.ThrowException = false;
-            };
-            Grid.CellFormatting += (sender, e) =>
-            {
-                GridColumn _Column = GetColumn(e.ColumnIndex);
-                if (_Column != null && _Column.ColumnEdit != null) _Column.ColumnEdit.FormatCell(e);
-            };
-            Grid.CellParsing += (sender, e) =>
-            {
-                GridColumn _Column = GetColumn(e.ColumnIndex);
-                if (_Column != null && _Column.ColumnEdit != null) _Column.ColumnEdit.ParseCell(e);
-            };
-            Grid.CurrentCellDirtyStateChanged += (sender, e) =>
-            {
-                // A choice from a list is a whole value: it goes to the row at once.
-                if (Grid.IsCurrentCellDirty && Grid.CurrentCell is DataGridViewComboBoxCell) Grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
-            };
-            Grid.CellValueChanged += (sender, e) =>
-            {
-                if (e.RowIndex >= 0 && GetColumn(e.ColumnIndex) != null) RaiseCellValueChanged(e.RowIndex, GetColumn(e.ColumnIndex), Grid.Rows[e.RowIndex].Cells[e.ColumnIndex].Value);
-            };
-            Grid.CellContentClick += (sender, e) =>
-            {
-                GridColumn _Column = GetColumn(e.ColumnIndex);
-                if (e.RowIndex >= 0 && _Column != null && _Column.ColumnEdit != null) _Column.ColumnEdit.ContentClick(this);
-            };
+            HookGrid(Grid, false);
+            HookGrid(NewItemGrid, true);
             Grid.CellDoubleClick += (sender, e) =>
             {
                 if (e.RowIndex >= 0) RaiseDoubleClick();
             };
-            Grid.ColumnWidthChanged += (sender, e) => GridControl.aFooter.Invalidate();
-            Grid.Scroll += (sender, e) => GridControl.aFooter.Invalidate();
+            Grid.Enter += (sender, e) =>
+            {
+                if (InNewItemRow) UpdateCurrentRow();
+                InNewItemRow = false;
+            };
+            NewItemGrid.Enter += (sender, e) => InNewItemRow = true;
+            NewItemGrid.Leave += (sender, e) =>
+            {
+                if (InNewItemRow) UpdateCurrentRow();
+            };
+            Grid.ColumnWidthChanged += (sender, e) =>
+            {
+                if (e.Column.Index < NewItemGrid.Columns.Count) NewItemGrid.Columns[e.Column.Index].Width = e.Column.Width;
+                GridControl.aFooter.Invalidate();
+            };
+            Grid.Scroll += (sender, e) =>
+            {
+                if (e.ScrollOrientation == ScrollOrientation.HorizontalScroll) NewItemGrid.HorizontalScrollingOffset = Grid.HorizontalScrollingOffset;
+                GridControl.aFooter.Invalidate();
+            };
             GridControl.aFooter.Paint += (sender, e) => PaintFooter(e.Graphics);
         }
 
-        private GridColumn GetColumn(int pGridColumnIndex)
+        private void HookGrid(DataGridView pGrid, bool pNewItem)
         {
-            if (pGridColumnIndex < 0 || pGridColumnIndex >= Grid.Columns.Count) return null;
-            return Grid.Columns[pGridColumnIndex].Tag as GridColumn;
+            pGrid.DataError += (sender, e) =>
+            {
+                // A lookup cell whose value is not in its list shows the editor's NullText.
+                if (GetColumn(pGrid, e.ColumnIndex) != null && GetColumn(pGrid, e.ColumnIndex).ColumnEdit is XtraEditors.Repository.RepositoryItemGridLookUpEdit) e.ThrowException = false;
+            };
+            pGrid.CellFormatting += (sender, e) =>
+            {
+                GridColumn _Column = GetColumn(pGrid, e.ColumnIndex);
+                if (_Column != null && _Column.ColumnEdit != null) _Column.ColumnEdit.FormatCell(e);
+            };
+            pGrid.CurrentCellDirtyStateChanged += (sender, e) =>
+            {
+                // A choice from a list is a whole value: it goes to the row at once.
+                if (pGrid.IsCurrentCellDirty && pGrid.CurrentCell is DataGridViewComboBoxCell) pGrid.CommitEdit(DataGridViewDataErrorContexts.Commit);
+            };
+            pGrid.CellValueChanged += (sender, e) =>
+            {
+                GridColumn _Column = GetColumn(pGrid, e.ColumnIndex);
+                if (e.RowIndex < 0 || _Column == null) return;
+                if (pNewItem) _NewItemChanged = true;
+                RaiseCellValueChanged(pNewItem ? GridControl.NewItemRowHandle : e.RowIndex, _Column, pGrid.Rows[e.RowIndex].Cells[e.ColumnIndex].Value);
+            };
+            pGrid.CellBeginEdit += (sender, e) =>
+            {
+                if (pNewItem || !InNewItemRow) InNewItemRow = pNewItem;
+            };
+            pGrid.CellContentClick += (sender, e) =>
+            {
+                GridColumn _Column = GetColumn(pGrid, e.ColumnIndex);
+                InNewItemRow = pNewItem;
+                if (e.RowIndex >= 0 && _Column != null && _Column.ColumnEdit != null) _Column.ColumnEdit.ContentClick(this);
+            };
+        }
+
+        private static GridColumn GetColumn(DataGridView pGrid, int pGridColumnIndex)
+        {
+            if (pGridColumnIndex < 0 || pGridColumnIndex >= pGrid.Columns.Count) return null;
+            return pGrid.Columns[pGridColumnIndex].Tag as GridColumn;
         }
 
         internal override void OnDataSourceChanged(DataView pView)
@@ -319,7 +386,60 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (_DataView != null) _DataView.ListChanged -= DataView_ListChanged;
             _DataView = pView;
             if (_DataView != null) _DataView.ListChanged += DataView_ListChanged;
+            InNewItemRow = false;
+            _NewItemTable = _DataView == null ? null : _DataView.Table.Clone();
+            ResetNewItemRow();
+            NewItemGrid.DataSource = _NewItemTable == null ? null : _NewItemTable.DefaultView;
             GridControl.aFooter.Invalidate();
+        }
+
+        private void ResetNewItemRow()
+        {
+            _NewItemChanged = false;
+            if (_NewItemTable == null) return;
+            if (_NewItemTable.Rows.Count == 0) _NewItemTable.Rows.Add(_NewItemTable.NewRow());
+            else
+            {
+                foreach (DataColumn _Column in _NewItemTable.Columns)
+                {
+                    if (!_Column.ReadOnly && _Column.Expression == "") _NewItemTable.Rows[0][_Column] = _Column.DefaultValue;
+                }
+            }
+            _NewItemTable.AcceptChanges();
+        }
+
+        /// <summary>
+        /// Adds the row begun in the new-item row to the bound table, focuses it among the rows in
+        /// the same column and starts a fresh new-item row.
+        /// </summary>
+        internal override void PostNewItemRow()
+        {
+            if (!_NewItemChanged || _DataView == null) return;
+            // Mono's grid is still committing the cell: the row goes to the table once it is done.
+            if (InCellValueChanged && GridControl.IsHandleCreated)
+            {
+                if (!_PostPending) GridControl.BeginInvoke(new Action(() =>
+                {
+                    _PostPending = false;
+                    PostNewItemRow();
+                }));
+                _PostPending = true;
+                return;
+            }
+            DataRow _Row = _DataView.Table.NewRow();
+            foreach (DataColumn _Column in _NewItemTable.Columns)
+            {
+                if (!_Column.ReadOnly && _Column.Expression == "") _Row[_Column.ColumnName] = _NewItemTable.Rows[0][_Column];
+            }
+            int _ColumnIndex = NewItemGrid.CurrentCell == null ? 0 : NewItemGrid.CurrentCell.ColumnIndex;
+            ResetNewItemRow();
+            _DataView.Table.Rows.Add(_Row);
+            InNewItemRow = false;
+            foreach (DataGridViewRow _GridRow in Grid.Rows)
+            {
+                DataRowView _Bound = _GridRow.DataBoundItem as DataRowView;
+                if (_Bound != null && _Bound.Row == _Row && _ColumnIndex < Grid.Columns.Count) Grid.CurrentCell = _GridRow.Cells[_ColumnIndex];
+            }
         }
 
         private void DataView_ListChanged(object sender, System.ComponentModel.ListChangedEventArgs e)
@@ -330,13 +450,20 @@ namespace DevExpress.XtraGrid.Views.Grid
         private void ApplyOptions()
         {
             if (Grid == null) return;
-            bool _AddRows = OptionsBehavior.Editable && OptionsView.NewItemRowPosition != NewItemRowPosition.None && OptionsBehavior.AllowAddRows != DefaultBoolean.False;
             Grid.ReadOnly = !OptionsBehavior.Editable;
-            Grid.AllowUserToAddRows = _AddRows;
+            Grid.AllowUserToAddRows = false;
+            NewItemGrid.Visible = OptionsBehavior.Editable && OptionsView.NewItemRowPosition != NewItemRowPosition.None && OptionsBehavior.AllowAddRows != DefaultBoolean.False;
             Grid.SelectionMode = OptionsBehavior.Editable ? DataGridViewSelectionMode.CellSelect : DataGridViewSelectionMode.FullRowSelect;
             Grid.ColumnHeadersVisible = OptionsView.ShowColumnHeaders;
             Grid.RowHeadersVisible = OptionsView.ShowIndicator;
-            if (Appearance.Row.Font != null) Grid.DefaultCellStyle.Font = Appearance.Row.Font;
+            NewItemGrid.RowHeadersVisible = OptionsView.ShowIndicator;
+            if (Appearance.Row.Font != null)
+            {
+                Grid.DefaultCellStyle.Font = Appearance.Row.Font;
+                NewItemGrid.DefaultCellStyle.Font = Appearance.Row.Font;
+            }
+            NewItemGrid.RowTemplate.Height = Grid.RowTemplate.Height;
+            NewItemGrid.Height = Grid.RowTemplate.Height + 3;
             if (Appearance.HeaderPanel.Font != null) Grid.ColumnHeadersDefaultCellStyle.Font = Appearance.HeaderPanel.Font;
             GridControl.aFooter.Font = Appearance.FooterPanel.Font ?? GridControl.Font;
             GridControl.aFooter.Visible = OptionsView.ShowFooter;
@@ -346,7 +473,14 @@ namespace DevExpress.XtraGrid.Views.Grid
         {
             if (Grid == null || IsLocked) return;
             ApplyOptions();
-            Grid.Columns.Clear();
+            BuildColumns(Grid);
+            BuildColumns(NewItemGrid);
+            GridControl.aFooter.Invalidate();
+        }
+
+        private void BuildColumns(DataGridView pGrid)
+        {
+            pGrid.Columns.Clear();
             foreach (GridColumn _Column in Columns.Where(_C => _C.Visible))
             {
                 DataGridViewColumn _GridColumn = _Column.ColumnEdit != null ? _Column.ColumnEdit.CreateGridColumn() : new DataGridViewTextBoxColumn();
@@ -354,15 +488,15 @@ namespace DevExpress.XtraGrid.Views.Grid
                 _GridColumn.Name = _Column.FieldName;
                 _GridColumn.DataPropertyName = _Column.FieldName;
                 _GridColumn.HeaderText = _Column.Caption;
+                _GridColumn.SortMode = pGrid == Grid ? DataGridViewColumnSortMode.Automatic : DataGridViewColumnSortMode.NotSortable;
                 if (_Column.Width < 0) _GridColumn.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
                 else _GridColumn.Width = Math.Max(_Column.Width, 5);
                 if (string.IsNullOrEmpty(_GridColumn.DefaultCellStyle.Format)) _GridColumn.DefaultCellStyle.Format = _Column.DisplayFormat.FormatString;
                 _GridColumn.DefaultCellStyle.Alignment = ToAlignment(_Column.AppearanceCell.TextOptions.HAlignment);
                 _GridColumn.HeaderCell.Style.Alignment = ToAlignment(_Column.AppearanceHeader.TextOptions.HAlignment);
                 if (_Column.AppearanceCell.Font != null) _GridColumn.DefaultCellStyle.Font = _Column.AppearanceCell.Font;
-                Grid.Columns.Add(_GridColumn);
+                pGrid.Columns.Add(_GridColumn);
             }
-            GridControl.aFooter.Invalidate();
         }
 
         internal static DataGridViewContentAlignment ToAlignment(HorzAlignment pAlignment)

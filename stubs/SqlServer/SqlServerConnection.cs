@@ -112,8 +112,11 @@ namespace SqlServer
                     if (!string.IsNullOrEmpty(_Reader.GetDataTypeName(i))) _Type = _Reader.GetFieldType(i);
                     else if (!_ExpressionTypes.TryGetValue(_Name, out _Type)) _Type = typeof(object);
                     _Types[i] = _Type;
-                    // A name that repeats keeps its first column, as a DataTable cannot hold two.
-                    if (!_Table.Columns.Contains(_Name)) _Table.Columns.Add(_Name, _Type == typeof(object) ? typeof(string) : _Type);
+                    // A name that repeats gets a number after it (doe_hospital1), as SQL Server's data
+                    // adapter names it, so that every value keeps its own column.
+                    string _Unique = _Name;
+                    for (int n = 1; _Table.Columns.Contains(_Unique); n++) _Unique = _Name + n;
+                    _Table.Columns.Add(_Unique, _Type == typeof(object) ? typeof(string) : _Type);
                 }
                 List<object[]> _Rows = new List<object[]>();
                 while (_Reader.Read())
@@ -125,7 +128,7 @@ namespace SqlServer
                 // An expression of unknown type takes the type of its values.
                 for (int i = 0; i < _Types.Length; i++)
                 {
-                    if (_Types[i] != typeof(object) || _Table.Columns.IndexOf(_Reader.GetName(i)) != i) continue;
+                    if (_Types[i] != typeof(object)) continue;
                     object _First = _Rows.Select(_Row => _Row[i]).FirstOrDefault(_Value => _Value != DBNull.Value);
                     Type _Type = _First == null || _First is string ? typeof(string) : _First is double ? typeof(decimal) : _First.GetType();
                     if (_Rows.Any(_Row => _Row[i] is double)) _Type = typeof(decimal);

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using EvlaViaCore.General;
 using DevExpress.Utils;
 using DevExpress.XtraEditors.Repository;
-using rental.Master.Donation.Data;
-using EvlaViaCore.Database;
+using SeasonWorkshopCore.Database;
 using memdb;
 
 namespace rental.Master.Donation
@@ -165,7 +163,7 @@ namespace rental.Master.Donation
                     _SQL = _InsertString;
 
 
-                CommandInfo _CommandInfo = new CommandInfo(_SQL, EvlaViaCore.Database.CommandType.Text, _AutoID <= 0);
+                CommandInfo _CommandInfo = new CommandInfo(_SQL, SeasonWorkshopCore.Database.CommandType.Text, _AutoID <= 0);
                 // The insert text has no @0, but the parameter is added for both statements.
                 _CommandInfo.AddParameter("@0", DbType.Int64, _AutoID);
                 // Code, both names, cancer-type text and hospital text are always written as empty
@@ -238,7 +236,7 @@ namespace rental.Master.Donation
                 DataRow _SelectRow = _GridView.GetDataRow(_GridView.FocusedRowHandle);
                 if (_SelectRow != null)
                 {
-                    if (Common.ShowMessage("是否確定刪除？", EvlaViaCore.General.Message.MessageType.YesNo) == DialogResult.OK)
+                    if (Common.ShowMessage("是否確定刪除？", SeasonWorkshopCore.General.Message.MessageType.YesNo) == DialogResult.OK)
                     {
                         // Ids are recorded before the row is removed because removal leaves no
                         // trace in the table. An unsaved row adds -1, and the Contains check keeps
