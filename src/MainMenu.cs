@@ -36,10 +36,10 @@ namespace rental
             // The argument after the null handler is the result of the user-rights check, so a
             // button's availability is decided once, here, and does not follow later changes to
             // rights.
-//STAGED             AddButton("捐款資料", "card", Keys.F1, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
-//STAGED             {
-//STAGED                 rental.Master.Donation.DonationEdit.OnShowListing("捐款資料");
-//STAGED             }, null, Common.CheckUserKey("customer-menu"), "");
+            AddButton("捐款資料", "card", Keys.F1, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+            {
+                rental.Master.Donation.DonationEdit.OnShowListing("捐款資料");
+            }, null, Common.CheckUserKey("customer-menu"), "");
 
             AddButton("會員資料", "card", Keys.F2, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
             {

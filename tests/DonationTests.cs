@@ -2,8 +2,10 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using ClosedXML.Excel;
+using memdb.controls;
 using rental.Master.Donation;
 using Xunit;
 
@@ -23,7 +25,11 @@ namespace rental.Tests
                 IXLWorksheet _Sheet = _Book.AddWorksheet("Sheet1");
                 for (int r = 0; r < pRows.Length; r++)
                 {
-                    foreach (var _Cell in pRows[r]) _Sheet.Cell(_Cell.Column + (r + 1)).Value = _Cell.Value;
+                    foreach (var _Cell in pRows[r])
+                    {
+                        if (_Cell.Value is string) _Sheet.Cell(_Cell.Column + (r + 1)).SetValue((string)_Cell.Value);
+                        else _Sheet.Cell(_Cell.Column + (r + 1)).Value = _Cell.Value;
+                    }
                 }
                 _Book.SaveAs(_File);
             }
@@ -42,6 +48,157 @@ namespace rental.Tests
             DataTable _Rows = ((DataView)Ui.Find<DevExpress.XtraGrid.GridControl>(pImport, "DevGrid").DataSource).Table;
             pImport.Close();
             return _Rows.Rows.Cast<DataRow>().Select(_R => _R["status"] + " " + _R["error"]).ToArray();
+        }
+
+        /// <summary>
+        /// A key pressed in a control, as the keyboard would raise it.
+        /// </summary>
+        private static void Press(Control pControl, Keys pKey)
+        {
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(pControl, new object[] { new KeyEventArgs(pKey) });
+        }
+
+        private static DataView Rows(Form pListing)
+        {
+            return (DataView)Ui.All(pListing).OfType<DevExpress.XtraGrid.GridControl>().First().DataSource;
+        }
+
+        /// <summary>
+        /// A member with a membership, an item and a method, for a donation.
+        /// </summary>
+        private static void Seed()
+        {
+            TestDb.Create();
+            TestDb.LoginAdmin();
+            SeasonWorkshop.lic.Licence = new SeasonWorkshop.lic(true);
+            long _Member = TestDb.Insert("Customer", new { cus_code = "CH00001", cus_name = "陳大文", cus_gender = 1 });
+            long _Gold = TestDb.Insert("Membership", new { mem_caption = "金卡", mem_index = 1, mem_enabled = 1, mem_autocode = "", mem_remark = "" });
+            TestDb.Insert("Membership", new { mem_caption = "銀卡", mem_index = 2, mem_enabled = 1, mem_autocode = "", mem_remark = "" });
+            TestDb.Insert("CustomerMembership", new { cme_cus_auto_id = _Member, cme_mem_auto_id = _Gold, cme_index = 0, cme_enabled = 1, cme_code = "", cme_remark = "" });
+            TestDb.Insert("ChartOfAccount", new { coa_code = "4001", coa_name = "捐款", coa_othername = "Donation", coa_kind = 4 });
+            Master.DB.Helper.AddListing("現金", "現金", 0, (int)ListingType.DonationMethod);
+        }
+
+        [Fact]
+        public void DonationJobThroughTheMainMenu()
+        {
+            Seed();
+            DateTime _Today = DateTime.Now.Date;
+            TestDb.Insert("Donation", new { don_code = "OLD", don_date = _Today.AddMonths(-2), don_amount = 10m });
+            Report.Donation.DonationReceipt _Receipt = null;
+            using (MainMenu _Menu = new MainMenu())
+            {
+                _Menu.Show();
+                Ui.Run(() => Ui.Click(_Menu, "捐款資料"),
+                    _Listing =>
+                    {
+                        Assert.Empty(Rows(_Listing));
+                        Ui.Click(_Listing, "加入");
+                        Assert.Equal(new[] { "是否列印收據？" }, Ui.Messages);
+                        DataView _Rows = Rows(_Listing);
+                        Assert.Equal("00001", _Rows.Cast<DataRowView>().Single()["don_code"]);
+                        Assert.Equal("陳大文", _Rows[0]["cus_name"]);
+                        var _View = (DevExpress.XtraGrid.Views.Grid.GridView)Ui.All(_Listing).OfType<DevExpress.XtraGrid.GridControl>().First().MainView;
+                        Assert.Equal("1", _View.Columns["don_code"].Summary[0].GetDisplayText(_Rows));
+
+                        Func<string, int> _Search = pName =>
+                        {
+                            Ui.Find<TextBox>(_Listing, "aCustomerName").Text = pName;
+                            Ui.Click(_Listing, "搜尋");
+                            return Rows(_Listing).Count;
+                        };
+                        Assert.Equal(1, _Search("大文"));
+                        Assert.Equal(0, _Search("李"));
+                        Ui.All(_Listing).OfType<CheckBox>().First(_Box => _Box.Text == "銀卡").Checked = true;
+                        Assert.Equal(0, _Search(""));
+                        Ui.All(_Listing).OfType<CheckBox>().First(_Box => _Box.Text == "金卡").Checked = true;
+                        Assert.Equal(1, _Search(""));
+
+                        Ui.Click(_Listing, "刪除");
+                        Assert.Equal("是否刪除這筆記錄？", Ui.Messages.Last());
+                        Assert.Empty(Rows(_Listing));
+                        _Listing.Close();
+                    },
+                    _Edit =>
+                    {
+                        Assert.Equal("00001", Ui.Find<TextBox>(_Edit, "aCode").Text);
+                        Assert.Equal(_Today.ToString("yyyyMMdd") + "-00001", Ui.Find<TextBox>(_Edit, "aNumber1").Text);
+                        Ui.Find<TextBox>(_Edit, "aCustomerCode").Text = "CH00001";
+                        Press(Ui.Find<TextBox>(_Edit, "aCustomerCode"), Keys.Return);
+                        Ui.Find<TextBox>(_Edit, "aCOACode").Text = "4001";
+                        Press(Ui.Find<TextBox>(_Edit, "aCOACode"), Keys.Return);
+                        Assert.Equal("捐款", Ui.Find<BrowseEdit>(_Edit, "aCOA").ItemName);
+                        ListingCommand _Method = Ui.Find<ListingCommand>(_Edit, "aMethod");
+                        _Method.SetValue(Common.DBController.ExecuteScalar<long>("select _auto_id from Listings"));
+                        Ui.Find<TextBox>(_Edit, "aAmount").Text = "500";
+                        Ui.Click(_Edit, "儲存");
+                    },
+                    _Preview =>
+                    {
+                        _Receipt = (Report.Donation.DonationReceipt)((PrintPreviewDialog)_Preview).Document;
+                        _Preview.Close();
+                    });
+            }
+            Assert.Contains("會員: CH00001 陳大文", _Receipt.Lines);
+            Assert.Contains("金額: 500.00", _Receipt.Lines);
+            Assert.Contains("捐款方法: 現金", _Receipt.Lines);
+            Assert.Equal(new[] { "OLD" }, Common.DBController.Fill("select don_code from Donation").Rows.Cast<DataRow>().Select(_R => _R[0]));
+        }
+
+        [Fact]
+        public void SaveDataTakesTheNumberAgainOnInsertAndKeepsPrintStampsOnUpdate()
+        {
+            Seed();
+            DonationEdit _Edit = new DonationEdit();
+            _Edit.ClearData();
+            Assert.Equal("00001", Ui.Find<TextBox>(_Edit, "aCode").Text);
+            DateTime _Date = new DateTime(2024, 3, 5);
+            Ui.Find<DevExpress.XtraEditors.DateEdit>(_Edit, "aDate").DateTime = _Date;
+            Assert.Equal("20240305-00001", Ui.Find<TextBox>(_Edit, "aNumber1").Text);
+            // Another user takes numbers meanwhile: the insert takes the next free ones.
+            Common.GetInvoiceCode(false, false);
+            Common.GetInvoiceGroupCode(_Date, false, false);
+            long _ID = -1;
+            Assert.True(_Edit.SaveData(ref _ID));
+            DataRow _Row = Common.DBController.Fill("select * from Donation").Rows[0];
+            Assert.Equal(new object[] { _ID, "00002", "20240305-00002", "00002" }, new[] { _Row["_auto_id"], _Row["don_code"], _Row["don_number1"], _Row["don_number2"] });
+            Assert.Equal("00003", Common.GetInvoiceCode(true, false));
+
+            // An existing donation keeps its numbers and group number when its date changes, and
+            // its print stamps when saved.
+            Common.DBController.ExecuteQuery("update Donation set don_print_count = 2, don_print_datetime = '2024/03/06'");
+            DonationEdit _Update = new DonationEdit();
+            _Update.LoadData(Common.DBController.Fill("select Donation.*, '' as cus_name, '' as cus_code, '' as coa_name, '' as coa_code, '' as comp_name1, '' as doe_name1 from Donation").Rows[0]);
+            Assert.Equal("2024/03/06 00:00", Ui.Find<TextBox>(_Update, "aPrintDate").Text);
+            Ui.Find<DevExpress.XtraEditors.DateEdit>(_Update, "aDate").DateTime = _Date.AddDays(1);
+            Assert.Equal("20240305-00002", Ui.Find<TextBox>(_Update, "aNumber1").Text);
+            Assert.True(_Update.SaveData(ref _ID));
+            _Row = Common.DBController.Fill("select * from Donation").Rows.Cast<DataRow>().Single();
+            Assert.Equal(new object[] { "00002", "20240305-00002", 2, _Date.AddDays(1) }, new[] { _Row["don_code"], _Row["don_number1"], _Row["don_print_count"], _Row["don_date"] });
+            Assert.Equal(new DateTime(2024, 3, 6), _Row["don_print_datetime"]);
+
+            Ui.Find<TextBox>(_Update, "aCode").Text = "";
+            Ui.Run(() => Assert.False(_Update.IsValid()));
+            Assert.Equal(new[] { "請輸入編號！" }, Ui.Messages);
+        }
+
+        [Fact]
+        public void DonationImportSkipsUnknownMembersAndResetsTheNumber()
+        {
+            Seed();
+            string _File = Sheet(
+                new[] { ("A", (object)"編號"), ("B", "日期"), ("C", "會員"), ("D", "項目"), ("E", "金額") },
+                new[] { ("A", (object)"00020"), ("B", "2024/01/31"), ("C", "CH00001"), ("D", "4001"), ("E", 300) },
+                new[] { ("A", (object)"00021"), ("B", "2024/01/31"), ("C", "CH09999"), ("D", "4001"), ("E", 100) });
+            string[] _Result = null;
+            Ui.Run(() => DonationEdit.OnShowListing("捐款資料"),
+                _Listing => { Ui.Click(_Listing, "匯入"); _Listing.Close(); },
+                _Import => _Result = Import(_Import, _File));
+
+            Assert.Equal(new[] { "成功 成功匯入。", "失敗 找不到會員資料，未能匯入。" }, _Result);
+            DataRow _Row = Common.DBController.Fill("select * from Donation").Rows.Cast<DataRow>().Single();
+            Assert.Equal(new object[] { "00020", 300m, new DateTime(2024, 1, 31), "捐款" }, new[] { _Row["don_code"], _Row["don_amount"], _Row["don_date"], _Row["don_coa_code"] });
+            Assert.Equal("00021", Common.GetInvoiceCode(true, false));
         }
 
         [Fact]
