@@ -211,7 +211,9 @@ namespace rental.Tests
                 new[] { ("A", (object)"CH00007"), ("G", "陳大文"), ("N", "Chan Tai Man"), ("BA", "M"), ("BF", new DateTime(1980, 5, 6)), ("AS", "tm@example.com"), ("K", "九龍"), ("L", "旺角") },
                 new[] { ("G", (object)"無編號") });
             string[] _Result = null;
-            Ui.Run(() => new ImportDonationAllForm { Text = "匯入會員" }.ShowDialog(), _Import => _Result = Import(_Import, _File));
+            Ui.Run(() => Customer.OnShowListing("會員資料", false, true),
+                _Listing => { Ui.Click(_Listing, "匯入"); _Listing.Close(); },
+                _Import => _Result = Import(_Import, _File));
 
             Assert.Equal(new[] { "成功 成功匯入。", "失敗 沒有會員編號，未能匯入。" }, _Result);
             DataRow _Member = Common.DBController.Fill("select * from Customer").Rows.Cast<DataRow>().Single();

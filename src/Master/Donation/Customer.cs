@@ -305,6 +305,15 @@ namespace rental.Master.Donation
                 if (pEnableAdd) _ListForm.AddButton("加入", "add", Keys.F2, true, OnAdd);
                 _ListForm.AddButton("更改", "edit", Keys.F3, true, OnEdit);
                 _ListForm.AddButton("刪除", "delete", Keys.F4, true, OnDelete);
+                _ListForm.AddButton("匯入", "save", Keys.None, true, (sender, e) =>
+                {
+                    using (ImportDonationAllForm _ImportForm = new ImportDonationAllForm())
+                    {
+                        _ImportForm.Text = "匯入會員";
+                        _ImportForm.ShowDialog();
+                    }
+                    _Grid.ReloadData();
+                });
                 _ListForm.AddButton("說明", "help", Keys.F1, true, null, null, true, "");
                 _ListForm.AddButton("關閉", "cancel", Keys.F12, true, (sender, e) =>
                 {
