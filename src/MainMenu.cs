@@ -46,10 +46,10 @@ namespace rental
                 rental.Master.Donation.Customer.OnShowListing("會員資料", false, true);
             }, null, Common.CheckUserKey("member-menu"), "");
 
-//STAGED             AddButton("會員捐款設定", "card", Keys.F5, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
-//STAGED             {
-//STAGED                 rental.Master.Donation.CustomerDonation.OnShowListing("會員捐款設定");
-//STAGED             }, null, Common.CheckUserKey("customer-donate-menu"), "");
+            AddButton("會員捐款設定", "card", Keys.F5, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+            {
+                rental.Master.Donation.CustomerDonation.OnShowListing("會員捐款設定");
+            }, null, Common.CheckUserKey("customer-donate-menu"), "");
 
             AddButton("會計科目", "card", Keys.F6, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
             {
