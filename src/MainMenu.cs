@@ -1,4 +1,4 @@
-//STAGED using rental.Master.Donation;
+using rental.Master.Donation;
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -36,15 +36,15 @@ namespace rental
             // The argument after the null handler is the result of the user-rights check, so a
             // button's availability is decided once, here, and does not follow later changes to
             // rights.
-//STAGED             AddButton("捐款資料", "card", Keys.F1, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
-//STAGED             {
-//STAGED                 rental.Master.Donation.DonationEdit.OnShowListing("捐款資料");
-//STAGED             }, null, Common.CheckUserKey("customer-menu"), "");
+            AddButton("捐款資料", "card", Keys.F1, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+            {
+                rental.Master.Donation.DonationEdit.OnShowListing("捐款資料");
+            }, null, Common.CheckUserKey("customer-menu"), "");
 
-//STAGED             AddButton("會員資料", "card", Keys.F2, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
-//STAGED             {
-//STAGED                 rental.Master.Donation.Customer.OnShowListing("會員資料", false, true);
-//STAGED             }, null, Common.CheckUserKey("member-menu"), "");
+            AddButton("會員資料", "card", Keys.F2, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+            {
+                rental.Master.Donation.Customer.OnShowListing("會員資料", false, true);
+            }, null, Common.CheckUserKey("member-menu"), "");
 
             AddButton("物業資料", "card", Keys.F3, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
             {
@@ -56,10 +56,10 @@ namespace rental
                 rental.Master.FlatEdit.OnShowListing("車牌資料", EventType.Car);
             }, null, true, "");
 
-//STAGED             AddButton("會員捐款設定", "card", Keys.F5, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
-//STAGED             {
-//STAGED                 rental.Master.Donation.CustomerDonation.OnShowListing("會員捐款設定");
-//STAGED             }, null, Common.CheckUserKey("customer-donate-menu"), "");
+            AddButton("會員捐款設定", "card", Keys.F5, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+            {
+                rental.Master.Donation.CustomerDonation.OnShowListing("會員捐款設定");
+            }, null, Common.CheckUserKey("customer-donate-menu"), "");
 
             AddButton("會計科目", "card", Keys.F6, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
             {
