@@ -245,6 +245,29 @@ namespace rental
         }
         #endregion
 
+        #region calendar
+        /// <summary>
+        /// The program's Traditional Chinese culture, for month captions.
+        /// </summary>
+        public static System.Globalization.CultureInfo GetCulture()
+        {
+            return new System.Globalization.CultureInfo("zh-TW");
+        }
+
+        /// <summary>
+        /// Centred both ways.
+        /// </summary>
+        public static StringFormat GetStringFormat()
+        {
+            return GetStringFormat((StringFormatFlags)0);
+        }
+
+        public static StringFormat GetStringFormat(StringFormatFlags pFlags)
+        {
+            return new StringFormat(pFlags) { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
+        }
+        #endregion
+
         #region user
         public class User
         {

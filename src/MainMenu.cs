@@ -68,6 +68,8 @@ namespace rental
 //STAGED                 rental.Report.Donation.DonationMonthReport.OnShowForm("捐款月計報表");
 //STAGED             }, null, Common.CheckUserKey("report-monthly"), "");
 
+            AddButton("事件日曆", "card", Keys.None, 1, rental.General.EventCalendar.OnShowForm, null, true, "");
+
 //STAGED             AddButton("系統設定", "master", Keys.F9, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
 //STAGED             {
 //STAGED                 new rental.Menu.SystemSetupForm().ShowForm(this, "系統設定", "4");

@@ -135,16 +135,16 @@ namespace rental
 //STAGED                 return;
 //STAGED             }
 
-//STAGED             if (Common.CheckSystemParameter("/event"))
-//STAGED             {
-//STAGED                 // Null means there are no open events for today, so nothing is shown.
-//STAGED                 using (Form _Form = ShowEvent.ShowEventFormToday(null))
-//STAGED                 {
-//STAGED                     if (_Form != null)
-//STAGED                         Application.Run(_Form);
-//STAGED                 }
-//STAGED                 return;
-//STAGED             }
+            if (Common.CheckSystemParameter("/event"))
+            {
+                // Null means there are no open events for today, so nothing is shown.
+                using (Form _Form = ShowEvent.ShowEventFormToday(null))
+                {
+                    if (_Form != null)
+                        Application.Run(_Form);
+                }
+                return;
+            }
             #endregion
 
             // Called for its side effect: on first run it records today as the start date.
@@ -191,10 +191,10 @@ namespace rental
                         //1.backup.
                         backup.Backup();
                         //2.show today event form.
-                        string _path = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
+                        string _path = System.Reflection.Assembly.GetEntryAssembly().Location;
                         // Today's events run in a separate process with the /event switch, so
                         // their alert windows have their own message loop beside the main menu.
-//STAGED                         Process.Start(_path, "/event");
+                        Process.Start(_path, "/event");
                         //3.show main.
                         Application.Run(new MainMenu());
                     }

@@ -1,13 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 
 namespace memdb
 {
     /// <summary>
-    /// The library's shared entry points: the INI settings beside the exe and data-row helpers.
+    /// The library's shared entry points: the INI settings beside the exe, data-row helpers and
+    /// input highlighting.
     /// </summary>
     public static partial class main
     {
@@ -33,6 +36,36 @@ namespace memdb
         {
             if (pRow == null || !pRow.Table.Columns.Contains(pColumn) || pRow.IsNull(pColumn)) return pDefault;
             return pRow[pColumn];
+        }
+
+        /// <summary>
+        /// Marks the focused input among pControls (and their children) with a light yellow back.
+        /// Applying it again to the same controls does not add a second mark.
+        /// </summary>
+        public static void AddHighlight(Form pForm, Control.ControlCollection pControls)
+        {
+            foreach (Control _Control in pControls)
+            {
+                if (_Control is TextBoxBase || _Control is ListControl || _Control is UpDownBase)
+                {
+                    _Control.Enter -= Highlight_Enter;
+                    _Control.Leave -= Highlight_Leave;
+                    _Control.Enter += Highlight_Enter;
+                    _Control.Leave += Highlight_Leave;
+                    if (pForm != null && pForm.ActiveControl == _Control) Highlight_Enter(_Control, EventArgs.Empty);
+                }
+                AddHighlight(pForm, _Control.Controls);
+            }
+        }
+
+        private static void Highlight_Enter(object sender, EventArgs e)
+        {
+            ((Control)sender).BackColor = Color.LightYellow;
+        }
+
+        private static void Highlight_Leave(object sender, EventArgs e)
+        {
+            ((Control)sender).ResetBackColor();
         }
     }
 
