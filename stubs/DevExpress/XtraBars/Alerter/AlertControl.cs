@@ -1,7 +1,7 @@
 // Stand-in for DevExpress's alert windows (DevExpress.XtraBars.Alerter), which cannot be had here.
 // Each Show opens a small window at the lower right of the screen, stacked above the open ones:
 // the image at the left, the caption over the text, a pin and a close button. An alert that is
-// not pinned closes itself after AutoFormDelay; a pinned one stays until it is closed.
+// not pinned closes itself after seven seconds; a pinned one stays until it is closed.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -81,12 +81,10 @@ namespace DevExpress.XtraBars.Alerter
     public class AlertButtons
     {
         public AlertButton PinButton { get; private set; }
-        public AlertButton CloseButton { get; private set; }
 
-        public AlertButtons(AlertButton pPin, AlertButton pClose)
+        public AlertButtons(AlertButton pPin)
         {
             PinButton = pPin;
-            CloseButton = pClose;
         }
     }
 
@@ -101,7 +99,7 @@ namespace DevExpress.XtraBars.Alerter
         /// <summary>
         /// Milliseconds an alert that is not pinned stays open.
         /// </summary>
-        public int AutoFormDelay { get; set; } = 7000;
+        private const int AutoFormDelay = 7000;
 
         public event EventHandler<AlertClickEventArgs> AlertClick;
         public event EventHandler<AlertEventArgs> BeforeFormShow;
@@ -192,7 +190,7 @@ namespace DevExpress.XtraBars.Alerter
             AlertButton _Pin = new AlertButton { Appearance = Appearance.Button, Text = "釘", Location = new Point(242, 4), Size = new Size(24, 22), Name = "aPin" };
             AlertButton _Close = new AlertButton { Appearance = Appearance.Button, AutoCheck = false, Text = "×", Location = new Point(270, 4), Size = new Size(24, 22), Name = "aClose" };
             _Close.Click += (sender, e) => Close();
-            Buttons = new AlertButtons(_Pin, _Close);
+            Buttons = new AlertButtons(_Pin);
             Controls.AddRange(new Control[] { _Image, _Caption, _Text, _Pin, _Close });
         }
 
