@@ -70,10 +70,10 @@ namespace rental
 
             AddButton("事件日曆", "card", Keys.None, 1, rental.General.EventCalendar.OnShowForm, null, true, "");
 
-//STAGED             AddButton("系統設定", "master", Keys.F9, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
-//STAGED             {
-//STAGED                 new rental.Menu.SystemSetupForm().ShowForm(this, "系統設定", "4");
-//STAGED             }, null, Common.CheckUserKey("setup"), "");
+            AddButton("系統設定", "master", Keys.F9, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+            {
+                new rental.Menu.SystemSetupForm().ShowForm(this, "系統設定", "4");
+            }, null, Common.CheckUserKey("setup"), "");
 
             // Exit is always enabled, so a user with no rights can still close the menu.
             AddButton("退出", "cancel", Keys.Escape, 2, delegate (object sender, memdb.controls.ButtonClickArgs e)
