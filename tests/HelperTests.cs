@@ -27,8 +27,8 @@ namespace rental.Tests
         {
             TestDb.Create();
             TestDb.LoginAdmin();
-            long _Friend = TestDb.Insert("Membership", new { mem_caption = "泰山之友", mem_index = 1, mem_enabled = 1, mem_autocode = "", mem_remark = "" });
-            long _Light = TestDb.Insert("Membership", new { mem_caption = "生命之光", mem_index = 2, mem_enabled = 1, mem_autocode = "", mem_remark = "" });
+            // A new database holds both memberships.
+            long _Friend = Common.DBController.ExecuteScalar<long>("select _auto_id from Membership where mem_caption = '泰山之友'");
 
             long _Customer = Helper.AddCustomer("CH0001", "陳大文", "F-12", "", pGender: 1, pDOB: new DateTime(1980, 5, 6));
             Assert.Equal(_Customer, Helper.GetCustomerAutoIDByCode("ch0001"));

@@ -465,6 +465,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             NewItemGrid.RowTemplate.Height = Grid.RowTemplate.Height;
             NewItemGrid.Height = Grid.RowTemplate.Height + 3;
             if (Appearance.HeaderPanel.Font != null) Grid.ColumnHeadersDefaultCellStyle.Font = Appearance.HeaderPanel.Font;
+            // The headers are as tall as their font needs.
+            Grid.ColumnHeadersHeight = Math.Max(Grid.ColumnHeadersHeight, (Grid.ColumnHeadersDefaultCellStyle.Font ?? Grid.Font).Height + 10);
             GridControl.aFooter.Font = Appearance.FooterPanel.Font ?? GridControl.Font;
             GridControl.aFooter.Visible = OptionsView.ShowFooter;
         }

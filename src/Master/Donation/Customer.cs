@@ -66,6 +66,8 @@ namespace rental.Master.Donation
                 _Item.CodePrefix = _Row["mem_autocode"].ToString();
                 _Item.CodeVisible = Convert.ToInt32(main.GetValue(_Row, "mem_nocode", 0)) != 1;
                 _Item.Name = "aMembership" + _Item.AutoID;
+                _Item.CaptionAutoWidth = true;
+                _Item.RefreshCodeSize();
                 // A newly ticked membership starts its card number with the membership's prefix.
                 _Item.CheckChanged += (sender, e) =>
                 {
