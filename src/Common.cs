@@ -340,6 +340,23 @@ namespace rental
         }
         #endregion
 
+        #region flats
+        /// <summary>
+        /// The display format of sizes and prices.
+        /// </summary>
+        public const string NumberFormat = "n2";
+
+        public static long GetComboID(ListingCommand pListing, long pDefault)
+        {
+            return pListing.GetValue(pDefault);
+        }
+
+        public static void SetApperance(DevExpress.XtraTab.XtraTabControl pTabControl, Font pFont)
+        {
+            pTabControl.Font = pFont;
+        }
+        #endregion
+
         #region user
         public class User
         {
