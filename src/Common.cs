@@ -245,6 +245,44 @@ namespace rental
         }
         #endregion
 
+        #region system setup
+        public static void SetSystemStartDate(DateTime pDate)
+        {
+            SetSetting("system_startdate", pDate.ToString("yyyy/MM/dd"));
+        }
+
+        /// <summary>
+        /// The selected value of a combo as a long, or pDefault when nothing is selected.
+        /// </summary>
+        public static long GetComboID(ComboBox pComboBox, long pDefault)
+        {
+            return pComboBox.SelectedValue == null || pComboBox.SelectedValue == DBNull.Value ? pDefault : Convert.ToInt64(pComboBox.SelectedValue);
+        }
+        #endregion
+
+        #region calendar
+        /// <summary>
+        /// The program's Traditional Chinese culture, for month captions.
+        /// </summary>
+        public static System.Globalization.CultureInfo GetCulture()
+        {
+            return new System.Globalization.CultureInfo("zh-TW");
+        }
+
+        /// <summary>
+        /// Centred both ways.
+        /// </summary>
+        public static StringFormat GetStringFormat()
+        {
+            return GetStringFormat((StringFormatFlags)0);
+        }
+
+        public static StringFormat GetStringFormat(StringFormatFlags pFlags)
+        {
+            return new StringFormat(pFlags) { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
+        }
+        #endregion
+
         #region grid
         /// <summary>
         /// A grid in the program's look. pReadOnly makes it a listing: rows are picked whole and no
@@ -299,21 +337,6 @@ namespace rental
         {
             string _Date = pDate.ToString("yyyyMMdd");
             return _Date + "-" + GetNextNumber("invoicegroup_" + _Date, pUseNext, pIsPreview);
-        }
-        #endregion
-
-        #region system setup
-        public static void SetSystemStartDate(DateTime pDate)
-        {
-            SetSetting("system_startdate", pDate.ToString("yyyy/MM/dd"));
-        }
-
-        /// <summary>
-        /// The selected value of a combo as a long, or pDefault when nothing is selected.
-        /// </summary>
-        public static long GetComboID(ComboBox pComboBox, long pDefault)
-        {
-            return pComboBox.SelectedValue == null || pComboBox.SelectedValue == DBNull.Value ? pDefault : Convert.ToInt64(pComboBox.SelectedValue);
         }
         #endregion
 
