@@ -384,7 +384,10 @@ namespace rental
 
         public static bool IsAdmin()
         {
-            return LoginUser != null && DBController.ExecuteScalar<int>(string.Format("select usr_admin from [User] where _auto_id = {0}", LoginUser.ID)) == 1;
+            if (LoginUser == null) return false;
+            CommandInfo _CI = new CommandInfo("select usr_admin from [User] where _auto_id = @0", CommandType.Query, false);
+            _CI.AddParameter("@0", DbType.Int64, LoginUser.ID);
+            return DBController.Execute(_CI) && _CI.ResultDataTable.Rows.Count > 0 && Convert.ToInt32(_CI.ResultDataTable.Rows[0]["usr_admin"]) == 1;
         }
 
         /// <summary>
@@ -395,10 +398,12 @@ namespace rental
             _UserKeys = new HashSet<string>();
             _UserIsAdmin = IsAdmin();
             if (LoginUser == null) return;
-            DataTable _DT = DBController.Fill(string.Format(@"select SecurityList.sec_key from UserSecurity
+            CommandInfo _CI = new CommandInfo(@"select SecurityList.sec_key from UserSecurity
                                         inner join SecurityList on SecurityList._auto_id = UserSecurity.uss_sec_auto_id
-                                        where UserSecurity.uss_usr_auto_id = {0}", LoginUser.ID));
-            foreach (DataRow _DR in _DT.Rows) _UserKeys.Add(_DR["sec_key"].ToString());
+                                        where UserSecurity.uss_usr_auto_id = @0", CommandType.Query, false);
+            _CI.AddParameter("@0", DbType.Int64, LoginUser.ID);
+            if (!DBController.Execute(_CI)) return;
+            foreach (DataRow _DR in _CI.ResultDataTable.Rows) _UserKeys.Add(_DR["sec_key"].ToString());
         }
 
         /// <summary>

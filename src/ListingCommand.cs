@@ -44,7 +44,10 @@ namespace rental
         /// </summary>
         public void LoadData(bool pWithEmpty)
         {
-            DataTable _DT = Common.DBController.Fill(string.Format("select _auto_id, lst_name from Listings where lst_type = {0} order by lst_index, _auto_id", (int)Type));
+            CommandInfo _CI = new CommandInfo("select _auto_id, lst_name from Listings where lst_type = @0 order by lst_index, _auto_id", CommandType.Query, false);
+            _CI.AddParameter("@0", DbType.Int32, (int)Type);
+            Common.DBController.Execute(_CI);
+            DataTable _DT = _CI.ResultDataTable;
             if (pWithEmpty)
             {
                 DataRow _Empty = _DT.NewRow();
@@ -113,7 +116,9 @@ namespace rental
                 }
             }
             if (Common.ShowMessage("是否刪除「" + aList.Text + "」？", SeasonWorkshopCore.General.Message.MessageType.Question) != DialogResult.OK) return;
-            Common.DBController.ExecuteQuery(string.Format("delete from [Listings] where _auto_id = {0}", _AutoID));
+            CommandInfo _Delete = new CommandInfo("delete from [Listings] where _auto_id = @0", CommandType.Text, false);
+            _Delete.AddParameter("@0", DbType.Int64, _AutoID);
+            Common.DBController.Execute(_Delete);
             LoadData(false);
         }
 

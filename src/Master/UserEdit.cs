@@ -51,7 +51,10 @@ namespace rental.Master
                 aAdmin.Checked = Convert.ToInt32(pDataRow.GetValue("usr_admin", 0)) == 1;
                 aEnabled.Checked = Convert.ToInt32(pDataRow.GetValue("usr_enabled", 0)) == 1;
 
-                DataTable dt = Common.DBController.Fill(string.Format("select uss_sec_auto_id from UserSecurity where uss_usr_auto_id = {0}", Convert.ToInt64(pDataRow["_auto_id"])));
+                var ci = new CommandInfo("select uss_sec_auto_id from UserSecurity where uss_usr_auto_id = @0", SeasonWorkshopCore.Database.CommandType.Query, false);
+                ci.AddParameter("@0", DbType.Int64, Convert.ToInt64(pDataRow["_auto_id"]));
+                Common.DBController.Execute(ci);
+                DataTable dt = ci.ResultDataTable;
                 HashSet<long> held = new HashSet<long>();
                 foreach (DataRow dr in dt.Rows) held.Add(Convert.ToInt64(dr["uss_sec_auto_id"]));
                 for (int i = 0; i < _SecurityIDs.Count; i++) aSecurity.SetItemChecked(i, held.Contains(_SecurityIDs[i]));
@@ -143,7 +146,7 @@ namespace rental.Master
                 pNewAutoID = auto_id;
 
                 // The rights are written again as a whole: the ticked keys only.
-                result = Common.DBController.ExecuteQuery(string.Format("delete from UserSecurity where uss_usr_auto_id = {0}", auto_id));
+                result = DeleteSecurity(auto_id);
                 for (int i = 0; result && i < _SecurityIDs.Count; i++)
                 {
                     if (!aSecurity.GetItemChecked(i)) continue;
@@ -154,6 +157,13 @@ namespace rental.Master
                 }
             }
             return result;
+        }
+
+        private static bool DeleteSecurity(long pUserAutoID)
+        {
+            var ci = new CommandInfo("delete from UserSecurity where uss_usr_auto_id = @0", SeasonWorkshopCore.Database.CommandType.Text, false);
+            ci.AddParameter("@0", DbType.Int64, pUserAutoID);
+            return Common.DBController.Execute(ci);
         }
 
         public static void OnShowListing(object sender, ButtonClickArgs e)
@@ -243,7 +253,7 @@ namespace rental.Master
                     long auto_id = Convert.ToInt64(dr["_auto_id"]);
                     if (Common.DeleteRecord("User", auto_id))
                     {
-                        Common.DBController.ExecuteQuery(string.Format("delete from UserSecurity where uss_usr_auto_id = {0}", auto_id));
+                        DeleteSecurity(auto_id);
                         _Grid.ReloadData();
                     }
                 }
