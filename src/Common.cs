@@ -159,7 +159,9 @@ namespace rental
                     return false;
                 }
             }
-            return DBController.ExecuteQuery(string.Format("delete from [{0}] where _auto_id = {1}", pTable, pAutoID));
+            CommandInfo _CI = new CommandInfo(string.Format("delete from [{0}] where _auto_id = @0", pTable), CommandType.Text, false);
+            _CI.AddParameter("@0", DbType.Int64, pAutoID);
+            return DBController.Execute(_CI);
         }
 
         /// <summary>
