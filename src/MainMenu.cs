@@ -68,6 +68,21 @@ namespace rental
 //STAGED                 rental.Report.Donation.DonationMonthReport.OnShowForm("捐款月計報表");
 //STAGED             }, null, Common.CheckUserKey("report-monthly"), "");
 
+            AddButton("試算表", "card", Keys.None, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+            {
+                rental.Report.Account.TrialBalanceReport.OnShowForm("試算表");
+            }, null, true, "");
+
+            AddButton("資產負債表", "card", Keys.None, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+            {
+                rental.Report.Account.BalanceSheetReport.OnShowForm("資產負債表");
+            }, null, true, "");
+
+            AddButton("按揭明細", "card", Keys.None, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+            {
+                rental.Report.Account.MortgageDetailReport.OnShowForm("按揭明細");
+            }, null, true, "");
+
 //STAGED             AddButton("系統設定", "master", Keys.F9, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
 //STAGED             {
 //STAGED                 new rental.Menu.SystemSetupForm().ShowForm(this, "系統設定", "4");

@@ -213,7 +213,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         Bottom
     }
 
-    public class GridOptionsView
+    public partial class GridOptionsView
     {
         private readonly Action _Changed;
         private bool _ShowFooter = false;
@@ -252,7 +252,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         public AppearanceObject FooterPanel { get; } = new AppearanceObject();
     }
 
-    public class GridView : ColumnView
+    public partial class GridView : ColumnView
     {
         private DataView _DataView = null;
 
@@ -318,6 +318,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         {
             if (_DataView != null) _DataView.ListChanged -= DataView_ListChanged;
             _DataView = pView;
+            SortGroups(pView);
             if (_DataView != null) _DataView.ListChanged += DataView_ListChanged;
             GridControl.aFooter.Invalidate();
         }
@@ -340,6 +341,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (Appearance.HeaderPanel.Font != null) Grid.ColumnHeadersDefaultCellStyle.Font = Appearance.HeaderPanel.Font;
             GridControl.aFooter.Font = Appearance.FooterPanel.Font ?? GridControl.Font;
             GridControl.aFooter.Visible = OptionsView.ShowFooter;
+            LayoutColumns();
         }
 
         public override void LayoutChanged()
@@ -347,7 +349,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (Grid == null || IsLocked) return;
             ApplyOptions();
             Grid.Columns.Clear();
-            foreach (GridColumn _Column in Columns.Where(_C => _C.Visible))
+            foreach (GridColumn _Column in Columns.Where(_C => _C.Visible && _C.GroupIndex < 0))
             {
                 DataGridViewColumn _GridColumn = _Column.ColumnEdit != null ? _Column.ColumnEdit.CreateGridColumn() : new DataGridViewTextBoxColumn();
                 _GridColumn.Tag = _Column;
@@ -361,7 +363,9 @@ namespace DevExpress.XtraGrid.Views.Grid
                 _GridColumn.HeaderCell.Style.Alignment = ToAlignment(_Column.AppearanceHeader.TextOptions.HAlignment);
                 if (_Column.AppearanceCell.Font != null) _GridColumn.DefaultCellStyle.Font = _Column.AppearanceCell.Font;
                 Grid.Columns.Add(_GridColumn);
+                LayoutColumn(_Column, _GridColumn);
             }
+            LayoutGroups();
             GridControl.aFooter.Invalidate();
         }
 
@@ -397,7 +401,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
 namespace DevExpress.XtraGrid.Columns
 {
-    public class GridColumn
+    public partial class GridColumn
     {
         private string _FieldName = "";
         private string _Caption = "";

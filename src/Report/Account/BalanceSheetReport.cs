@@ -3,14 +3,11 @@ using System.Drawing;
 using System.Data;
 using System.Windows.Forms;
 using System.ComponentModel;
-using DevExpress.XtraPrinting;
-using DevExpress.XtraReports.UI;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using BaseGround;
-using BaseGround.Shared;
 using BaseGround.Report;
 
 namespace rental.Report.Account
@@ -83,7 +80,7 @@ namespace rental.Report.Account
             }
 
             #region 將本年利潤倒入
-            string pProfitFilter = string.Format(" where coa_kind = {0} or coa_kind = {1} ", (int)ChartOfAccountKind.Revenue, (int)ChartOfAccountKind.Expense);
+            string pProfitFilter = string.Format(" where coa_kind = {0} or coa_kind = {1} ", (int)ChartOfAccountKind.Income, (int)ChartOfAccountKind.Expense);
             DataTable ProfitData = COA.LoadCOABalance(pStartDate, pEndDate, false, pProfitFilter, pOwnerAutoID, pFlatAutoID, pEventType);
             ProfitData.Columns.Add("balance", typeof(decimal));
             // Revenue minus expense, so a profit is positive. For example, revenue cr 500 and
