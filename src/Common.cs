@@ -387,9 +387,12 @@ namespace rental
             return typeof(Common).Assembly.GetName().Version.ToString();
         }
 
+        /// <summary>
+        /// A question: Yes gives OK.
+        /// </summary>
         public static DialogResult ShowMessage(string pMessage)
         {
-            return ShowMessage(pMessage, SeasonWorkshopCore.General.Message.MessageType.Normal);
+            return ShowMessage(pMessage, SeasonWorkshopCore.General.Message.MessageType.Question);
         }
 
         /// <summary>
