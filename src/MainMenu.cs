@@ -58,15 +58,15 @@ namespace rental
 
             // The two report buttons get Keys.None, so they have no shortcut and can only be
             // clicked.
-//STAGED             AddButton("捐款日計報表", "card", Keys.None, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
-//STAGED             {
-//STAGED                 rental.Report.Donation.DonationDayReport.OnShowForm("捐款日計報表");
-//STAGED             }, null, Common.CheckUserKey("report-daily"), "");
+            AddButton("捐款日計報表", "card", Keys.None, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+            {
+                rental.Report.Donation.DonationDayReport.OnShowForm("捐款日計報表");
+            }, null, Common.CheckUserKey("report-daily"), "");
 
-//STAGED             AddButton("捐款月計報表", "card", Keys.None, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
-//STAGED             {
-//STAGED                 rental.Report.Donation.DonationMonthReport.OnShowForm("捐款月計報表");
-//STAGED             }, null, Common.CheckUserKey("report-monthly"), "");
+            AddButton("捐款月計報表", "card", Keys.None, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+            {
+                rental.Report.Donation.DonationMonthReport.OnShowForm("捐款月計報表");
+            }, null, Common.CheckUserKey("report-monthly"), "");
 
             AddButton("試算表", "card", Keys.None, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
             {

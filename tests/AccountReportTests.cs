@@ -63,7 +63,7 @@ namespace rental.Tests
         }
 
         /// <summary>
-        /// The used cells of each row of the first sheet, as text.
+        /// The used cells of each row of the first sheet, as text (dates as yyyy/MM/dd).
         /// </summary>
         public static string[][] Read(string pFile)
         {
@@ -73,9 +73,14 @@ namespace rental.Tests
                 return Enumerable.Range(1, _Sheet.LastRowUsed().RowNumber()).Select(_Row =>
                 {
                     var _Last = _Sheet.Row(_Row).LastCellUsed();
-                    return _Last == null ? new string[0] : Enumerable.Range(1, _Last.Address.ColumnNumber).Select(_Col => _Sheet.Cell(_Row, _Col).GetString()).ToArray();
+                    return _Last == null ? new string[0] : Enumerable.Range(1, _Last.Address.ColumnNumber).Select(_Col => Text(_Sheet.Cell(_Row, _Col))).ToArray();
                 }).ToArray();
             }
+        }
+
+        private static string Text(ClosedXML.Excel.IXLCell pCell)
+        {
+            return pCell.DataType == ClosedXML.Excel.XLDataType.DateTime ? pCell.GetDateTime().ToString("yyyy/MM/dd") : pCell.GetString();
         }
 
         private static Action<Form> Preview(string pTitle, string pSubTitle)
