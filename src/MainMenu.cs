@@ -68,15 +68,30 @@ namespace rental
 
             // The two report buttons get Keys.None, so they have no shortcut and can only be
             // clicked.
-//STAGED             AddButton("捐款日計報表", "card", Keys.None, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
-//STAGED             {
-//STAGED                 rental.Report.Donation.DonationDayReport.OnShowForm("捐款日計報表");
-//STAGED             }, null, Common.CheckUserKey("report-daily"), "");
+            AddButton("捐款日計報表", "card", Keys.None, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+            {
+                rental.Report.Donation.DonationDayReport.OnShowForm("捐款日計報表");
+            }, null, Common.CheckUserKey("report-daily"), "");
 
-//STAGED             AddButton("捐款月計報表", "card", Keys.None, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
-//STAGED             {
-//STAGED                 rental.Report.Donation.DonationMonthReport.OnShowForm("捐款月計報表");
-//STAGED             }, null, Common.CheckUserKey("report-monthly"), "");
+            AddButton("捐款月計報表", "card", Keys.None, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+            {
+                rental.Report.Donation.DonationMonthReport.OnShowForm("捐款月計報表");
+            }, null, Common.CheckUserKey("report-monthly"), "");
+
+            AddButton("試算表", "card", Keys.None, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+            {
+                rental.Report.Account.TrialBalanceReport.OnShowForm("試算表");
+            }, null, true, "");
+
+            AddButton("資產負債表", "card", Keys.None, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+            {
+                rental.Report.Account.BalanceSheetReport.OnShowForm("資產負債表");
+            }, null, true, "");
+
+            AddButton("按揭明細", "card", Keys.None, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+            {
+                rental.Report.Account.MortgageDetailReport.OnShowForm("按揭明細");
+            }, null, true, "");
 
             AddButton("事件日曆", "card", Keys.None, 1, rental.General.EventCalendar.OnShowForm, null, true, "");
 

@@ -249,7 +249,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         Bottom
     }
 
-    public class GridOptionsView
+    public partial class GridOptionsView
     {
         private readonly Action _Changed;
         private bool _ShowFooter = false;
@@ -288,7 +288,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         public AppearanceObject FooterPanel { get; } = new AppearanceObject();
     }
 
-    public class GridView : ColumnView
+    public partial class GridView : ColumnView
     {
         private DataView _DataView = null;
         // The new-item row's one row, in a table shaped as the bound one (with its defaults).
@@ -385,6 +385,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         {
             if (_DataView != null) _DataView.ListChanged -= DataView_ListChanged;
             _DataView = pView;
+            SortGroups(pView);
             if (_DataView != null) _DataView.ListChanged += DataView_ListChanged;
             InNewItemRow = false;
             _NewItemTable = _DataView == null ? null : _DataView.Table.Clone();
@@ -469,6 +470,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             Grid.ColumnHeadersHeight = Math.Max(Grid.ColumnHeadersHeight, (Grid.ColumnHeadersDefaultCellStyle.Font ?? Grid.Font).Height + 10);
             GridControl.aFooter.Font = Appearance.FooterPanel.Font ?? GridControl.Font;
             GridControl.aFooter.Visible = OptionsView.ShowFooter;
+            LayoutColumns();
         }
 
         public override void LayoutChanged()
@@ -477,13 +479,14 @@ namespace DevExpress.XtraGrid.Views.Grid
             ApplyOptions();
             BuildColumns(Grid);
             BuildColumns(NewItemGrid);
+            LayoutGroups();
             GridControl.aFooter.Invalidate();
         }
 
         private void BuildColumns(DataGridView pGrid)
         {
             pGrid.Columns.Clear();
-            foreach (GridColumn _Column in Columns.Where(_C => _C.Visible))
+            foreach (GridColumn _Column in Columns.Where(_C => _C.Visible && _C.GroupIndex < 0))
             {
                 DataGridViewColumn _GridColumn = _Column.ColumnEdit != null ? _Column.ColumnEdit.CreateGridColumn() : new DataGridViewTextBoxColumn();
                 _GridColumn.Tag = _Column;
@@ -498,6 +501,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                 _GridColumn.HeaderCell.Style.Alignment = ToAlignment(_Column.AppearanceHeader.TextOptions.HAlignment);
                 if (_Column.AppearanceCell.Font != null) _GridColumn.DefaultCellStyle.Font = _Column.AppearanceCell.Font;
                 pGrid.Columns.Add(_GridColumn);
+                if (pGrid == Grid) LayoutColumn(_Column, _GridColumn);
             }
         }
 
@@ -533,7 +537,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
 namespace DevExpress.XtraGrid.Columns
 {
-    public class GridColumn
+    public partial class GridColumn
     {
         private string _FieldName = "";
         private string _Caption = "";
