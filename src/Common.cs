@@ -302,6 +302,64 @@ namespace rental
         }
         #endregion
 
+        #region pivot report
+        /// <summary>
+        /// The sum of a flat's FlatExpense rows from pStartDate to pEndDate (both inclusive, either
+        /// open) whose Account is named pName; with pPaidOnly only the invoiced (paid) ones.
+        /// </summary>
+        public static decimal GetExpenseByName(long pFlatAutoID, string pName, DateTime? pStartDate, DateTime? pEndDate, bool pPaidOnly)
+        {
+            DataTable _Result = FillByName(@"select sum(FlatExpense.exp_amount) from FlatExpense
+                inner join Account on Account._auto_id = FlatExpense.exp_acc_auto_id
+                where FlatExpense.exp_flat_auto_id = @0 and Account.acc_name = @1" + (pPaidOnly ? " and FlatExpense.exp_inv_auto_id > -1" : ""),
+                "FlatExpense.exp_date", "", pFlatAutoID, pName, pStartDate, pEndDate);
+            return _Result.Rows.Count > 0 && !_Result.Rows[0].IsNull(0) ? Convert.ToDecimal(_Result.Rows[0][0]) : 0;
+        }
+
+        /// <summary>
+        /// The first date of the flat's FlatExpense rows in the range whose Account is named pName,
+        /// or null when there is none.
+        /// </summary>
+        public static DateTime? GetExpenseDateByName(long pFlatAutoID, string pName, DateTime? pStartDate, DateTime? pEndDate)
+        {
+            DataTable _Result = FillByName(@"select FlatExpense.exp_date from FlatExpense
+                inner join Account on Account._auto_id = FlatExpense.exp_acc_auto_id
+                where FlatExpense.exp_flat_auto_id = @0 and Account.acc_name = @1",
+                "FlatExpense.exp_date", " order by FlatExpense.exp_date", pFlatAutoID, pName, pStartDate, pEndDate);
+            if (_Result.Rows.Count > 0 && !_Result.Rows[0].IsNull(0)) return Convert.ToDateTime(_Result.Rows[0][0]);
+            return null;
+        }
+
+        /// <summary>
+        /// The sum of flp_total of a flat's FlatPayment rows from pStartDate to pEndDate whose
+        /// ChartOfAccount is named pName.
+        /// </summary>
+        public static decimal GetPaymentByName(long pFlatAutoID, string pName, DateTime? pStartDate, DateTime? pEndDate)
+        {
+            DataTable _Result = FillByName(@"select sum(FlatPayment.flp_total) from FlatPayment
+                inner join ChartOfAccount on ChartOfAccount._auto_id = FlatPayment.flp_coa_auto_id
+                where FlatPayment.flp_flat_auto_id = @0 and ChartOfAccount.coa_name = @1",
+                "FlatPayment.flp_date", "", pFlatAutoID, pName, pStartDate, pEndDate);
+            return _Result.Rows.Count > 0 && !_Result.Rows[0].IsNull(0) ? Convert.ToDecimal(_Result.Rows[0][0]) : 0;
+        }
+
+        /// <summary>
+        /// Runs pSql (flat @0, name @1) limited to pDateField from pStartDate to the whole of
+        /// pEndDate (@2, @3), then pOrder.
+        /// </summary>
+        private static DataTable FillByName(string pSql, string pDateField, string pOrder, long pFlatAutoID, string pName, DateTime? pStartDate, DateTime? pEndDate)
+        {
+            if (pStartDate.HasValue) pSql += " and " + pDateField + " >= @2";
+            if (pEndDate.HasValue) pSql += " and " + pDateField + " < @3";
+            CommandInfo _CI = new CommandInfo(pSql + pOrder, CommandType.Query, false);
+            _CI.AddParameter("@0", DbType.Int64, pFlatAutoID);
+            _CI.AddParameter("@1", DbType.String, pName);
+            if (pStartDate.HasValue) _CI.AddParameter("@2", DbType.DateTime, pStartDate.Value.Date);
+            if (pEndDate.HasValue) _CI.AddParameter("@3", DbType.DateTime, pEndDate.Value.Date.AddDays(1));
+            return DBController.Execute(_CI) ? _CI.ResultDataTable : new DataTable();
+        }
+        #endregion
+
         #region user
         public class User
         {
