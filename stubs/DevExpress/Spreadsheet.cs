@@ -12,7 +12,7 @@ using ExcelDataReader;
 
 namespace DevExpress.XtraSpreadsheet
 {
-    public class SpreadsheetControl : UserControl
+    public partial class SpreadsheetControl : UserControl
     {
         public DevExpress.Spreadsheet.Worksheet ActiveWorksheet { get; private set; } = new DevExpress.Spreadsheet.Worksheet(new List<object[]>());
 
@@ -59,17 +59,17 @@ namespace DevExpress.XtraSpreadsheet
 
 namespace DevExpress.Spreadsheet
 {
-    public class Worksheet
+    public partial class Worksheet
     {
         public RowCollection Rows { get; private set; }
 
         internal Worksheet(List<object[]> pRows)
         {
-            Rows = new RowCollection(pRows);
+            Rows = new RowCollection(pRows) { Sheet = this };
         }
     }
 
-    public class RowCollection
+    public partial class RowCollection
     {
         private readonly List<object[]> _Rows;
 
@@ -95,11 +95,11 @@ namespace DevExpress.Spreadsheet
 
         public Row this[int pIndex]
         {
-            get { return new Row(pIndex < _Rows.Count ? _Rows[pIndex] : new object[0]); }
+            get { return new Row(pIndex < _Rows.Count ? _Rows[pIndex] : new object[0]) { Sheet = Sheet, Index = pIndex }; }
         }
     }
 
-    public class Row
+    public partial class Row
     {
         private readonly object[] _Values;
 
@@ -131,7 +131,7 @@ namespace DevExpress.Spreadsheet
         }
     }
 
-    public class Range
+    public partial class Range
     {
         public CellValue Value { get; private set; }
 
@@ -141,7 +141,7 @@ namespace DevExpress.Spreadsheet
         }
     }
 
-    public class Cell : Range
+    public partial class Cell : Range
     {
         internal Cell(object pValue) : base(pValue) { }
     }
@@ -149,7 +149,7 @@ namespace DevExpress.Spreadsheet
     /// <summary>
     /// A cell's value: text, a number, a date or a truth value; empty shows as "".
     /// </summary>
-    public class CellValue
+    public partial class CellValue
     {
         private readonly object _Value;
 
