@@ -397,7 +397,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
 namespace DevExpress.XtraGrid.Columns
 {
-    public class GridColumn
+    public partial class GridColumn
     {
         private string _FieldName = "";
         private string _Caption = "";
@@ -435,7 +435,7 @@ namespace DevExpress.XtraGrid.Columns
     /// <summary>
     /// The view's columns; the indexer finds one by its field name (null when there is none).
     /// </summary>
-    public class GridColumnCollection : Collection<GridColumn>
+    public partial class GridColumnCollection : Collection<GridColumn>
     {
         private readonly ColumnView _View;
 
