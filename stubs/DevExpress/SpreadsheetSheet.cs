@@ -70,7 +70,7 @@ namespace DevExpress.XtraSpreadsheet
             base.OnPaint(e);
             if (_UpdateCount > 0) return;
             e.Graphics.TranslateTransform(AutoScrollPosition.X, AutoScrollPosition.Y);
-            ActiveWorksheet.Draw(e.Graphics, Font.FontFamily, 0, ActiveWorksheet.GetRowCount() - 1, true);
+            ActiveWorksheet.Draw(e.Graphics, 0, ActiveWorksheet.GetRowCount() - 1, true);
         }
 
         /// <summary>
@@ -109,7 +109,7 @@ namespace DevExpress.XtraSpreadsheet
             pGraphics.ScaleTransform(_Scale, _Scale);
             float _Top = _Sheet.GetRowTop(pFirstRow);
             pGraphics.TranslateTransform(0, -_Top);
-            _Sheet.Draw(pGraphics, Font.FontFamily, pFirstRow, _LastRow - 1, _Sheet.PrintOptions.PrintGridlines);
+            _Sheet.Draw(pGraphics, pFirstRow, _LastRow - 1, _Sheet.PrintOptions.PrintGridlines);
             pGraphics.Restore(_State);
             return _LastRow < _RowCount ? _LastRow : -1;
         }
@@ -258,9 +258,9 @@ namespace DevExpress.Spreadsheet
                     {
                         string _Text = _Sheet.GetText(r, c);
                         if (_Text == "" || _Sheet.IsMerged(r, c)) continue;
-                        using (Font _Font = _Sheet.GetFont(SystemFonts.DefaultFont.FontFamily, r, c))
+                        using (Font _Font = _Sheet.GetFont(r, c))
                         {
-                            _Width = Math.Max(_Width, TextRenderer.MeasureText(_Graphics, _Text, _Font).Width + 8f);
+                            _Width = Math.Max(_Width, _Graphics.MeasureString(_Text, _Font).Width + 18f);
                         }
                     }
                     this[c].Width = _Width;
@@ -290,6 +290,19 @@ namespace DevExpress.Spreadsheet
         public Cell this[int pRow, int pColumn]
         {
             get { return new Cell(this, pRow, pColumn); }
+        }
+
+        /// <summary>
+        /// Empties the cells: values, formats, row borders and merged cells; the columns stay.
+        /// </summary>
+        internal void ClearCells()
+        {
+            Rows.Clear();
+            _Formats.Clear();
+            _RowBorders.Clear();
+            _Merged.Clear();
+            _FormatRows = 0;
+            _FormatColumns = 0;
         }
 
         /// <summary>
@@ -366,10 +379,13 @@ namespace DevExpress.Spreadsheet
             return Convert.ToString(_Value, CultureInfo.CurrentCulture);
         }
 
-        internal Font GetFont(FontFamily pFamily, int pRow, int pColumn)
+        /// <summary>
+        /// The cell's font in the system's font family; sizes are in points of a sheet at 80 %.
+        /// </summary>
+        internal Font GetFont(int pRow, int pColumn)
         {
             SpreadsheetFont _Font = GetFormat(pRow, pColumn, false).Font;
-            return new Font(pFamily, _Font.Size * 0.8f, _Font.Bold ? FontStyle.Bold : FontStyle.Regular);
+            return new Font(SystemFonts.DefaultFont.FontFamily, _Font.Size * 0.8f, _Font.Bold ? FontStyle.Bold : FontStyle.Regular);
         }
 
         internal float GetColumnWidth(int pColumn)
@@ -402,7 +418,7 @@ namespace DevExpress.Spreadsheet
         /// Draws rows pFirstRow to pLastRow at their places on the sheet: text, then grid lines
         /// when asked, then the borders. A left-aligned text runs on over empty cells to its right.
         /// </summary>
-        internal void Draw(Graphics pGraphics, FontFamily pFamily, int pFirstRow, int pLastRow, bool pGridlines)
+        internal void Draw(Graphics pGraphics, int pFirstRow, int pLastRow, bool pGridlines)
         {
             int _ColumnCount = GetColumnCount();
             float[] _Left = new float[_ColumnCount + 1];
@@ -417,8 +433,11 @@ namespace DevExpress.Spreadsheet
                     {
                         if (GetColumnWidth(c) <= 0) continue;
                         RectangleF _Cell = new RectangleF(_Left[c], _Top, GetColumnWidth(c), _Height);
+                        Rectangle _Merge = _Merged.FirstOrDefault(_Range => _Range.Contains(c, r));
+                        if (_Merge.Width > 0 && _Merge.X != c) continue;
+                        if (_Merge.Width > 0) _Cell.Width = _Left[Math.Min(_Merge.Right, _ColumnCount)] - _Left[c];
                         if (pGridlines) pGraphics.DrawRectangle(_GridPen, _Cell.X, _Cell.Y, _Cell.Width, _Cell.Height);
-                        DrawText(pGraphics, pFamily, r, c, _Cell, _Left);
+                        DrawText(pGraphics, r, c, _Cell, _Left);
                     }
                     for (int c = 0; c < _ColumnCount; c++)
                     {
@@ -435,7 +454,7 @@ namespace DevExpress.Spreadsheet
             }
         }
 
-        private void DrawText(Graphics pGraphics, FontFamily pFamily, int pRow, int pColumn, RectangleF pCell, float[] pLeft)
+        private void DrawText(Graphics pGraphics, int pRow, int pColumn, RectangleF pCell, float[] pLeft)
         {
             string _Text = GetText(pRow, pColumn);
             if (_Text == "") return;
@@ -444,17 +463,13 @@ namespace DevExpress.Spreadsheet
             if (_Align == SpreadsheetHorizontalAlignment.General) _Align = _Value is string ? SpreadsheetHorizontalAlignment.Left : SpreadsheetHorizontalAlignment.Right;
             Rectangle _Merge = _Merged.FirstOrDefault(_Range => _Range.Contains(pColumn, pRow));
             int _LastColumn = pColumn;
-            if (_Merge.Width > 0)
-            {
-                if (_Merge.X != pColumn) return;
-                _LastColumn = _Merge.Right - 1;
-            }
-            else if (_Align == SpreadsheetHorizontalAlignment.Left)
+            if (_Merge.Width > 0) _LastColumn = Math.Min(_Merge.Right, pLeft.Length - 1) - 1;
+            if (_Align == SpreadsheetHorizontalAlignment.Left)
             {
                 while (_LastColumn + 1 < pLeft.Length - 1 && GetText(pRow, _LastColumn + 1) == "") _LastColumn++;
             }
-            RectangleF _Bounds = new RectangleF(pCell.X + 2, pCell.Y, pLeft[_LastColumn + 1] - pCell.X - 4, pCell.Height);
-            using (Font _Font = GetFont(pFamily, pRow, pColumn))
+            RectangleF _Bounds = new RectangleF(pCell.X + 3, pCell.Y, pLeft[_LastColumn + 1] - pCell.X - 8, pCell.Height);
+            using (Font _Font = GetFont(pRow, pColumn))
             using (StringFormat _Format = new StringFormat(StringFormatFlags.NoWrap) { LineAlignment = StringAlignment.Center, Trimming = StringTrimming.None })
             {
                 _Format.Alignment = _Align == SpreadsheetHorizontalAlignment.Center ? StringAlignment.Center : _Align == SpreadsheetHorizontalAlignment.Right ? StringAlignment.Far : StringAlignment.Near;
@@ -529,6 +544,11 @@ namespace DevExpress.Spreadsheet
     public partial class RowCollection
     {
         internal Worksheet Sheet;
+
+        internal void Clear()
+        {
+            _Rows.Clear();
+        }
 
         internal int Count
         {

@@ -2,7 +2,9 @@
 // component for preview and printing), which cannot be had here. The link pages the spreadsheet
 // stand-in through WinForms printing: the paper, orientation and margins as given, the columns
 // scaled to the page width.
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Drawing;
 using System.Drawing.Printing;
 using System.Windows.Forms;
 using DevExpress.XtraSpreadsheet;
@@ -38,12 +40,30 @@ namespace DevExpress.XtraPrinting
             PrintingSystem = pPrintingSystem;
         }
 
+        /// <summary>
+        /// Shows the pages, drawn as they would print on images (one pixel to a hundredth of an
+        /// inch), in a window that can print them.
+        /// </summary>
         public void ShowPreviewDialog()
         {
-            using (PrintDocument _Document = CreateDocument())
-            using (PrintPreviewDialog _Dialog = new PrintPreviewDialog { Document = _Document, Width = 1000, Height = 750 })
+            List<Image> _Images = GetPageImages();
+            using (Form _Preview = new Form { Text = "預覽列印", Width = 1000, Height = 750, StartPosition = FormStartPosition.CenterParent })
             {
-                _Dialog.ShowDialog();
+                FlowLayoutPanel _Pages = new FlowLayoutPanel { Name = "aPages", Dock = DockStyle.Fill, AutoScroll = true, FlowDirection = FlowDirection.TopDown, WrapContents = false, BackColor = Color.Gray };
+                foreach (Image _Page in _Images)
+                {
+                    _Pages.Controls.Add(new PictureBox { Image = _Page, SizeMode = PictureBoxSizeMode.Zoom, Width = 940, Height = 940 * _Page.Height / _Page.Width, Margin = new Padding(10) });
+                }
+                FlowLayoutPanel _Buttons = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 40 };
+                Button _Print = new Button { Text = "列印", Width = 90, Height = 32 };
+                _Print.Click += (sender, e) => Print(PaperName);
+                Button _Close = new Button { Text = "關閉", Width = 90, Height = 32 };
+                _Close.Click += (sender, e) => _Preview.Close();
+                _Buttons.Controls.AddRange(new Control[] { _Print, _Close });
+                _Preview.Controls.Add(_Pages);
+                _Preview.Controls.Add(_Buttons);
+                _Preview.ShowDialog();
+                foreach (Image _Page in _Images) _Page.Dispose();
             }
         }
 
@@ -57,6 +77,29 @@ namespace DevExpress.XtraPrinting
                 if (!string.IsNullOrEmpty(pPrinterName)) _Document.PrinterSettings.PrinterName = pPrinterName;
                 _Document.Print();
             }
+        }
+
+        private List<Image> GetPageImages()
+        {
+            List<Image> _Images = new List<Image>();
+            SpreadsheetControl _Sheet = Component as SpreadsheetControl;
+            bool _Landscape = Landscape || PrintingSystem.PageSettings.Landscape;
+            Size _Paper = PaperKind == PaperKind.A4 ? new Size(827, 1169) : new Size(850, 1100);
+            if (_Landscape) _Paper = new Size(_Paper.Height, _Paper.Width);
+            Margins _Margins = Margins ?? PrintingSystem.PageMargins;
+            Rectangle _Bounds = new Rectangle(_Margins.Left, _Margins.Top, _Paper.Width - _Margins.Left - _Margins.Right, _Paper.Height - _Margins.Top - _Margins.Bottom);
+            int _NextRow = 0;
+            while (_Sheet != null && _NextRow >= 0)
+            {
+                Bitmap _Page = new Bitmap(_Paper.Width, _Paper.Height);
+                using (Graphics _Graphics = Graphics.FromImage(_Page))
+                {
+                    _Graphics.Clear(Color.White);
+                    _NextRow = _Sheet.DrawPage(_Graphics, _Bounds, _NextRow);
+                }
+                _Images.Add(_Page);
+            }
+            return _Images;
         }
 
         internal PrintDocument CreateDocument()

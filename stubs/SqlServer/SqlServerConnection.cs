@@ -298,6 +298,12 @@ namespace SqlServer
                 Type _Type;
                 return GetColumnTypes().TryGetValue(_Match.Groups[4].Value, out _Type) ? _Type : null;
             }
+            // Arithmetic on columns takes the type of its first column.
+            if ((_Match = Regex.Match(pExpression, @"^\(?\s*([\w\[\]]+\.)?\[?(\w+)\]?\s*[-+*/]", Options)).Success)
+            {
+                Type _Type;
+                if (GetColumnTypes().TryGetValue(_Match.Groups[2].Value, out _Type)) return _Type;
+            }
             if (Regex.IsMatch(pExpression, @"^-?\d+$")) return typeof(int);
             if (pExpression.Contains("\u0001")) return typeof(string);
             return null;
