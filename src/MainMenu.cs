@@ -56,6 +56,21 @@ namespace rental
                 rental.Master.ChartOfAccountEdit.OnShowListing("會計科目", -1, false);
             }, null, Common.CheckUserKey("acc"), "");
 
+            AddButton("收入及支出", "card", Keys.None, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+            {
+                rental.Report.Account.PivotInOutReport.OnShowForm("收入及支出", EventType.Flat);
+            }, null, true, "");
+
+            AddButton("收支總結", "card", Keys.None, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+            {
+                rental.Report.Account.PivotSummaryReport.OnShowForm("收支總結", EventType.Flat);
+            }, null, true, "");
+
+            AddButton("全年收入", "card", Keys.None, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)
+            {
+                rental.Report.Account.PivotYearReport.OnShowForm("全年收入", EventType.Flat);
+            }, null, true, "");
+
             // The two report buttons get Keys.None, so they have no shortcut and can only be
             // clicked.
 //STAGED             AddButton("捐款日計報表", "card", Keys.None, 1, delegate (object sender, memdb.controls.ButtonClickArgs e)

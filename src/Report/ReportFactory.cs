@@ -1,6 +1,5 @@
 using memdb;
 using System.Data;
-using rental.Common;
 
 namespace rental.Report
 {

@@ -6,7 +6,6 @@ using GemBox.Spreadsheet;
 using DevExpress.Spreadsheet;
 using System.Drawing;
 using System.Linq;
-using DevExpress.XtraPrintingLinks;
 using DevExpress.XtraPrinting;
 using System.Drawing.Printing;
 

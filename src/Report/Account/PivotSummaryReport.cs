@@ -4,24 +4,16 @@ using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
-using DevExpress.XtraPivotGrid;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 
 using EvlaViaCore;
 using System.IO;
-using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraSpreadsheet.Model;
-using DevExpress.Office.Utils;
 using DevExpress.XtraSpreadsheet;
-using DevExpress.XtraSpreadsheet.Commands;
 using DevExpress.Utils;
-using DevExpress.XtraScheduler;
-using DevExpress.XtraScheduler.Reporting;
 using DevExpress.XtraGrid.Views.Base;
-using DevExpress.XtraReports.UI;
 using DevExpress.Spreadsheet;
 using System.Linq;
 

@@ -8,12 +8,8 @@ using System.Linq;
 using System.Windows.Forms;
 using DevExpress.Export;
 using DevExpress.Spreadsheet;
-using DevExpress.XtraPivotGrid;
 using DevExpress.XtraPrinting;
-using DevExpress.XtraPrintingLinks;
 
-using MyLib;
-using WSC;
 
 namespace rental.Report.Account {
     public class PivotYearReport : GridReport {
