@@ -575,7 +575,7 @@ namespace DevExpress.XtraGrid.Columns
     /// <summary>
     /// The view's columns; the indexer finds one by its field name (null when there is none).
     /// </summary>
-    public class GridColumnCollection : Collection<GridColumn>
+    public partial class GridColumnCollection : Collection<GridColumn>
     {
         private readonly ColumnView _View;
 
