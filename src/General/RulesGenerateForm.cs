@@ -59,7 +59,6 @@ namespace rental.General
                 GenerateDay(_Date);
             }
             aList.SetDataTable(new DataView(_Generated));
-            aCount.Text = string.Format("共生成 {0} 項費用", _Generated.Rows.Count);
         }
 
         private void GenerateDay(DateTime pDate)
@@ -150,7 +149,6 @@ namespace rental.General
         private DateTimePicker aTo;
         private Button aGenerate;
         private Button aClose;
-        private Label aCount;
         private memdb.controls.grid aList;
 
         private void InitializeComponent()
@@ -161,7 +159,6 @@ namespace rental.General
             this.aTo = new DateTimePicker();
             this.aGenerate = new Button();
             this.aClose = new Button();
-            this.aCount = new Label();
             this.aList = new memdb.controls.grid();
             this.SuspendLayout();
             this.label1.Location = new System.Drawing.Point(15, 18);
@@ -200,13 +197,9 @@ namespace rental.General
             this.aList.Name = "aList";
             this.aList.Size = new System.Drawing.Size(610, 330);
             this.aList.TabIndex = 4;
-            this.aCount.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
-            this.aCount.Location = new System.Drawing.Point(15, 395);
-            this.aCount.Name = "aCount";
-            this.aCount.Size = new System.Drawing.Size(400, 24);
             this.CancelButton = this.aClose;
             this.ClientSize = new System.Drawing.Size(640, 425);
-            this.Controls.AddRange(new Control[] { this.label1, this.aFrom, this.label2, this.aTo, this.aGenerate, this.aClose, this.aList, this.aCount });
+            this.Controls.AddRange(new Control[] { this.label1, this.aFrom, this.label2, this.aTo, this.aGenerate, this.aClose, this.aList });
             this.Font = Common.GetFont(12F, System.Drawing.FontStyle.Regular);
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "生成費用";
