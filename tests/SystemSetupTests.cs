@@ -52,7 +52,10 @@ namespace rental.Tests
             {
                 Text(_Form, "aLogin", pLogin);
                 Text(_Form, "aPassword", pPassword);
-                Assert.True(_Form.Login());
+                // A refused login shows a message box, answered here rather than left waiting.
+                bool _Ok = false;
+                Ui.Run(() => _Ok = _Form.Login());
+                Assert.True(_Ok, string.Join(" ", Ui.Messages));
             }
             Common.RefreshUserSecurity();
             return Common.LoginUser.ID;

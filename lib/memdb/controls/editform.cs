@@ -78,6 +78,17 @@ namespace memdb.controls
             }
         }
 
+        /// <summary>
+        /// A content that draws itself and cannot be selected (the event calendar) gets the focus
+        /// once the window is up, as its screen gives it after each change, so the wheel reaches
+        /// it (Mono sends the wheel to the focused control).
+        /// </summary>
+        protected override void OnShown(EventArgs e)
+        {
+            base.OnShown(e);
+            if (_Content != null && !_Content.CanSelect && _Content.Controls.Count == 0) BeginInvoke(new Action(() => _Content.Focus()));
+        }
+
         public void AddSearch(Control pSearch)
         {
             pSearch.Dock = DockStyle.Top;
