@@ -246,6 +246,8 @@ namespace rental.Tests
             }, _Preview =>
             {
                 Assert.Single(Ui.All(_Preview).OfType<PictureBox>());
+                // With no printer installed this tells so instead of failing.
+                Ui.Click(_Preview, "列印");
                 _Preview.Close();
             }, _Dialog =>
             {

@@ -68,14 +68,22 @@ namespace DevExpress.XtraPrinting
         }
 
         /// <summary>
-        /// Prints to the named printer, or to the default one when the name is empty.
+        /// Prints to the named printer, or to the default one when the name is empty; a missing
+        /// printer is told in a message, as the print system does.
         /// </summary>
         public void Print(string pPrinterName)
         {
             using (PrintDocument _Document = CreateDocument())
             {
                 if (!string.IsNullOrEmpty(pPrinterName)) _Document.PrinterSettings.PrinterName = pPrinterName;
-                _Document.Print();
+                try
+                {
+                    _Document.Print();
+                }
+                catch (InvalidPrinterException ex)
+                {
+                    MessageBox.Show(ex.Message, "", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
             }
         }
 
