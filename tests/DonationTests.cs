@@ -146,6 +146,38 @@ namespace rental.Tests
         }
 
         [Fact]
+        public void SearchConditionsFilterByMemberFieldsGenderAndCount()
+        {
+            Seed();
+            long _Lee = TestDb.Insert("Customer", new { cus_code = "CH00002", cus_name = "李小美", cus_gender = 0, cus_tel2 = "98765432", cus_email = "lee@example.com", cus_hkid = "A1234567" });
+            long _Chan = Common.DBController.ExecuteScalar<long>("select _auto_id from Customer where cus_code = 'CH00001'");
+            TestDb.Insert("Donation", new { don_code = "00001", don_date = DateTime.Now.Date, don_amount = 10m, don_cus_auto_id = _Lee });
+            TestDb.Insert("Donation", new { don_code = "00002", don_date = DateTime.Now.Date, don_amount = 20m, don_cus_auto_id = _Chan });
+            Ui.Run(() => DonationEdit.OnShowListing("捐款資料"), _Listing =>
+            {
+                Func<Action, string> _Search = pSet =>
+                {
+                    foreach (string _Box in new[] { "aCustomerCode", "aCustomerName", "aTel", "aEmail", "aHKID" }) Ui.Find<TextBox>(_Listing, _Box).Text = "";
+                    Ui.Find<ComboBox>(_Listing, "aGender").SelectedValue = -99;
+                    Ui.Find<NumericUpDown>(_Listing, "aRecordCount").Value = 0;
+                    pSet();
+                    Ui.Click(_Listing, "搜尋");
+                    return string.Join(",", Rows(_Listing).Cast<DataRowView>().Select(_R => _R["cus_code"]));
+                };
+                Assert.Equal("CH00002,CH00001", _Search(() => { }));
+                Assert.Equal("CH00002", _Search(() => Ui.Find<TextBox>(_Listing, "aCustomerCode").Text = "00002"));
+                Assert.Equal("CH00002", _Search(() => Ui.Find<TextBox>(_Listing, "aTel").Text = "8765"));
+                Assert.Equal("CH00002", _Search(() => Ui.Find<TextBox>(_Listing, "aEmail").Text = "lee@"));
+                Assert.Equal("CH00002", _Search(() => Ui.Find<TextBox>(_Listing, "aHKID").Text = "A123"));
+                Assert.Equal("", _Search(() => Ui.Find<TextBox>(_Listing, "aHKID").Text = "Z9"));
+                Assert.Equal("CH00002", _Search(() => Ui.Find<ComboBox>(_Listing, "aGender").SelectedValue = 0));
+                Assert.Equal("CH00001", _Search(() => Ui.Find<ComboBox>(_Listing, "aGender").SelectedValue = 1));
+                Assert.Equal("CH00002", _Search(() => Ui.Find<NumericUpDown>(_Listing, "aRecordCount").Value = 1));
+                _Listing.Close();
+            });
+        }
+
+        [Fact]
         public void SaveDataTakesTheNumberAgainOnInsertAndKeepsPrintStampsOnUpdate()
         {
             Seed();
