@@ -108,7 +108,10 @@ namespace rental.Tests
         private static long Save(Customer pEdit)
         {
             long _AutoID = -1;
-            Assert.True(pEdit.IsValid() && pEdit.SaveData(ref _AutoID));
+            bool _Saved = false;
+            // A refusal's message is answered, so a broken save fails instead of waiting.
+            Ui.Run(() => _Saved = pEdit.IsValid() && pEdit.SaveData(ref _AutoID));
+            Assert.True(_Saved);
             return _AutoID;
         }
 

@@ -94,7 +94,8 @@ namespace rental.Tests
                     {
                         Assert.Empty(Rows(_Listing));
                         Ui.Click(_Listing, "加入");
-                        Assert.Equal(new[] { "是否列印收據？" }, Ui.Messages);
+                        // Without a printer the preview may also tell so; the question comes first.
+                        Assert.Equal("是否列印收據？", Ui.Messages.First());
                         DataView _Rows = Rows(_Listing);
                         Assert.Equal("00001", _Rows.Cast<DataRowView>().Single()["don_code"]);
                         Assert.Equal("陳大文", _Rows[0]["cus_name"]);
