@@ -204,6 +204,7 @@ namespace rental.Tests
             Common.LoginUser = new Common.User { ID = _User, Name = "Amy" };
             Common.RefreshUserSecurity();
             string _Printer = "P" + Guid.NewGuid().ToString("N");
+            string _Before = Common.GetRegisterValue("Printer", "generalprinter", "");
 
             using (SystemSetupForm _Setup = new SystemSetupForm())
             {
@@ -221,6 +222,7 @@ namespace rental.Tests
             Assert.Equal("7", Common.GetSetting("passyears", ""));
             Assert.Equal("00009", Common.GetCustomerCode(true, true));
             Assert.Equal(_Printer, Common.GetRegisterValue("Printer", "generalprinter", ""));
+            Common.SetRegisterValue("Printer", "generalprinter", _Before);
             Assert.Null(Common.GetSetting("comp_name", (string)null));
         }
 
