@@ -268,14 +268,22 @@ namespace rental.Tests
             _Rules.GetDataSource().Table.Rows[0]["flr_amount"] = 120m;
             Ui.Click(_Rules, "加入");
             DataRow _New = _Rules.GetDataSource().Table.Rows[1];
-            _New["flr_acc_auto_id"] = _Fee;
             _New["flr_name"] = "管理費";
+            // Through the cells as a user picks them: a list opened and left keeps its value.
+            DataGridView _Cells = F<DataGridView>(_Rules, "aGrid");
+            foreach (var _Pick in new[] { Tuple.Create(0, "flr_day", ""), Tuple.Create(1, "flr_acc_auto_id", "管理費"), Tuple.Create(1, "flr_day", "最後一日") })
+            {
+                _Cells.CurrentCell = _Cells.Rows[_Pick.Item1].Cells[_Pick.Item2];
+                _Cells.BeginEdit(true);
+                if (_Pick.Item3 != "") ((ComboBox)_Cells.EditingControl).SelectedIndex = ((ComboBox)_Cells.EditingControl).FindStringExact(_Pick.Item3);
+                Assert.True(_Cells.EndEdit());
+            }
             long _SameID = -1;
             Assert.True(_Update.SaveData(ref _SameID));
             Assert.Equal("A1 李大明", string.Join(" ", Fill("select flat_code, cus_name from Flat inner join Customer on Customer._auto_id = flat_cus_auto_id").Rows.Cast<DataRow>().Single().ItemArray));
             Assert.Equal(1, Fill("select * from Customer").Rows.Count);
             Assert.Equal(new[] { "0 乙" }, Fill("select flc_index, flc_contact from FlatContact").Rows.Cast<DataRow>().Select(_R => _R[0] + " " + _R[1]));
-            Assert.Equal(new[] { "0 租金 120", "1 管理費 0" }, Fill("select flr_index, flr_name, flr_amount from FlatRules order by flr_index").Rows.Cast<DataRow>().Select(_R => string.Join(" ", _R.ItemArray)));
+            Assert.Equal(new[] { "0 租金 120 1 " + _Rent, "1 管理費 0 -1 " + _Fee }, Fill("select flr_index, flr_name, flr_amount, flr_day, flr_acc_auto_id from FlatRules order by flr_index").Rows.Cast<DataRow>().Select(_R => string.Join(" ", _R.ItemArray)));
             Assert.Equal(1, Fill("select * from FlatRef").Rows.Count);
             Assert.Equal(1, Fill("select * from FlatMortgage").Rows.Count);
 
