@@ -125,7 +125,7 @@ namespace rental.Tests
                 Ui.Find<DateTimePicker>(_Form, "aTo").Value = new DateTime(2023, 3, 31);
                 Ui.Click(_Form, "生成");
                 Ui.Click(_Form, "生成");
-                Assert.Equal(0, Ui.Find<memdb.controls.grid>(_Form, "aList").GetDataView().Count);
+                Assert.Empty(Ui.Find<memdb.controls.grid>(_Form, "aList").GetDataView());
             }
             Assert.Equal(new[] { "03/10" }, Dates(_Rule));
         }
