@@ -54,15 +54,6 @@ namespace rental.Tests
         }
 
         /// <summary>
-        /// Answers the save dialog with the file name.
-        /// </summary>
-        public static void SaveAs(Form pDialog, string pFile)
-        {
-            Ui.All(pDialog).OfType<ComboBox>().First(_Box => _Box.DropDownStyle == ComboBoxStyle.DropDown).Text = pFile;
-            Ui.Click(pDialog, "Save");
-        }
-
-        /// <summary>
         /// The used cells of each row of the first sheet, as text (dates as yyyy/MM/dd).
         /// </summary>
         public static string[][] Read(string pFile)
@@ -159,7 +150,7 @@ namespace rental.Tests
                         Ui.Click(_Report, "列印");
                         _Report.Close();
                     },
-                    _Save => SaveAs(_Save, _File),
+                    _Save => Ui.SaveAs(_Save, _File),
                     Preview("資產負債表", "2024/01/01 - 2024/12/31\r\n2024"));
                 Assert.Equal(new[] { "是否只匯出資料？" }, Ui.Messages);
             }

@@ -60,7 +60,7 @@ namespace rental.Tests
                         Ui.Click(_Report, "匯出 Excel");
                         _Report.Close();
                     },
-                    _Save => AccountReportTests.SaveAs(_Save, _File));
+                    _Save => Ui.SaveAs(_Save, _File));
             }
             string[][] _Cells = AccountReportTests.Read(_File);
             Assert.Equal(new[] { "捐款日計報表 2025/09/01 - 2025/10/31" }, _Cells[0]);

@@ -249,11 +249,7 @@ namespace rental.Tests
                 // With no printer installed this tells so instead of failing.
                 Ui.Click(_Preview, "列印");
                 _Preview.Close();
-            }, _Dialog =>
-            {
-                Ui.All(_Dialog).OfType<ComboBox>().Single(_C => _C.Text.EndsWith(".xlsx")).Text = _File;
-                Ui.Click(_Dialog, "Save");
-            });
+            }, _Dialog => Ui.SaveAs(_Dialog, _File));
         }
     }
 }

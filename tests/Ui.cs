@@ -85,6 +85,15 @@ namespace rental.Tests
             All(pParent).OfType<Button>().First(_B => _B.Text.StartsWith(pCaption)).PerformClick();
         }
 
+        /// <summary>
+        /// Answers a save dialog with the file name.
+        /// </summary>
+        public static void SaveAs(Form pDialog, string pFile)
+        {
+            All(pDialog).OfType<ComboBox>().First(_Box => _Box.DropDownStyle == ComboBoxStyle.DropDown).Text = pFile;
+            Click(pDialog, "Save");
+        }
+
         public static IEnumerable<Control> All(Control pParent)
         {
             foreach (Control _Child in pParent.Controls)

@@ -85,7 +85,10 @@ namespace rental.Report
                 return;
             }
             string _FileName;
-            using (SaveFileDialog _Dialog = new SaveFileDialog { Filter = "Excel (*.xlsx)|*.xlsx", DefaultExt = "xlsx", FileName = aTitle.Text + ".xlsx" })
+            // The dialog starts in the user's documents: Mono's starts in its own Desktop view
+            // otherwise, where saving never ends.
+            using (SaveFileDialog _Dialog = new SaveFileDialog { Filter = "Excel (*.xlsx)|*.xlsx", DefaultExt = "xlsx", FileName = aTitle.Text + ".xlsx",
+                InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) })
             {
                 if (_Dialog.ShowDialog() != DialogResult.OK) return;
                 _FileName = _Dialog.FileName;
@@ -544,7 +547,8 @@ namespace rental.Report
         /// </summary>
         private void ExportSpreadSheet()
         {
-            using (SaveFileDialog _Dialog = new SaveFileDialog { Filter = "Excel (*.xlsx)|*.xlsx", DefaultExt = "xlsx", FileName = _SheetTitle.Replace("/", "-") + ".xlsx" })
+            using (SaveFileDialog _Dialog = new SaveFileDialog { Filter = "Excel (*.xlsx)|*.xlsx", DefaultExt = "xlsx", FileName = _SheetTitle.Replace("/", "-") + ".xlsx",
+                InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) })
             {
                 if (_Dialog.ShowDialog() != DialogResult.OK) return;
                 GetSpreadSheet().SaveDocument(_Dialog.FileName);
