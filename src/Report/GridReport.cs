@@ -84,15 +84,8 @@ namespace rental.Report
                 ExportSpreadSheet();
                 return;
             }
-            string _FileName;
-            // The dialog starts in the user's documents: Mono's starts in its own Desktop view
-            // otherwise, where saving never ends.
-            using (SaveFileDialog _Dialog = new SaveFileDialog { Filter = "Excel (*.xlsx)|*.xlsx", DefaultExt = "xlsx", FileName = aTitle.Text + ".xlsx",
-                InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) })
-            {
-                if (_Dialog.ShowDialog() != DialogResult.OK) return;
-                _FileName = _Dialog.FileName;
-            }
+            string _FileName = AskExcelFile(aTitle.Text);
+            if (_FileName == null) return;
 
             GridView _View = GetGridView();
             DataView _Data = aGrid.DataSource as DataView;
@@ -547,11 +540,20 @@ namespace rental.Report
         /// </summary>
         private void ExportSpreadSheet()
         {
-            using (SaveFileDialog _Dialog = new SaveFileDialog { Filter = "Excel (*.xlsx)|*.xlsx", DefaultExt = "xlsx", FileName = _SheetTitle.Replace("/", "-") + ".xlsx",
+            string _FileName = AskExcelFile(_SheetTitle.Replace("/", "-"));
+            if (_FileName != null) GetSpreadSheet().SaveDocument(_FileName);
+        }
+
+        /// <summary>
+        /// The .xlsx file to export to, or null when the user cancels. The dialog starts in the
+        /// user's documents: Mono's starts in its own Desktop view otherwise, where saving never ends.
+        /// </summary>
+        private static string AskExcelFile(string pName)
+        {
+            using (SaveFileDialog _Dialog = new SaveFileDialog { Filter = "Excel (*.xlsx)|*.xlsx", DefaultExt = "xlsx", FileName = pName + ".xlsx",
                 InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) })
             {
-                if (_Dialog.ShowDialog() != DialogResult.OK) return;
-                GetSpreadSheet().SaveDocument(_Dialog.FileName);
+                return _Dialog.ShowDialog() == DialogResult.OK ? _Dialog.FileName : null;
             }
         }
         #endregion
