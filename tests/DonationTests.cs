@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -42,7 +43,14 @@ namespace rental.Tests
         /// </summary>
         private static string[] Import(Form pImport, string pFile)
         {
-            Ui.Find<TextBox>(pImport, "aFile").Text = pFile;
+            TextBox _File = Ui.Find<TextBox>(pImport, "aFile");
+            foreach (Button _Button in new[] { Ui.Find<Button>(pImport, "aBrowse"), Ui.Find<Button>(pImport, "aLoad") })
+            {
+                Rectangle _Bounds = pImport.RectangleToClient(_Button.RectangleToScreen(_Button.ClientRectangle));
+                Assert.True(pImport.ClientRectangle.Contains(_Bounds), _Button.Text + " lies outside the dialog");
+                Assert.True(_File.Right < _Button.Left, "the file box runs into " + _Button.Text);
+            }
+            _File.Text = pFile;
             Ui.Click(pImport, "讀取");
             Ui.Click(pImport, "匯入");
             DataTable _Rows = ((DataView)Ui.Find<DevExpress.XtraGrid.GridControl>(pImport, "DevGrid").DataSource).Table;

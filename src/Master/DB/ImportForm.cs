@@ -289,9 +289,9 @@ namespace rental.Master.DB
 
         private void InitializeComponent()
         {
-            this.aFile = new TextBox { Name = "aFile", Location = new Point(100, 10), Size = new Size(520, 28), Anchor = AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right };
-            this.aBrowse = new button { Name = "aBrowse", Caption = "選擇檔案", Location = new Point(630, 8), Size = new Size(110, 32), Anchor = AnchorStyles.Top | AnchorStyles.Right };
-            this.aLoad = new button { Name = "aLoad", Caption = "讀取", Location = new Point(630, 46), Size = new Size(110, 32), Anchor = AnchorStyles.Top | AnchorStyles.Right };
+            this.aFile = new TextBox { Name = "aFile", Location = new Point(100, 10), Size = new Size(520, 28) };
+            this.aBrowse = new button { Name = "aBrowse", Caption = "選擇檔案", Location = new Point(630, 8), Size = new Size(110, 32) };
+            this.aLoad = new button { Name = "aLoad", Caption = "讀取", Location = new Point(630, 46), Size = new Size(110, 32) };
             this.aImportType = new ComboBox { Name = "aImportType", DropDownStyle = ComboBoxStyle.DropDownList, Location = new Point(100, 48), Size = new Size(120, 28) };
             this.aDelimiter = new ComboBox { Name = "aDelimiter", Location = new Point(310, 48), Size = new Size(80, 28) };
             this.aIncludeHeader = new CheckBox { Name = "aIncludeHeader", Text = "包含標題列", Checked = true, AutoSize = true, Location = new Point(410, 50) };
@@ -315,6 +315,11 @@ namespace rental.Master.DB
             _Top.Controls.Add(new Label { Text = "類型:", AutoSize = true, Location = new Point(10, 51) });
             _Top.Controls.Add(new Label { Text = "分隔符號:", AutoSize = true, Location = new Point(230, 51) });
             _Top.Controls.AddRange(new Control[] { this.aFile, this.aBrowse, this.aLoad, this.aImportType, this.aDelimiter, this.aIncludeHeader });
+            _Top.Resize += (sender, e) =>
+            {
+                aBrowse.Left = aLoad.Left = _Top.Width - 230;
+                aFile.Width = aBrowse.Left - 110;
+            };
             Panel _Bottom = new Panel { Dock = DockStyle.Bottom, Height = 50 };
             _Bottom.Controls.AddRange(new Control[] { this.aMessage, this.aImport, this.aClose });
             _Bottom.Resize += (sender, e) =>
