@@ -26,6 +26,17 @@ namespace rental.Tests
             typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(pCalendar, new object[] { new MouseEventArgs(MouseButtons.Left, 1, pPoint.X, pPoint.Y, 0) });
         }
 
+        /// <summary>
+        /// A key pressed in the focused control, through the message loop's steps: the dialog-key
+        /// check first, then the control's window procedure.
+        /// </summary>
+        private static void Press(Control pControl, Keys pKey)
+        {
+            Message _Message = Message.Create(pControl.Handle, 0x100, (IntPtr)pKey, IntPtr.Zero);
+            if (pControl.PreProcessControlMessage(ref _Message) != PreProcessControlState.MessageProcessed)
+                typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(pControl, new object[] { _Message });
+        }
+
         private static int Done(long pEvent)
         {
             return Common.DBController.ExecuteScalar<int>("select eve_done from Event where _auto_id = " + pEvent);
@@ -52,11 +63,12 @@ namespace rental.Tests
                         _Calendar = Ui.All(_Listing).OfType<EventCalendar>().Single();
                         EventCalendarSearch _Search = Ui.All(_Listing).OfType<EventCalendarSearch>().Single();
                         Assert.Equal(DateTime.Today.ToString("yyyy/MM/dd") + " [今天]", _Search.CurrentDateCaption);
-                        Ui.Click(_Listing, "下月");
+                        // The arrow keys turn the month, at once and after a month button.
+                        Press(_Calendar, Keys.Right);
                         Assert.Equal(DateTime.Today.AddMonths(1).ToString("MMM yyyy", _Culture), _Search.DateCaption);
                         Assert.Empty(_Calendar.EventCellList);
                         Ui.Click(_Listing, "上月");
-                        Ui.Click(_Listing, "上月");
+                        Press(_Calendar, Keys.Left);
                         Assert.Equal(DateTime.Today.AddMonths(-1).Month, _Calendar.Date.Month);
                         Ui.Click(_Listing, DateTime.Today.ToString("yyyy/MM/dd"));
                         Assert.Equal(DateTime.Today.ToString("MMM yyyy", _Culture), _Search.DateCaption);
@@ -115,6 +127,11 @@ namespace rental.Tests
             EventCalendar.CellInfo _Open = _Calendar.EventCellList.Single(_C => _C.Remark == "開");
             EventCalendar.CellInfo _Done = _Calendar.EventCellList.Single(_C => _C.Remark == "完");
             Assert.Same(_Open, _Calendar.HitTestCellInfo(Centre(_Open.Area)));
+            // A paint of part of the control keeps the whole month's hit areas.
+            RectangleF _Area = _Open.Area;
+            using (Graphics _Graphics = Graphics.FromImage(new Bitmap(701, 626)))
+                typeof(Control).GetMethod("OnPaint", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_Calendar, new object[] { new PaintEventArgs(_Graphics, new Rectangle(200, 200, 150, 100)) });
+            Assert.Equal(_Area, _Open.Area);
             Assert.True(_Done.Area.IsEmpty);
             Assert.Equal(new DateTime(2024, 3, 13), _Calendar.HitTestDate(Point.Round(new PointF(_Open.Area.X + 5, _Open.Area.Bottom + 40))));
             Assert.Equal(new DateTime(2024, 3, 20), _Calendar.HitTestMore(Centre(_Calendar.EventMoreList.Single().Value)));

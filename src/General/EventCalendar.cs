@@ -76,6 +76,12 @@ namespace rental.General
             _Loading = false;
         }
 
+        // Left and Right turn the month (OnShowForm), so they are not taken for focus moves.
+        protected override bool IsInputKey(Keys keyData)
+        {
+            return keyData == Keys.Left || keyData == Keys.Right || base.IsInputKey(keyData);
+        }
+
         public void LoadEvent(DateTime pDate)
         {
             // Old events are removed before the new month's rows are added.
@@ -137,8 +143,8 @@ namespace rental.General
             float _Top = 0;
             float _Left = 0;
             // One pixel is taken off so the right and bottom borders stay inside the drawn area.
-            float _Width = (e.ClipRectangle.Width - 1f) / 7f;
-            float _Height = (e.ClipRectangle.Height - 1f) / _Row;
+            float _Width = (ClientRectangle.Width - 1f) / 7f;
+            float _Height = (ClientRectangle.Height - 1f) / _Row;
             for (int i = 0; i < 7; i++)
             {
                 RectangleF _FirstRect = new RectangleF(_Left + _Width * i, _Top, _Width, 25);
