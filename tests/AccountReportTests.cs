@@ -96,6 +96,23 @@ namespace rental.Tests
         }
 
         [Fact]
+        public void PrintingToAReportPrinterThisMachineCannotReachTellsSo()
+        {
+            string _Before = Common.GetRegisterValue("Printer", "reportprinter", "");
+            string _Printer = "P" + Guid.NewGuid().ToString("N");
+            Common.SetRegisterValue("Printer", "reportprinter", _Printer);
+            try
+            {
+                Ui.Run(() => new TableReport("試算表", "").PrintToPrinter());
+                Assert.Contains(_Printer, Ui.Messages.Single());
+            }
+            finally
+            {
+                Common.SetRegisterValue("Printer", "reportprinter", _Before);
+            }
+        }
+
+        [Fact]
         public void TrialBalanceButtonFiltersByDateOwnerFlatAndTypeAndPrints()
         {
             CreateBooks();

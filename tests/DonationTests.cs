@@ -94,6 +94,8 @@ namespace rental.Tests
             DateTime _Today = DateTime.Now.Date;
             TestDb.Insert("Donation", new { don_code = "OLD", don_date = _Today.AddMonths(-2), don_amount = 10m });
             Report.Donation.DonationReceipt _Receipt = null;
+            int _Bands = 0;
+            string _Printer = Common.GetRegisterValue("Printer", "generalprinter", "");
             using (MainMenu _Menu = new MainMenu())
             {
                 _Menu.Show();
@@ -144,13 +146,29 @@ namespace rental.Tests
                     },
                     _Preview =>
                     {
-                        _Receipt = (Report.Donation.DonationReceipt)((PrintPreviewDialog)_Preview).Document;
+                        var _Form = (BaseGround.Report.TableReport.PreviewForm)_Preview;
+                        _Receipt = (Report.Donation.DonationReceipt)_Form.Report;
+                        // One band of ink a line: the heading's, 收據 and the receipt's own.
+                        Bitmap _Page = _Form.Pages.Single();
+                        bool _Ink = false;
+                        for (int _Y = 0; _Y < _Page.Height; _Y++)
+                        {
+                            bool _Row = Enumerable.Range(0, _Page.Width).Any(_X => _Page.GetPixel(_X, _Y).GetBrightness() < 0.5f);
+                            if (_Row && !_Ink) _Bands++;
+                            _Ink = _Row;
+                        }
+                        // An unreachable general printer leaves the default one, and there is none here.
+                        Common.SetRegisterValue("Printer", "generalprinter", "P" + Guid.NewGuid().ToString("N"));
+                        Ui.Click(_Preview, "列印");
+                        Common.SetRegisterValue("Printer", "generalprinter", _Printer);
                         _Preview.Close();
                     });
             }
-            Assert.Contains("會員: CH00001 陳大文", _Receipt.Lines);
-            Assert.Contains("金額: 500.00", _Receipt.Lines);
-            Assert.Contains("捐款方法: 現金", _Receipt.Lines);
+            Assert.Contains("列印發生錯誤！No printers are installed.", Ui.Messages);
+            Assert.Contains("會員: CH00001 陳大文", _Receipt.ReceiptLines);
+            Assert.Contains("金額: 500.00", _Receipt.ReceiptLines);
+            Assert.Contains("捐款方法: 現金", _Receipt.ReceiptLines);
+            Assert.Equal(_Receipt.HeaderLines.Count + 1 + _Receipt.ReceiptLines.Count, _Bands);
             Assert.Equal(new[] { "OLD" }, Common.DBController.Fill("select don_code from Donation").Rows.Cast<DataRow>().Select(_R => _R[0]));
         }
 

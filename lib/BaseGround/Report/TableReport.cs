@@ -105,10 +105,17 @@ namespace BaseGround.Report
             else PrintToPrinter();
         }
 
-        public void PrintToPrinter()
+        public virtual void PrintToPrinter()
         {
             string _Printer = rental.Common.GetRegisterValue("Printer", "reportprinter", "");
-            if (!string.IsNullOrEmpty(_Printer)) PrinterSettings.PrinterName = _Printer;
+            try
+            {
+                if (!string.IsNullOrEmpty(_Printer)) PrinterSettings.PrinterName = _Printer;
+            }
+            catch (Exception)
+            {
+                // Mono fails reading a printer it cannot reach; Print below tells so.
+            }
             try
             {
                 Print();

@@ -10,9 +10,10 @@ namespace rental.Report.Donation
 {
     /// <summary>
     /// One donation receipt on one page: the receipt settings of 其他設定 as its heading, then the
-    /// donation's lines. Printing it to a printer stamps the donation's print count and time.
+    /// donation's lines. It previews and prints as the table reports do; printing it to a printer
+    /// stamps the donation's print count and time.
     /// </summary>
-    public class DonationReceipt : PrintDocument
+    public class DonationReceipt : BaseGround.Report.TableReport
     {
         private readonly long _DonationAutoID;
 
@@ -20,9 +21,9 @@ namespace rental.Report.Donation
         /// The heading lines, then the receipt's own lines, as printed.
         /// </summary>
         public List<string> HeaderLines = new List<string>();
-        public List<string> Lines = new List<string>();
+        public List<string> ReceiptLines = new List<string>();
 
-        private DonationReceipt(long pDonationAutoID, DataRow pRow)
+        private DonationReceipt(long pDonationAutoID, DataRow pRow, string pTitle) : base(pTitle, "")
         {
             _DonationAutoID = pDonationAutoID;
             DocumentName = "收據 " + pRow["don_code"];
@@ -37,20 +38,19 @@ namespace rental.Report.Donation
             if (!string.IsNullOrEmpty(Common.GetSetting("rece_email", ""))) _Contact.Add("電郵: " + Common.GetSetting("rece_email", ""));
             if (_Contact.Count > 0) HeaderLines.Add(string.Join("  ", _Contact));
 
-            Lines.Add("收據編號: " + pRow["don_code"]);
-            Lines.Add("日期: " + (pRow.IsNull("don_date") ? "" : Convert.ToDateTime(pRow["don_date"]).ToString("yyyy/MM/dd")));
-            Lines.Add("會員: " + pRow["cus_code"] + " " + pRow["cus_name"]);
-            Lines.Add("收據抬頭: " + pRow["don_name"]);
-            Lines.Add("項目: " + pRow["coa_name"]);
-            Lines.Add("金額: " + Convert.ToDecimal(pRow.IsNull("don_amount") ? 0m : pRow["don_amount"]).ToString("n2"));
-            Lines.Add("捐款方法: " + pRow["method_name"]);
+            ReceiptLines.Add("收據編號: " + pRow["don_code"]);
+            ReceiptLines.Add("日期: " + (pRow.IsNull("don_date") ? "" : Convert.ToDateTime(pRow["don_date"]).ToString("yyyy/MM/dd")));
+            ReceiptLines.Add("會員: " + pRow["cus_code"] + " " + pRow["cus_name"]);
+            ReceiptLines.Add("收據抬頭: " + pRow["don_name"]);
+            ReceiptLines.Add("項目: " + pRow["coa_name"]);
+            ReceiptLines.Add("金額: " + Convert.ToDecimal(pRow.IsNull("don_amount") ? 0m : pRow["don_amount"]).ToString("n2"));
+            ReceiptLines.Add("捐款方法: " + pRow["method_name"]);
             string _Footer = Common.GetSetting("rece_footer", "");
-            if (!string.IsNullOrEmpty(_Footer)) Lines.Add(_Footer);
+            if (!string.IsNullOrEmpty(_Footer)) ReceiptLines.Add(_Footer);
         }
 
         protected override void OnPrintPage(PrintPageEventArgs e)
         {
-            base.OnPrintPage(e);
             float _Y = e.MarginBounds.Top;
             StringFormat _Center = new StringFormat { Alignment = StringAlignment.Center };
             using (Font _Heading = Common.GetFont(14f, FontStyle.Bold))
@@ -65,7 +65,7 @@ namespace rental.Report.Donation
                 _Y += 10;
                 e.Graphics.DrawString("收據", _Title, Brushes.Black, new RectangleF(e.MarginBounds.Left, _Y, e.MarginBounds.Width, _Title.Height), _Center);
                 _Y += _Title.GetHeight(e.Graphics) + 20;
-                foreach (string _Line in Lines)
+                foreach (string _Line in ReceiptLines)
                 {
                     e.Graphics.DrawString(_Line, _Text, Brushes.Black, e.MarginBounds.Left, _Y);
                     _Y += _Text.GetHeight(e.Graphics) + 8;
@@ -85,8 +85,33 @@ namespace rental.Report.Donation
         }
 
         /// <summary>
-        /// Shows the receipt in a print preview (from which it prints), or prints it to the
-        /// general printer of this machine.
+        /// The receipt goes to the general printer of this machine.
+        /// </summary>
+        public override void PrintToPrinter()
+        {
+            string _Printer = Common.GetRegisterValue("Printer", "generalprinter", "");
+            try
+            {
+                if (!string.IsNullOrEmpty(_Printer)) PrinterSettings.PrinterName = _Printer;
+            }
+            catch (Exception)
+            {
+            }
+            // A printer this machine cannot reach leaves the default printer.
+            if (!PrinterSettings.IsValid) PrinterSettings.PrinterName = new PrinterSettings().PrinterName;
+            try
+            {
+                Print();
+            }
+            catch (Exception ex)
+            {
+                Common.ShowMessage("列印發生錯誤！" + ex.Message, SeasonWorkshopCore.General.Message.MessageType.Error);
+            }
+        }
+
+        /// <summary>
+        /// Shows the receipt in a preview (from which it prints), or prints it to the general
+        /// printer of this machine.
         /// </summary>
         public static void PrintReport(long pDonationAutoID, string pTitle, bool pPreview)
         {
@@ -99,35 +124,9 @@ namespace rental.Report.Donation
             _Query.AddParameter("@0", DbType.Int64, pDonationAutoID);
             if (!Common.DBController.Execute(_Query) || _Query.ResultDataTable.Rows.Count == 0) return;
             DataTable _DT = _Query.ResultDataTable;
-            using (DonationReceipt _Receipt = new DonationReceipt(pDonationAutoID, _DT.Rows[0]))
+            using (DonationReceipt _Receipt = new DonationReceipt(pDonationAutoID, _DT.Rows[0], pTitle))
             {
-                string _Printer = Common.GetRegisterValue("Printer", "generalprinter", "");
-                try
-                {
-                    if (!string.IsNullOrEmpty(_Printer)) _Receipt.PrinterSettings.PrinterName = _Printer;
-                }
-                catch (Exception)
-                {
-                    // A printer this machine cannot reach leaves the default printer.
-                }
-                if (pPreview)
-                {
-                    using (PrintPreviewDialog _Preview = new PrintPreviewDialog { Document = _Receipt, Text = pTitle, Width = 800, Height = 900 })
-                    {
-                        _Preview.ShowDialog();
-                    }
-                }
-                else
-                {
-                    try
-                    {
-                        _Receipt.Print();
-                    }
-                    catch (Exception ex)
-                    {
-                        Common.ShowMessage("列印發生錯誤！" + ex.Message, SeasonWorkshopCore.General.Message.MessageType.Error);
-                    }
-                }
+                _Receipt.Show(pPreview);
             }
         }
     }
