@@ -443,3 +443,38 @@ GO
 INSERT INTO [User] ([usr_login], [usr_password], [usr_name], [usr_admin], [usr_enabled], [usr_ip], [usr_isin])
 VALUES ('admin', 'admin', '管理員', 1, 1, '', 0)
 GO
+
+-- The three account groups that the flat and car screens read by id (1 deposits, 2 rent,
+-- 3 others; a 記錄 button each), their items, and the chart-of-accounts entries that the items
+-- post to, since no screen maintains groups or items.
+INSERT INTO [ChartOfAccount] ([coa_code], [coa_name], [coa_othername], [coa_kind], [coa_parent_auto_id], [coa_enabled], [coa_balance])
+VALUES ('2100', '按金', 'Deposits', 2, -1, 1, 0)
+GO
+INSERT INTO [ChartOfAccount] ([coa_code], [coa_name], [coa_othername], [coa_kind], [coa_parent_auto_id], [coa_enabled], [coa_balance])
+VALUES ('4100', '租金收入', 'Rent', 4, -1, 1, 0)
+GO
+INSERT INTO [ChartOfAccount] ([coa_code], [coa_name], [coa_othername], [coa_kind], [coa_parent_auto_id], [coa_enabled], [coa_balance])
+VALUES ('4200', '管理費收入', 'Management fees', 4, -1, 1, 0)
+GO
+INSERT INTO [ChartOfAccount] ([coa_code], [coa_name], [coa_othername], [coa_kind], [coa_parent_auto_id], [coa_enabled], [coa_balance])
+VALUES ('4300', '差餉收入', 'Rates', 4, -1, 1, 0)
+GO
+INSERT INTO [ChartOfAccount] ([coa_code], [coa_name], [coa_othername], [coa_kind], [coa_parent_auto_id], [coa_enabled], [coa_balance])
+VALUES ('5100', '維修費', 'Repairs', 5, -1, 1, 0)
+GO
+INSERT INTO [AccountGroup] ([grp_name], [grp_code], [grp_accname]) VALUES ('按金項目', '2100', '按金')
+GO
+INSERT INTO [AccountGroup] ([grp_name], [grp_code], [grp_accname]) VALUES ('租金項目', '4100', '租金收入')
+GO
+INSERT INTO [AccountGroup] ([grp_name], [grp_code], [grp_accname]) VALUES ('其他項目', '4200', '其他收入')
+GO
+INSERT INTO [Account] ([acc_name], [acc_grp_auto_id], [acc_coa_auto_id]) VALUES ('按金', 1, 1)
+GO
+INSERT INTO [Account] ([acc_name], [acc_grp_auto_id], [acc_coa_auto_id]) VALUES ('租金', 2, 2)
+GO
+INSERT INTO [Account] ([acc_name], [acc_grp_auto_id], [acc_coa_auto_id]) VALUES ('管理費', 3, 3)
+GO
+INSERT INTO [Account] ([acc_name], [acc_grp_auto_id], [acc_coa_auto_id]) VALUES ('差餉', 3, 4)
+GO
+INSERT INTO [Account] ([acc_name], [acc_grp_auto_id], [acc_coa_auto_id]) VALUES ('維修費', 3, 5)
+GO

@@ -19,6 +19,7 @@ namespace rental.Tests
         private void CreateBooks()
         {
             TestDb.Create();
+            TestDb.ClearBooks();
             TestDb.LoginAdmin();
             SeasonWorkshop.lic.Licence = new SeasonWorkshop.lic(true);
             Common.SetSetting("system_startdate", "2024/01/01");

@@ -12,6 +12,7 @@ namespace rental.Tests
         private void CreateBooks()
         {
             TestDb.Create();
+            TestDb.ClearBooks();
             _Bank = TestDb.Insert("ChartOfAccount", new { coa_code = "1001", coa_name = "Bank", coa_kind = 1, coa_balance = 1000m });
             _Rent = TestDb.Insert("ChartOfAccount", new { coa_code = "4001", coa_name = "Rent", coa_kind = 4, coa_balance = 0m });
             _Mortgage = TestDb.Insert("ChartOfAccount", new { coa_code = "2001", coa_name = "Mortgage", coa_kind = 2, coa_balance = 0m });

@@ -34,6 +34,7 @@ namespace rental.Tests
         public void MainMenuListsAndAddsAccounts()
         {
             TestDb.Create();
+            TestDb.ClearBooks();
             TestDb.LoginAdmin();
             SeasonWorkshop.lic.Licence = new SeasonWorkshop.lic(true);
             TestDb.Insert("ChartOfAccount", new { coa_code = "5001", coa_name = "雜費", coa_othername = "Sundry", coa_kind = 5 });
@@ -73,6 +74,7 @@ namespace rental.Tests
         public void EditorValidatesThenInsertsOrUpdates()
         {
             TestDb.Create();
+            TestDb.ClearBooks();
             ChartOfAccountEdit _Edit = new ChartOfAccountEdit();
             Ui.Run(() =>
             {
@@ -109,6 +111,7 @@ namespace rental.Tests
         public void DeleteAsksThenRefusesAnAccountInUse()
         {
             TestDb.Create();
+            TestDb.ClearBooks();
             TestDb.LoginAdmin();
             long _Used = TestDb.Insert("ChartOfAccount", new { coa_code = "4001", coa_name = "捐款", coa_othername = "Donation", coa_kind = 4 });
             TestDb.Insert("ChartOfAccount", new { coa_code = "4002", coa_name = "利息", coa_othername = "Interest", coa_kind = 4 });
@@ -137,6 +140,7 @@ namespace rental.Tests
         public void ListingCommandAddsAndRefusesToDeleteAnEntryInUse()
         {
             TestDb.Create();
+            TestDb.ClearBooks();
             ChartOfAccountEdit _Edit = new ChartOfAccountEdit();
             ListingCommand _Types = Ui.All(_Edit).OfType<ListingCommand>().First();
             Func<string, Button> _Button = _Name => Ui.Find<Button>(_Types, _Name);

@@ -30,6 +30,7 @@ namespace rental.Tests
         public void StandingDonationJobThroughTheMainMenu()
         {
             TestDb.Create();
+            TestDb.ClearBooks();
             TestDb.LoginAdmin();
             SeasonWorkshop.lic.Licence = new SeasonWorkshop.lic(true);
             TestDb.Insert("Customer", new { cus_code = "CH00001", cus_name = "陳大文" });

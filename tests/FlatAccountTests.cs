@@ -144,12 +144,9 @@ namespace rental.Tests
         {
             FlatListing.Setup();
             long _Flat = FlatListing.Flat("A101");
-            TestDb.Insert("AccountGroup", new { grp_name = "管理費項目" });
-            TestDb.Insert("AccountGroup", new { grp_name = "差餉項目" });
-            long _Fee = TestDb.Insert("Account", new { acc_name = "管理費", acc_grp_auto_id = 1L, acc_coa_auto_id = 4L });
-            TestDb.Insert("Account", new { acc_name = "差餉", acc_grp_auto_id = 2L, acc_coa_auto_id = 5L });
+            long _Fee = Master.DB.Helper.GetExpenseAutoIDByName("管理費");
             // Another group, another type and another flat stay out of the listing.
-            foreach (var _Other in new[] { new { Group = 2L, Type = 1, Flat = _Flat }, new { Group = 1L, Type = 2, Flat = _Flat }, new { Group = 1L, Type = 1, Flat = 99L } })
+            foreach (var _Other in new[] { new { Group = 2L, Type = 1, Flat = _Flat }, new { Group = 3L, Type = 2, Flat = _Flat }, new { Group = 3L, Type = 1, Flat = 99L } })
                 TestDb.Insert("FlatExpense", new { exp_flat_auto_id = _Other.Flat, exp_grp_auto_id = _Other.Group, exp_acc_auto_id = _Fee, exp_type = _Other.Type, exp_date = new DateTime(2024, 1, 1), exp_amount = 1m, exp_inv_auto_id = -1L });
 
             FlatListing.Run(_Listing =>
@@ -159,12 +156,14 @@ namespace rental.Tests
                 },
                 _Edit =>
                 {
-                    Ui.Click(_Edit, "管理費記錄");
+                    // A new database's three account groups, each with its button.
+                    Assert.Equal(new[] { "按金記錄", "租金記錄", "其他記錄" }, Ui.All(_Edit).OfType<Button>().Select(_B => _B.Text).Where(_T => _T.Contains("記錄")));
+                    Ui.Click(_Edit, "其他記錄");
                     _Edit.Close();
                 },
                 _Charges =>
                 {
-                    Assert.Equal("物業 - 管理費記錄", _Charges.Text);
+                    Assert.Equal("物業 - 其他記錄", _Charges.Text);
                     Assert.Empty(FlatListing.Cells(_Charges, 0));
                     Ui.Click(_Charges, "加入");
                     Assert.Equal(new[] { "請選擇項目！" }, Ui.Messages);
@@ -180,8 +179,8 @@ namespace rental.Tests
                 _Charge =>
                 {
                     Ui.Click(_Charge, "儲存");
-                    Assert.Equal(new[] { "管理費" }, Ui.Find<ComboBox>(_Charge, "aAccount").Items.Cast<DataRowView>().Select(_R => _R["acc_name"]));
-                    Ui.Find<ComboBox>(_Charge, "aAccount").SelectedIndex = 0;
+                    Assert.Equal(new[] { "差餉", "管理費", "維修費" }, Ui.Find<ComboBox>(_Charge, "aAccount").Items.Cast<DataRowView>().Select(_R => _R["acc_name"]));
+                    Ui.Find<ComboBox>(_Charge, "aAccount").SelectedIndex = 1;
                     Ui.Find<DateTimePicker>(_Charge, "aDate").Value = new DateTime(2024, 2, 1);
                     Ui.Find<TextBox>(_Charge, "aAmount").Text = "1000";
                     Ui.Click(_Charge, "儲存");
@@ -200,7 +199,7 @@ namespace rental.Tests
                 });
 
             DataRow _Charge2 = Common.DBController.Fill("select * from FlatExpense where exp_amount = 1200").Rows[0];
-            Assert.Equal(new object[] { _Flat, 1L, _Fee, 1, -1L }, new[] { "exp_flat_auto_id", "exp_grp_auto_id", "exp_acc_auto_id", "exp_type", "exp_flr_auto_id" }.Select(_C => _Charge2[_C]));
+            Assert.Equal(new object[] { _Flat, 3L, _Fee, 1, -1L }, new[] { "exp_flat_auto_id", "exp_grp_auto_id", "exp_acc_auto_id", "exp_type", "exp_flr_auto_id" }.Select(_C => _Charge2[_C]));
             DataRow _Invoice = Common.DBController.Fill("select * from Invoice").Rows.Cast<DataRow>().Single();
             Assert.Equal(_Invoice["_auto_id"], _Charge2["exp_inv_auto_id"]);
             Assert.Equal(new object[] { _Flat, FlatListing.Bank, new DateTime(2024, 2, 10), "支票" }, new[] { "inv_flat_auto_id", "inv_bank_auto_id", "inv_paydate", "inv_remark" }.Select(_C => _Invoice[_C]));

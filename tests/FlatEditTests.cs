@@ -227,8 +227,8 @@ namespace rental.Tests
         public void SaveDataInsertsThenUpdatesTheFlatAndItsParts()
         {
             Setup();
-            long _Rent = TestDb.Insert("Account", new { acc_name = "租金" });
-            long _Fee = TestDb.Insert("Account", new { acc_name = "管理費" });
+            long _Rent = Master.DB.Helper.GetExpenseAutoIDByName("租金");
+            long _Fee = Master.DB.Helper.GetExpenseAutoIDByName("管理費");
             FlatEdit _Edit = Show(new FlatEdit());
             FillFlat(_Edit, "A1", "C1");
             F<TextBox>(_Edit, "aCustomerName").Text = "李小明";

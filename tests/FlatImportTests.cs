@@ -91,7 +91,7 @@ namespace rental.Tests
         {
             FlatListing.Setup();
             long _Flat = FlatListing.Flat("A101");
-            long _Fee = TestDb.Insert("Account", new { acc_name = "管理費", acc_grp_auto_id = 1L });
+            long _Fee = Master.DB.Helper.GetExpenseAutoIDByName("管理費");
             string _Csv = Csv("物業號,項目,名稱,金額,日,間隔,次數",
                               "A101,管理費,月費,800,最後一日,1,12",
                               "A101,管理費,季費,300,15,3,4",

@@ -31,6 +31,15 @@ namespace rental.Tests
         }
 
         /// <summary>
+        /// Empties the new database's chart of accounts, account groups and items, for a test that
+        /// builds its own books.
+        /// </summary>
+        public static void ClearBooks()
+        {
+            foreach (string _Table in new[] { "Account", "AccountGroup", "ChartOfAccount" }) Common.DBController.ExecuteQuery("delete from [" + _Table + "]");
+        }
+
+        /// <summary>
         /// Logs the seeded administrator in, as LoginForm does.
         /// </summary>
         public static void LoginAdmin()
