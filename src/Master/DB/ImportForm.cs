@@ -290,8 +290,8 @@ namespace rental.Master.DB
         private void InitializeComponent()
         {
             this.aFile = new TextBox { Name = "aFile", Location = new Point(100, 10), Size = new Size(520, 28) };
-            this.aBrowse = new button { Name = "aBrowse", Caption = "選擇檔案", Location = new Point(630, 8), Size = new Size(110, 32) };
-            this.aLoad = new button { Name = "aLoad", Caption = "讀取", Location = new Point(630, 46), Size = new Size(110, 32) };
+            this.aBrowse = new button { Name = "aBrowse", Caption = "選擇檔案", Location = new Point(630, 6), Size = new Size(110, 36) };
+            this.aLoad = new button { Name = "aLoad", Caption = "讀取", Location = new Point(630, 46), Size = new Size(110, 36) };
             this.aImportType = new ComboBox { Name = "aImportType", DropDownStyle = ComboBoxStyle.DropDownList, Location = new Point(100, 48), Size = new Size(120, 28) };
             this.aDelimiter = new ComboBox { Name = "aDelimiter", Location = new Point(310, 48), Size = new Size(80, 28) };
             this.aIncludeHeader = new CheckBox { Name = "aIncludeHeader", Text = "包含標題列", Checked = true, AutoSize = true, Location = new Point(410, 50) };
