@@ -161,6 +161,8 @@ namespace rental.Tests
                         Common.SetRegisterValue("Printer", "generalprinter", "P" + Guid.NewGuid().ToString("N"));
                         Ui.Click(_Preview, "列印");
                         Common.SetRegisterValue("Printer", "generalprinter", _Printer);
+                        // Neither the preview nor a print that failed counts as printed.
+                        Assert.Equal(0, Common.DBController.ExecuteScalar<int>("select don_print_count from Donation where don_code = '00001'"));
                         _Preview.Close();
                     });
             }

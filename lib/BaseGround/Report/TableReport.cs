@@ -150,7 +150,7 @@ namespace BaseGround.Report
                 }
                 _Pages.Add(_Page);
             } while (_Args.HasMorePages && !_Args.Cancel);
-            OnEndPrint(new PrintEventArgs());
+            // No OnEndPrint: the pages are only drawn, and a document may count its ends as prints.
             return _Pages;
         }
 

@@ -77,7 +77,8 @@ namespace rental.Report.Donation
         protected override void OnEndPrint(PrintEventArgs e)
         {
             base.OnEndPrint(e);
-            if (e.PrintAction != PrintAction.PrintToPrinter || e.Cancel) return;
+            // Mono gives every print the default action (PrintToFile), so only a preview is left out.
+            if (e.PrintAction == PrintAction.PrintToPreview || e.Cancel) return;
             var _CI = new CommandInfo("update [Donation] set don_print_count = isnull(don_print_count, 0) + 1, don_print_datetime = @1 where _auto_id = @0", SeasonWorkshopCore.Database.CommandType.Text, false);
             _CI.AddParameter("@0", DbType.Int64, _DonationAutoID);
             _CI.AddParameter("@1", DbType.DateTime, Common.DBController.GetSystemDateTime());
