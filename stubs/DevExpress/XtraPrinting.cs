@@ -2,6 +2,7 @@
 // component for preview and printing), which cannot be had here. The link pages the spreadsheet
 // stand-in through WinForms printing: the paper, orientation and margins as given, the columns
 // scaled to the page width.
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
@@ -75,7 +76,14 @@ namespace DevExpress.XtraPrinting
         {
             using (PrintDocument _Document = CreateDocument())
             {
-                if (!string.IsNullOrEmpty(pPrinterName)) _Document.PrinterSettings.PrinterName = pPrinterName;
+                try
+                {
+                    if (!string.IsNullOrEmpty(pPrinterName)) _Document.PrinterSettings.PrinterName = pPrinterName;
+                }
+                catch (Exception)
+                {
+                    // Mono fails reading a printer it cannot reach; Print below tells so.
+                }
                 try
                 {
                     _Document.Print();
