@@ -105,17 +105,25 @@ namespace BaseGround.Report
             else PrintToPrinter();
         }
 
-        public virtual void PrintToPrinter()
+        /// <summary>
+        /// Names the printer saved in 其他設定 under pKey, if any. Mono fails reading a printer this
+        /// machine cannot reach; that is left to Print to tell.
+        /// </summary>
+        protected void SetPrinter(string pKey)
         {
-            string _Printer = rental.Common.GetRegisterValue("Printer", "reportprinter", "");
+            string _Printer = rental.Common.GetRegisterValue("Printer", pKey, "");
             try
             {
                 if (!string.IsNullOrEmpty(_Printer)) PrinterSettings.PrinterName = _Printer;
             }
             catch (Exception)
             {
-                // Mono fails reading a printer it cannot reach; Print below tells so.
             }
+        }
+
+        public virtual void PrintToPrinter()
+        {
+            SetPrinter("reportprinter");
             try
             {
                 Print();

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Drawing.Printing;
-using System.Windows.Forms;
 using SeasonWorkshopCore.Database;
 
 namespace rental.Report.Donation
@@ -90,14 +89,7 @@ namespace rental.Report.Donation
         /// </summary>
         public override void PrintToPrinter()
         {
-            string _Printer = Common.GetRegisterValue("Printer", "generalprinter", "");
-            try
-            {
-                if (!string.IsNullOrEmpty(_Printer)) PrinterSettings.PrinterName = _Printer;
-            }
-            catch (Exception)
-            {
-            }
+            SetPrinter("generalprinter");
             // A printer this machine cannot reach leaves the default printer.
             if (!PrinterSettings.IsValid) PrinterSettings.PrinterName = new PrinterSettings().PrinterName;
             try
