@@ -126,6 +126,7 @@ namespace DevExpress.XtraPrinting
             Margins _Margins = Margins ?? PrintingSystem.PageMargins;
             _Document.DefaultPageSettings.Margins = new Margins(_Margins.Left, _Margins.Right, _Margins.Top, _Margins.Bottom);
             _Document.OriginAtMargins = false;
+            _Document.PrintController = new BaseGround.Report.TableReport.PagePrintController();
             int _NextRow = 0;
             _Document.BeginPrint += (sender, e) => _NextRow = 0;
             _Document.PrintPage += (sender, e) =>

@@ -84,6 +84,9 @@ namespace DevExpress.XtraReports.UI
         public ReportDocument CreateDocument()
         {
             ReportDocument _Document = new ReportDocument { DocumentName = Name };
+            // Printed as the preview draws it: A4 with half-inch margins.
+            _Document.DefaultPageSettings.PaperSize = new PaperSize("A4", 827, 1169);
+            _Document.DefaultPageSettings.Margins = new Margins(50, 50, 50, 50);
             int _Row = 0;
             int _Footer = 0;
             _Document.BeginPrint += (sender, e) => { _Row = 0; _Footer = 0; };
@@ -212,6 +215,7 @@ namespace DevExpress.XtraReports.UI
             using (PrintDocument _Document = _Report.CreateDocument())
             {
                 _Document.PrinterSettings.PrinterName = _Printer;
+                _Document.PrintController = new BaseGround.Report.TableReport.PagePrintController();
                 _Document.Print();
             }
         }

@@ -46,6 +46,7 @@ namespace BaseGround.Report
             DocumentName = Title;
             DefaultPageSettings.PaperSize = new PaperSize("A4", 827, 1169);
             DefaultPageSettings.Margins = new Margins(50, 50, 50, 50);
+            PrintController = new PagePrintController();
         }
 
         public void AddColumn(string pCaption, string pField, int pWidth, string pFormat = "", StringAlignment pAlignment = StringAlignment.Near)
@@ -196,6 +197,48 @@ namespace BaseGround.Report
             {
                 if (disposing) Pages.ForEach(_Page => _Page.Dispose());
                 base.Dispose(disposing);
+            }
+        }
+
+        /// <summary>
+        /// Prints each page as the preview draws it: on an image at 100 dpi (three pixels to a
+        /// hundredth of an inch), which then goes on the printer's page. Mono's printer surface
+        /// places text apart from lines and clips it to the wrong layout rectangle.
+        /// </summary>
+        public class PagePrintController : PrintController
+        {
+            private readonly PrintController _Printer = new StandardPrintController();
+            private Graphics _PrinterGraphics;
+            private Graphics _PageGraphics;
+            private Bitmap _Page;
+
+            public override void OnStartPrint(PrintDocument document, PrintEventArgs e)
+            {
+                _Printer.OnStartPrint(document, e);
+            }
+
+            public override Graphics OnStartPage(PrintDocument document, PrintPageEventArgs e)
+            {
+                _PrinterGraphics = _Printer.OnStartPage(document, e);
+                _Page = new Bitmap(e.PageBounds.Width * 3, e.PageBounds.Height * 3);
+                _Page.SetResolution(100, 100);
+                _PageGraphics = Graphics.FromImage(_Page);
+                _PageGraphics.Clear(Color.White);
+                _PageGraphics.ScaleTransform(3, 3);
+                return _PageGraphics;
+            }
+
+            public override void OnEndPage(PrintDocument document, PrintPageEventArgs e)
+            {
+                _PageGraphics.Dispose();
+                _PrinterGraphics.DrawImage(_Page, e.PageBounds);
+                _Page.Dispose();
+                _Printer.OnEndPage(document, e);
+            }
+
+            public override void OnEndPrint(PrintDocument document, PrintEventArgs e)
+            {
+                _Printer.OnEndPrint(document, e);
             }
         }
 

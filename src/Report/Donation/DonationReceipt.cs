@@ -58,8 +58,9 @@ namespace rental.Report.Donation
             {
                 foreach (string _Line in HeaderLines)
                 {
-                    e.Graphics.DrawString(_Line, _Heading, Brushes.Black, new RectangleF(e.MarginBounds.Left, _Y, e.MarginBounds.Width, _Heading.Height), _Center);
-                    _Y += _Heading.GetHeight(e.Graphics) + 4;
+                    SizeF _Size = e.Graphics.MeasureString(_Line, _Heading, e.MarginBounds.Width);
+                    e.Graphics.DrawString(_Line, _Heading, Brushes.Black, new RectangleF(e.MarginBounds.Left, _Y, e.MarginBounds.Width, _Size.Height), _Center);
+                    _Y += _Size.Height + 4;
                 }
                 _Y += 10;
                 e.Graphics.DrawString("收據", _Title, Brushes.Black, new RectangleF(e.MarginBounds.Left, _Y, e.MarginBounds.Width, _Title.Height), _Center);
