@@ -87,6 +87,11 @@ namespace rental.Tests
                         Assert.Equal(0, Done(_Event));
                         _Calendar.Refresh();
                         ClickAt(_Calendar, Centre(_Cell.Area));
+                        // A click on a day takes the focus, so the arrow keys reach the calendar.
+                        Ui.All(_Listing).OfType<Button>().First(_Button => _Button.Text == "上月").Focus();
+                        RectangleF _Day = _Calendar.DateCell[_Calendar.DateCell.Keys.Max()];
+                        ClickAt(_Calendar, Point.Round(new PointF(_Day.X + 5, _Day.Bottom - 5)));
+                        Assert.True(_Calendar.Focused);
                         _Listing.Close();
                     },
                     _Show =>
@@ -122,6 +127,8 @@ namespace rental.Tests
             Action _Paint = () => _Calendar.DrawToBitmap(new Bitmap(701, 626), new Rectangle(0, 0, 701, 626));
             _Paint();
             Assert.Equal(42, _Calendar.DateCell.Count);
+            // The last week ends inside the control, below the day names.
+            Assert.Equal(625f, _Calendar.DateCell[new DateTime(2024, 4, 6)].Bottom, 2);
             Assert.Equal(new DateTime(2024, 2, 25), _Calendar.DateCell.Keys.Min());
 
             EventCalendar.CellInfo _Open = _Calendar.EventCellList.Single(_C => _C.Remark == "開");
@@ -142,6 +149,11 @@ namespace rental.Tests
             _Paint();
             Assert.Same(_Done, _Calendar.HitTestCellInfo(Centre(_Done.Area)));
             Assert.True(_Done.Area.Top > _Open.Area.Top);
+            // Hidden again, it is no longer hit where it was drawn.
+            Point _DonePoint = Centre(_Done.Area);
+            _Calendar.ShowIsDone = false;
+            _Paint();
+            Assert.Null(_Calendar.HitTestCellInfo(_DonePoint));
 
             // February 2015 starts on a Sunday and ends on a Saturday: four weeks.
             _Calendar.LoadEvent(new DateTime(2015, 2, 10));

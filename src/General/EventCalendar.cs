@@ -132,8 +132,9 @@ namespace rental.General
         {
             DateCell.Clear();
             EventMoreList.Clear();
-            // The hit-test maps are cleared before the loading check, so a skipped paint leaves no
-            // old date or "more" targets behind.
+            EventCellList.ForEach(_Item => _Item.Area = new RectangleF());
+            // The hit-test maps and the events' areas are cleared before the loading check, so a
+            // skipped paint or a hidden event leaves no old target behind.
             if (_Loading) return;
             // Number of week rows in the grid. The span always runs Sunday to Saturday, so it is
             // 4, 5 or 6 weeks. A 30-day month starting on a Saturday gives 1 + 30 + 4 = 35 days,
@@ -142,9 +143,10 @@ namespace rental.General
             DateTime _CurrentDate = _FirstWeekDate;
             float _Top = 0;
             float _Left = 0;
-            // One pixel is taken off so the right and bottom borders stay inside the drawn area.
+            // One pixel is taken off so the right and bottom borders stay inside the drawn area, and
+            // the rows share the height below the 25 px day-name header.
             float _Width = (ClientRectangle.Width - 1f) / 7f;
-            float _Height = (ClientRectangle.Height - 1f) / _Row;
+            float _Height = (ClientRectangle.Height - 1f - 25) / _Row;
             for (int i = 0; i < 7; i++)
             {
                 RectangleF _FirstRect = new RectangleF(_Left + _Width * i, _Top, _Width, 25);
@@ -324,6 +326,8 @@ namespace rental.General
 
         private void EventCalendar_MouseDown(object sender, MouseEventArgs e)
         {
+            // Mono's UserControl does not take the focus on a click; ← and → need it.
+            Focus();
             // Click priority is an event first, then a "more" box, then the day cell.
             CellInfo _Cell = HitTestCellInfo(e.Location);
             if (_Cell != null)
