@@ -99,15 +99,12 @@ namespace DevExpress.XtraPrinting
         {
             List<Image> _Images = new List<Image>();
             SpreadsheetControl _Sheet = Component as SpreadsheetControl;
-            bool _Landscape = Landscape || PrintingSystem.PageSettings.Landscape;
-            Size _Paper = PaperKind == PaperKind.A4 ? new Size(827, 1169) : new Size(850, 1100);
-            if (_Landscape) _Paper = new Size(_Paper.Height, _Paper.Width);
+            Rectangle _Bounds = SheetBounds();
             Margins _Margins = Margins ?? PrintingSystem.PageMargins;
-            Rectangle _Bounds = new Rectangle(_Margins.Left, _Margins.Top, _Paper.Width - _Margins.Left - _Margins.Right, _Paper.Height - _Margins.Top - _Margins.Bottom);
             int _NextRow = 0;
             while (_Sheet != null && _NextRow >= 0)
             {
-                Bitmap _Page = new Bitmap(_Paper.Width, _Paper.Height);
+                Bitmap _Page = new Bitmap(_Bounds.Right + _Margins.Right, _Bounds.Bottom + _Margins.Bottom);
                 using (Graphics _Graphics = Graphics.FromImage(_Page))
                 {
                     _Graphics.Clear(Color.White);
@@ -116,6 +113,17 @@ namespace DevExpress.XtraPrinting
                 _Images.Add(_Page);
             }
             return _Images;
+        }
+
+        /// <summary>
+        /// The page, turned when landscape, less its margins: where the sheet is drawn, on screen and on paper.
+        /// </summary>
+        private Rectangle SheetBounds()
+        {
+            Size _Paper = PaperKind == PaperKind.A4 ? new Size(827, 1169) : new Size(850, 1100);
+            if (Landscape || PrintingSystem.PageSettings.Landscape) _Paper = new Size(_Paper.Height, _Paper.Width);
+            Margins _Margins = Margins ?? PrintingSystem.PageMargins;
+            return new Rectangle(_Margins.Left, _Margins.Top, _Paper.Width - _Margins.Left - _Margins.Right, _Paper.Height - _Margins.Top - _Margins.Bottom);
         }
 
         internal PrintDocument CreateDocument()
@@ -132,7 +140,7 @@ namespace DevExpress.XtraPrinting
             _Document.PrintPage += (sender, e) =>
             {
                 SpreadsheetControl _Sheet = Component as SpreadsheetControl;
-                _NextRow = _Sheet == null ? -1 : _Sheet.DrawPage(e.Graphics, e.MarginBounds, _NextRow);
+                _NextRow = _Sheet == null ? -1 : _Sheet.DrawPage(e.Graphics, SheetBounds(), _NextRow);
                 e.HasMorePages = _NextRow >= 0;
             };
             return _Document;

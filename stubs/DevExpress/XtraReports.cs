@@ -101,8 +101,9 @@ namespace DevExpress.XtraReports.UI
                     for (int i = 0; i < HeaderLines.Count; i++)
                     {
                         Font _LineFont = i == 0 ? _Title : _Font;
-                        e.Graphics.DrawString(HeaderLines[i], _LineFont, Brushes.Black, new RectangleF(_Area.Left, _Y, _Area.Width, _LineFont.GetHeight(e.Graphics)), new StringFormat { Alignment = i == 0 ? StringAlignment.Center : StringAlignment.Near });
-                        _Y += _LineFont.GetHeight(e.Graphics) + 2;
+                        SizeF _Size = e.Graphics.MeasureString(HeaderLines[i], _LineFont, _Area.Width);
+                        e.Graphics.DrawString(HeaderLines[i], _LineFont, Brushes.Black, new RectangleF(_Area.Left, _Y, _Area.Width, _Size.Height), new StringFormat { Alignment = i == 0 ? StringAlignment.Center : StringAlignment.Near });
+                        _Y += _Size.Height + 2;
                     }
                     _Y += 6;
                     float _Height = _Font.GetHeight(e.Graphics) + 4;

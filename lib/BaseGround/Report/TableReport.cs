@@ -220,7 +220,8 @@ namespace BaseGround.Report
             public override Graphics OnStartPage(PrintDocument document, PrintPageEventArgs e)
             {
                 _PrinterGraphics = _Printer.OnStartPage(document, e);
-                _Page = new Bitmap(e.PageBounds.Width * 3, e.PageBounds.Height * 3);
+                Rectangle _Bounds = PageBounds(e);
+                _Page = new Bitmap(_Bounds.Width * 3, _Bounds.Height * 3);
                 _Page.SetResolution(100, 100);
                 _PageGraphics = Graphics.FromImage(_Page);
                 _PageGraphics.Clear(Color.White);
@@ -231,14 +232,27 @@ namespace BaseGround.Report
             public override void OnEndPage(PrintDocument document, PrintPageEventArgs e)
             {
                 _PageGraphics.Dispose();
-                _PrinterGraphics.DrawImage(_Page, e.PageBounds);
+                _PrinterGraphics.DrawImage(_Page, PageBounds(e));
                 _Page.Dispose();
                 _Printer.OnEndPage(document, e);
             }
 
             public override void OnEndPrint(PrintDocument document, PrintEventArgs e)
             {
+                // The pages are already landscape: sent as landscape too, CUPS turns all but the first.
+                bool _Landscape = document.DefaultPageSettings.Landscape;
+                document.DefaultPageSettings.Landscape = false;
                 _Printer.OnEndPrint(document, e);
+                document.DefaultPageSettings.Landscape = _Landscape;
+            }
+
+            /// <summary>
+            /// The page's bounds, turned for a landscape page: Mono hands over the portrait paper size.
+            /// </summary>
+            private static Rectangle PageBounds(PrintPageEventArgs e)
+            {
+                Rectangle _Bounds = e.PageBounds;
+                return e.PageSettings.Landscape && _Bounds.Width < _Bounds.Height ? new Rectangle(_Bounds.X, _Bounds.Y, _Bounds.Height, _Bounds.Width) : _Bounds;
             }
         }
 

@@ -63,8 +63,9 @@ namespace rental.Report.Donation
                     _Y += _Size.Height + 4;
                 }
                 _Y += 10;
-                e.Graphics.DrawString("收據", _Title, Brushes.Black, new RectangleF(e.MarginBounds.Left, _Y, e.MarginBounds.Width, _Title.Height), _Center);
-                _Y += _Title.GetHeight(e.Graphics) + 20;
+                SizeF _TitleSize = e.Graphics.MeasureString("收據", _Title, e.MarginBounds.Width);
+                e.Graphics.DrawString("收據", _Title, Brushes.Black, new RectangleF(e.MarginBounds.Left, _Y, e.MarginBounds.Width, _TitleSize.Height), _Center);
+                _Y += _TitleSize.Height + 20;
                 foreach (string _Line in ReceiptLines)
                 {
                     e.Graphics.DrawString(_Line, _Text, Brushes.Black, e.MarginBounds.Left, _Y);
