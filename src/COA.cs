@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using memdb;
 namespace rental
@@ -145,7 +146,7 @@ namespace rental
                                 {2}
                                 {3}
                                 group by acc_coa_auto_id, inv_bank_auto_id, ListingsBank.lst_coa_auto_id
-                                ", pStartDate.ToString("yyyy/MM/dd"), pEndDate.AddDays(1).ToString("yyyy/MM/dd"), strCOA, strWhere);
+                                ", pStartDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), pEndDate.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), strCOA, strWhere);
 			} else {
 				sql = string.Format(@"select acc_coa_auto_id, sum(exp_amount) as total_amount
                                 from FlatExpense
@@ -157,7 +158,7 @@ namespace rental
                                 {2}
                                 {3}
                                 group by acc_coa_auto_id
-                                ", pStartDate.ToString("yyyy/MM/dd"), pEndDate.AddDays(1).ToString("yyyy/MM/dd"), strCOA, strWhere);
+                                ", pStartDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), pEndDate.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), strCOA, strWhere);
 			}
 			
 			DataTable rs = Common.DBController.Fill(sql);
@@ -191,7 +192,7 @@ namespace rental
                                 {2}
                                 {3}
                                 group by flp_coa_auto_id, flp_bank_auto_id, ListingsBank.lst_coa_auto_id
-                                ", pStartDate.ToString("yyyy/MM/dd"), pEndDate.AddDays(1).ToString("yyyy/MM/dd"), strCOA, strWhere);
+                                ", pStartDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), pEndDate.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), strCOA, strWhere);
 			
 			DataTable rs = Common.DBController.Fill(sql);
 			return rs;
@@ -224,7 +225,7 @@ namespace rental
                                 {2}
                                 {3}
                                 group by gd_coa_auto_id
-                                ", pStartDate.ToString("yyyy/MM/dd"), pEndDate.AddDays(1).ToString("yyyy/MM/dd"), strCOA, strWhere);
+                                ", pStartDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), pEndDate.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), strCOA, strWhere);
 			
 			DataTable rs = Common.DBController.Fill(sql);
 			return rs;

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 
 namespace rental
 {
@@ -35,11 +36,11 @@ namespace rental
 			string RowFilters = string.Format("eve_remark like '%{0}%'", Common.ReplaceSqlQuote(pEventName));
 			if (pStartDate != null)
 			{
-				RowFilters += string.Format(" and eve_startdate >= '{0}' ", pStartDate.Value.ToString("yyyy/MM/dd"));
+				RowFilters += string.Format(" and eve_startdate >= '{0}' ", pStartDate.Value.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
 			}
 			if (pEndDate != null)
 			{
-				RowFilters += string.Format(" and eve_startdate < '{0}' ", pEndDate.Value.AddDays(1).ToString("yyyy/MM/dd"));
+				RowFilters += string.Format(" and eve_startdate < '{0}' ", pEndDate.Value.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
 			}
 			// Setting the filter changes the shared view for every caller until the next call sets
 			// it again.

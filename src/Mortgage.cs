@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -146,7 +147,7 @@ namespace rental
                                     "and flp_pay_auto_id <= -1";
             string SQLString = string.Format(DBString,
             COAAutoID,
-            pDate.Date.AddDays(1).ToString("yyyy/MM/dd"));
+            pDate.Date.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
 
             DataTable dt = Common.DBController.Fill(SQLString);
             if (dt.Rows.Count > 0)
@@ -162,7 +163,7 @@ namespace rental
                                     "and flp_pay_auto_id <= -1";
                         SQLString = string.Format(DBString,
                             COAAutoID,
-                            pDate.Date.AddDays(1).ToString("yyyy/MM/dd"));
+                            pDate.Date.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
                         Result = Common.DBController.ExecuteQuery(SQLString);
                     }
                 }
@@ -282,8 +283,8 @@ namespace rental
             string vWhere = "";
             // The start date is inclusive, and the end date is made inclusive by comparing with
             // the following day.
-            if (pStartDate != null) vWhere += string.Format(" and flp_date >= '{0}' ", pStartDate.Value.ToString("yyyy/MM/dd"));
-            if (pEndDate != null) vWhere += string.Format(" and flp_date < '{0}' ", pEndDate.Value.AddDays(1).ToString("yyyy/MM/dd"));
+            if (pStartDate != null) vWhere += string.Format(" and flp_date >= '{0}' ", pStartDate.Value.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
+            if (pEndDate != null) vWhere += string.Format(" and flp_date < '{0}' ", pEndDate.Value.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
             // Row with sumtype 0 totals the outstanding instalments and row with sumtype 1 totals
             // the paid ones. isnull makes both rows zero when there is nothing to add.
             string DBString = string.Format("select 0 as sumtype, count(*) as totalcount\r\n" +

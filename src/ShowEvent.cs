@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Data;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
@@ -169,8 +170,8 @@ namespace rental
             string _DateStr = "";
             // Half-open range from the start day up to the day after the end date, so the whole
             // end day is included. Start equal to end covers exactly one day.
-            _DateStr = string.Format(" and (eve_startdate >= '{0}' and eve_startdate < '{1}') ", pStartDateTime.ToString("yyyy/MM/dd"),
-                pEndDateTime.AddDays(1).ToString("yyyy/MM/dd"));
+            _DateStr = string.Format(" and (eve_startdate >= '{0}' and eve_startdate < '{1}') ", pStartDateTime.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture),
+                pEndDateTime.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
             string _SqlCmd = string.Format(@"select Event.*
                                                 , Flat.flat_code, flat_contract, flat_number, flat_floor, flat_block, flat_enabled, flat_contract
                                                 , Owner.own_name, Owner.own_contact, Owner.own_tel

@@ -1,6 +1,8 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using Xunit;
 
 namespace rental.Tests
@@ -41,7 +43,12 @@ namespace rental.Tests
         public void LoadCOABalancePostsGLPaymentsAndIncomeOnEachSide()
         {
             CreateBooks();
-            DataTable _Balance = COA.LoadCOABalance(new DateTime(2024, 3, 1), new DateTime(2024, 3, 31));
+            // The dates in the SQL keep their slashes where the culture separates dates otherwise.
+            CultureInfo _Culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            DataTable _Balance;
+            try { _Balance = COA.LoadCOABalance(new DateTime(2024, 3, 1), new DateTime(2024, 3, 31)); }
+            finally { Thread.CurrentThread.CurrentCulture = _Culture; }
             Func<long, string, decimal> _Get = (_ID, _Side) => Convert.ToDecimal(_Balance.Select("_auto_id = " + _ID)[0][_Side]);
 
             Assert.Equal(new[] { "1001", "2001", "4001", "5001" }, _Balance.Rows.Cast<DataRow>().Select(_Row => _Row["coa_code"].ToString()));

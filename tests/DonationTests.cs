@@ -219,10 +219,12 @@ namespace rental.Tests
             // Another user takes numbers meanwhile: the insert takes the next free ones.
             Common.GetInvoiceCode(false, false);
             Common.GetInvoiceGroupCode(_Date, false, false);
+            Ui.Find<TextBox>(_Edit, "aCOACode").Text = "4001";
+            Press(Ui.Find<TextBox>(_Edit, "aCOACode"), Keys.Return);
             long _ID = -1;
             Assert.True(_Edit.SaveData(ref _ID));
             DataRow _Row = Common.DBController.Fill("select * from Donation").Rows[0];
-            Assert.Equal(new object[] { _ID, "00002", "20240305-00002", "00002" }, new[] { _Row["_auto_id"], _Row["don_code"], _Row["don_number1"], _Row["don_number2"] });
+            Assert.Equal(new object[] { _ID, "00002", "20240305-00002", "00002", "4001" }, new[] { _Row["_auto_id"], _Row["don_code"], _Row["don_number1"], _Row["don_number2"], _Row["don_coa_code"] });
             Assert.Equal("00003", Common.GetInvoiceCode(true, false));
 
             // An existing donation keeps its numbers and group number when its date changes, and
@@ -258,7 +260,7 @@ namespace rental.Tests
 
             Assert.Equal(new[] { "成功 成功匯入。", "失敗 找不到會員資料，未能匯入。" }, _Result);
             DataRow _Row = Common.DBController.Fill("select * from Donation").Rows.Cast<DataRow>().Single();
-            Assert.Equal(new object[] { "00020", 300m, new DateTime(2024, 1, 31), "捐款" }, new[] { _Row["don_code"], _Row["don_amount"], _Row["don_date"], _Row["don_coa_code"] });
+            Assert.Equal(new object[] { "00020", 300m, new DateTime(2024, 1, 31), "4001" }, new[] { _Row["don_code"], _Row["don_amount"], _Row["don_date"], _Row["don_coa_code"] });
             Assert.Equal("00021", Common.GetInvoiceCode(true, false));
         }
 

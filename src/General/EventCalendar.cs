@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
 using System.Linq;
 using memdb.controls;
@@ -92,7 +93,7 @@ namespace rental.General
                                             from Event 
                                             left join Flat on Flat._auto_id = eve_type_auto_id
                                             where eve_startdate >= '{0}' and eve_startdate < '{1}'",
-                _FirstWeekDate.ToString("yyyy/MM/dd"), _LastWeekDate.AddDays(1).ToString("yyyy/MM/dd"));
+                _FirstWeekDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), _LastWeekDate.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
             DataTable _Table = Common.DBController.Fill(_SQL);
             foreach (DataRow _Row in _Table.Rows)
             {

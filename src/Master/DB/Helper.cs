@@ -165,7 +165,7 @@ namespace rental.Master.DB
         }
 
         public static long AddDonation(string pInvoiceCode, DateTime pInvoiceDateTime, 
-            long pCustomerAutoID, long pCOAAutoID, string pCOAName, decimal pAmount, DateTime pTimestamp)
+            long pCustomerAutoID, long pCOAAutoID, string pCOACode, decimal pAmount, DateTime pTimestamp)
         {
             long _Result = -1;
 
@@ -246,7 +246,7 @@ namespace rental.Master.DB
             _CI.AddParameter("@20", System.Data.DbType.String, "");
             _CI.AddParameter("@21", System.Data.DbType.Int64, -1);
             _CI.AddParameter("@22", System.Data.DbType.Int64, pCOAAutoID);
-            _CI.AddParameter("@23", System.Data.DbType.String, pCOAName);
+            _CI.AddParameter("@23", System.Data.DbType.String, pCOACode);
 
             bool _Execute = Common.DBController.Execute(_CI);
             if (_Execute)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
 using memdb;
 using memdb.controls;
@@ -405,7 +406,7 @@ public class DonationEdit : UserControl
             // form.
             commandInfo.AddParameter("@21", DbType.Int64, num2);
             commandInfo.AddParameter("@22", DbType.Int64, aCOA.AutoID);
-            commandInfo.AddParameter("@23", DbType.String, aCOA.ItemName);
+            commandInfo.AddParameter("@23", DbType.String, aCOACode.Text);
             result = Common.DBController.Execute(commandInfo);
             if (result)
             {
@@ -447,7 +448,7 @@ public class DonationEdit : UserControl
             // The end date is pushed forward one day and compared with "<", so the whole last day
             // is included. For example, an end of the 31st becomes "before the 1st" of the next
             // month.
-            list.Add(string.Format(" (Donation.don_date >= '{0}' and Donation.don_date < '{1}') ", Common.ReplaceSqlQuote(_Search.StartDate.ToString("yyyy/MM/dd"), _Search.EndDate.AddDays(1.0).ToString("yyyy/MM/dd"))));
+            list.Add(string.Format(" (Donation.don_date >= '{0}' and Donation.don_date < '{1}') ", Common.ReplaceSqlQuote(_Search.StartDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), _Search.EndDate.AddDays(1.0).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture))));
             if (!string.IsNullOrEmpty(_Search.CustomerCode))
             {
                 list.Add(string.Format(" Customer.cus_code like '%{0}%' ", Common.ReplaceSqlQuote(_Search.CustomerCode)));

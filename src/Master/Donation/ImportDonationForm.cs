@@ -63,7 +63,7 @@ namespace rental.Master.Donation
                 pMessage = "金額不正確，未能匯入。";
                 return false;
             }
-            if (Helper.AddDonation(pDataRow["code"].ToString().Trim(), _Date.Value, _CustomerAutoID, _COAAutoID, Helper.GetCOAName(_COAAutoID), _Amount, Common.DBController.GetSystemDateTime()) <= 0)
+            if (Helper.AddDonation(pDataRow["code"].ToString().Trim(), _Date.Value, _CustomerAutoID, _COAAutoID, pDataRow["coa"].ToString().Trim(), _Amount, Common.DBController.GetSystemDateTime()) <= 0)
             {
                 pMessage = "匯入發生錯誤！";
                 return false;

@@ -8,6 +8,7 @@ using System.Drawing;
 using System.Linq;
 using DevExpress.XtraPrinting;
 using System.Drawing.Printing;
+using System.Globalization;
 
 namespace rental.Report.Account
 {
@@ -127,7 +128,7 @@ namespace rental.Report.Account
                                         and FlatPayment.flp_pay_auto_id = 0
                                         " + lWhere + @"
                                         group by " + lTenantOnSql1,
-                                        _StartDate.ToString("yyyy/MM/dd"), _EndDate.AddDays(1).ToString("yyyy/MM/dd"));
+                                        _StartDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), _EndDate.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
 
                 DataTable lDataTable1 = Common.DBController.Fill(lSql1);
                 // lDataTable has no primary key, so Merge appends rows. Columns are matched by
@@ -152,7 +153,7 @@ namespace rental.Report.Account
                                         inner join " + lOnSql + @"
                                         where FlatExpense.exp_date >= '{0}' and  FlatExpense.exp_date < '{1}' 
                                         " + lWhere,
-                                        _StartDate.ToString("yyyy/MM/dd"), _EndDate.AddDays(1).ToString("yyyy/MM/dd"));
+                                        _StartDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), _EndDate.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
 
                     DataTable lDataTable1 = Common.DBController.Fill(lSql1);
                     lDataTable.Merge(lDataTable1);
@@ -175,7 +176,7 @@ namespace rental.Report.Account
                                 where ChartOfAccount.coa_kind = " + 4 + @"
                                 and GLMaster.gl_date >= '{0}' and  GLMaster.gl_date < '{1}' 
                                 " + lWhere,
-                                                   _StartDate.ToString("yyyy/MM/dd"), _EndDate.AddDays(1).ToString("yyyy/MM/dd"));
+                                                   _StartDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), _EndDate.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
 
                     DataTable lDataTable2 = Common.DBController.Fill(lSql2);
                     lDataTable.Merge(lDataTable2);
@@ -197,7 +198,7 @@ namespace rental.Report.Account
                                         inner join ChartOfAccount on ChartOfAccount._auto_id = FlatPayment.flp_coa_auto_id
                                         where PaymentLot.plot_date >= '{0}' and PaymentLot.plot_date < '{1}' 
                                         " + lWhere,
-                                        _StartDate.ToString("yyyy/MM/dd"), _EndDate.AddDays(1).ToString("yyyy/MM/dd"));
+                                        _StartDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), _EndDate.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
 
                     DataTable lDataTable1 = Common.DBController.Fill(lSql1);
                     lDataTable.Merge(lDataTable1);
@@ -220,7 +221,7 @@ namespace rental.Report.Account
                                 where ChartOfAccount.coa_kind = " + 5 + @"
                                 and GLMaster.gl_date >= '{0}' and  GLMaster.gl_date < '{1}' 
                                 " + lWhere,
-                                                   _StartDate.ToString("yyyy/MM/dd"), _EndDate.AddDays(1).ToString("yyyy/MM/dd"));
+                                                   _StartDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), _EndDate.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
 
                     DataTable lDataTable2 = Common.DBController.Fill(lSql2);
                     lDataTable.Merge(lDataTable2);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
@@ -245,7 +246,7 @@ namespace rental.Report.Account
             if(pStartDate.HasValue)
             {
                 _Sql += string.Format(@" and exp_date >= '{0}' "
-                    , pStartDate.Value.ToString(@"yyyy/MM/dd")
+                    , pStartDate.Value.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture)
                     );
             }
 
@@ -254,7 +255,7 @@ namespace rental.Report.Account
                 // The end date is inclusive. The query compares with the day after, so rows at any
                 // time on the last day still match.
                 _Sql += string.Format(@" and exp_date < '{0}' "
-                    , pEndDate.Value.AddDays(1).ToString(@"yyyy/MM/dd")
+                    , pEndDate.Value.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture)
                     );
             }
 

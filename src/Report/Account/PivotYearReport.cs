@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Drawing.Printing;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.Export;
@@ -132,7 +133,7 @@ namespace rental.Report.Account {
                                         where FlatExpense.exp_date >= '{0}' and FlatExpense.exp_date < '{1}' 
                                         and ChartOfAccount.coa_kind = {2}
                                         and Flat.flat_type = {3}"
-                                       , _StartDate.ToString("yyyy/MM/dd"), _EndDate.AddDays(1).ToString("yyyy/MM/dd"), 4, pEventType);
+                                       , _StartDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), _EndDate.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), 4, pEventType);
             // The upper bound is the day after 31 December, compared with "<", so entries with a
             // time of day on 31 December are still counted. Example: year 2024 gives '2024/01/01'
             // to '2025/01/01'. Building is inner-joined here, so a unit with no matching building

@@ -7,6 +7,7 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.Utils;
 using System.Data;
+using System.Globalization;
 
 namespace rental.Report.Donation
 {
@@ -74,7 +75,7 @@ namespace rental.Report.Donation
                                                  , ChartOfAccount.coa_name, ChartOfAccount.coa_othername
                                                  , Listings.lst_name
                                                  , year(Donation.don_date), month(Donation.don_date)
-                                                ", pStartDate.ToString("yyyy/MM/dd"), pEndDate.AddDays(1).ToString("yyyy/MM/dd"), branchSql);
+                                                ", pStartDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), pEndDate.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), branchSql);
 
             DataTable _DataSource = Common.DBController.Fill(SqlCmd);
             // The month label is built here from the year and month returned by the query, because
