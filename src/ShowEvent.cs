@@ -82,9 +82,11 @@ namespace rental
                 }
             }
 
-            // Returns null when there are no events, after the caption has already been set.
+            // Returns null when there are no events, after the caption has already been set; a
+            // host built here is then released.
             if (_Show.EventCount <= 0)
             {
+                if (pParentForm == null) _Form.Dispose();
                 return null;
             }
 
@@ -107,15 +109,19 @@ namespace rental
                 _Graphics.Clear(pBackColor);
                 if (!string.IsNullOrEmpty(pText))
                 {
-                    StringFormat _Format = new StringFormat();
-                    _Format.Alignment = StringAlignment.Center;
-                    _Format.LineAlignment = StringAlignment.Center;
+                    using (StringFormat _Format = new StringFormat())
+                    using (Font _Font = Common.GetFont(12, FontStyle.Regular))
+                    using (SolidBrush _Brush = new SolidBrush(pForeColor))
+                    {
+                        _Format.Alignment = StringAlignment.Center;
+                        _Format.LineAlignment = StringAlignment.Center;
 
-                    _Graphics.DrawString(pText,
-                        Common.GetFont(12, FontStyle.Regular),
-                        new SolidBrush(pForeColor),
-                        new RectangleF(0, 0, pSize.Width, pSize.Height),
-                        _Format);
+                        _Graphics.DrawString(pText,
+                            _Font,
+                            _Brush,
+                            new RectangleF(0, 0, pSize.Width, pSize.Height),
+                            _Format);
+                    }
                 }
             }
             return _Result;

@@ -232,9 +232,11 @@ namespace rental.General
                     RectangleF _EventRect = new RectangleF(_EventLeft, _EventTop, _EventWidth, _EventHeight);
                     e.Graphics.FillRectangle(new SolidBrush(_Event.BackColor), _EventLeft, _EventTop, _EventWidth, _EventHeight);
                     e.Graphics.DrawString(string.Format("[{0}] {1}", _Event.Code, _Event.Remark), _CurrentFont, new SolidBrush(_Event.ForeColor), _EventRect, _Format);
+                    if (_Event.IsDone) _CurrentFont.Dispose();
                     _Event.Area = _EventRect;
                     _EventTop += _EventHeight + 5;
                 });
+                _Format.Dispose();
                 if (_More)
                 {
                     RectangleF _MoreRect = _DateRect;

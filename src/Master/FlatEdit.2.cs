@@ -717,10 +717,11 @@ namespace rental.Master
                     SaveContract(lvAutoID);
                 }
 
-                // The key-info file is named after the flat code, for example "A101.code". It is
-                // skipped when aCode is empty.
-                if (!String.IsNullOrEmpty(aCode.Text))
-                    aFileGrid.SaveKeyInfoFile(aCode.Text+".code");
+                // The key-info file is named after the saved code, the flat code or the plate, for
+                // example "A101.code". It is skipped when that code is empty.
+                string lvCode = Type == EventType.Car ? aCode2.Text : aCode.Text;
+                if (!String.IsNullOrEmpty(lvCode))
+                    aFileGrid.SaveKeyInfoFile(lvCode+".code");
             }
 
             return lvResult;

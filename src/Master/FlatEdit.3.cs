@@ -575,7 +575,7 @@ namespace rental.Master
                 // The mortgage is moved to the new record for every type; contact references are
                 // copied only for parking spaces (flat_type 2), matching the message shown in
                 // OnStopRent.
-                lFlag = CopyMortgage(Convert.ToInt64(pDataRow["_auto_id"]), lInfo.ResultAutoID);
+                lFlag &= CopyMortgage(Convert.ToInt64(pDataRow["_auto_id"]), lInfo.ResultAutoID);
                 if (Convert.ToInt32(pDataRow["flat_type"]) == 2)
                 {
                     CopyRef(Convert.ToInt64(pDataRow["_auto_id"]), lInfo.ResultAutoID);
@@ -788,7 +788,7 @@ namespace rental.Master
                     if (lDataRow["status"].ToString() == "停租")
                     {
                         string lFlatCode = lDataRow["flat_code"].ToString();
-                        int IndexOfValue = lFlatCode.IndexOf("-");
+                        int IndexOfValue = lFlatCode.LastIndexOf("-");
                         if (IndexOfValue >= 0) lFlatCode = lFlatCode.Substring(0, IndexOfValue);
                         Common.ShowMessage(String.Format("物業狀態已「停租」，請選擇相關物業: {0}！", lFlatCode), Message.MessageType.Information);
                         return;

@@ -15,6 +15,7 @@ namespace DevExpress.XtraPrinting
     public class XtraPageSettings
     {
         public bool Landscape { get; set; }
+        public string PrinterName { get; set; } = "";
     }
 
     public class PrintingSystem
@@ -32,7 +33,6 @@ namespace DevExpress.XtraPrinting
         public PrintingSystem PrintingSystem { get; private set; }
         public IComponent Component { get; set; }
         public Margins Margins { get; set; }
-        public string PaperName { get; set; } = "";
         public PaperKind PaperKind { get; set; } = PaperKind.A4;
         public bool Landscape { get; set; }
 
@@ -57,7 +57,7 @@ namespace DevExpress.XtraPrinting
                 }
                 FlowLayoutPanel _Buttons = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 40 };
                 Button _Print = new Button { Text = "列印", Width = 90, Height = 32 };
-                _Print.Click += (sender, e) => Print(PaperName);
+                _Print.Click += (sender, e) => Print(PrintingSystem.PageSettings.PrinterName);
                 Button _Close = new Button { Text = "關閉", Width = 90, Height = 32 };
                 _Close.Click += (sender, e) => _Preview.Close();
                 _Buttons.Controls.AddRange(new Control[] { _Print, _Close });

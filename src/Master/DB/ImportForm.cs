@@ -167,6 +167,7 @@ namespace rental.Master.DB
             for (int i = 0; i <= _Last; i++) _Rows.Add(_Spreadsheet.ActiveWorksheet.Rows[i]);
             int _Width = _Rows.Count == 0 ? 0 : _Rows.Max(_Row => _Row.Width);
             LoadRows(_Rows, _Row => Enumerable.Range(0, _Width).Select(c => (object)_Row[ColumnLetters(c)].Value.ToString()).ToArray());
+            _Spreadsheet.Dispose();
         }
 
         private static string ColumnLetters(int pIndex)

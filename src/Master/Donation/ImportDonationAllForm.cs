@@ -128,9 +128,8 @@ namespace rental.Master.Donation
             try { _SpreadsheetControl.LoadDocument(pFile); }
             catch (Exception ex) { ShowMessage("發生錯誤！" + ex.Message, SeasonWorkshopCore.General.Message.MessageType.Error); }
 
-            // A sheet whose last used row index is 0 (a single row) loads nothing, even when the
-            // header option is off.
-            if (_SpreadsheetControl.ActiveWorksheet.Rows.LastUsedIndex > 0)
+            // A sheet of a single row loads it unless that row is the header.
+            if (_SpreadsheetControl.ActiveWorksheet.Rows.LastUsedIndex > (aIncludeHeader.Checked ? 0 : -1))
             {
                 #region Init Columns
                 _ImportDataTable = GetDataTable(typeof(DevExpress.Spreadsheet.Row));
@@ -180,6 +179,7 @@ namespace rental.Master.Donation
 
                     }                
             }
+            _SpreadsheetControl.Dispose();
             RefreshImportButton();            
         }
 

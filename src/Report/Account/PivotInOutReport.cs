@@ -306,9 +306,8 @@ namespace rental.Report.Account
             // The month is zero-padded, so month 3 is written as "03/" followed by the four-digit
             // year.
             string lDateFormat = string.Format("{0:00}/{1}", _SystemStartDate.Month, _SystemStartDate.Year);
-            // The width passed here counts every building loaded by the constructor through
-            // GetBuildingCount. It is not the owner-filtered list queried just above.
-            lGrid.AddSpreadSheetTitle(string.Format("{1} 收入及支出 {0}", lDateFormat, lOwnerName), lGrid.GetBuildingCount(), false, 1);
+            // The title spans the columns of the owner-filtered list queried just above.
+            lGrid.AddSpreadSheetTitle(string.Format("{1} 收入及支出 {0}", lDateFormat, lOwnerName), _BuildingDataTable.Rows.Count, false, 1);
             lGrid.LoadData(pCaption, _SystemStartDate, true, false, lOwnerAutoID, (int)lSearch.GetTypeAutoID());
             _IncomeTotal = lGrid.AddSpreadSheet(3, 1, null, FormatFieldValue, 0,
                 new List<string>() { lDateFormat, "總收入" },
@@ -393,7 +392,7 @@ namespace rental.Report.Account
                 }
 
                 lDateFormat = string.Format("{0:00}/{1}", _SystemStartDate.Month, _SystemStartDate.Year);
-                lGrid.AddSpreadSheetTitle(string.Format("{1} 收入及支出 {0}", lDateFormat, lOwnerName), lGrid.GetBuildingCount(), false, 1);
+                lGrid.AddSpreadSheetTitle(string.Format("{1} 收入及支出 {0}", lDateFormat, lOwnerName), _BuildingDataTable.Rows.Count, false, 1);
                 lGrid.LoadData(pCaption, _SystemStartDate, true, false, lOwnerAutoID, (int)lSearch.GetTypeAutoID());
                 _IncomeTotal = lGrid.AddSpreadSheet(3, 1, null, FormatFieldValue, 0,
                     new List<string>() { lDateFormat, "總收入" },
@@ -461,7 +460,7 @@ namespace rental.Report.Account
             PrintableComponentLink DxPrintLink = new PrintableComponentLink(new PrintingSystem());
             DxPrintLink.Component = GetSpreadSheet();
             DxPrintLink.Margins = new System.Drawing.Printing.Margins(lMargin + 20, lMargin + 20, lMargin, lMargin);
-            DxPrintLink.PaperName = lPrinterName;
+            DxPrintLink.PrintingSystem.PageSettings.PrinterName = lPrinterName;
             DxPrintLink.PaperKind = PaperKind.A4;
             DxPrintLink.Landscape = true;
             DxPrintLink.PrintingSystem.PageSettings.Landscape = true;

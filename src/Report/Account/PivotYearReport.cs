@@ -127,7 +127,7 @@ namespace rental.Report.Account {
                                         from FlatExpense
                                         inner join Invoice on Invoice._auto_id = FlatExpense.exp_inv_auto_id
                                         inner join Flat on Flat._auto_id = FlatExpense.exp_flat_auto_id
-                                        inner join " + _joinBlg + @"
+                                        left join " + _joinBlg + @"
                                         inner join Account on Account._auto_id = FlatExpense.exp_acc_auto_id
                                         inner join ChartOfAccount on ChartOfAccount._auto_id = Account.acc_coa_auto_id
                                         where FlatExpense.exp_date >= '{0}' and FlatExpense.exp_date < '{1}' 
@@ -432,7 +432,7 @@ namespace rental.Report.Account {
             PrintableComponentLink link = new PrintableComponentLink(new PrintingSystem());
             link.Component = GetSpreadSheet();
             link.Margins = new System.Drawing.Printing.Margins(_left + 20, _left + 20, _top, _top);
-            link.PaperName = _ReportPrinter;
+            link.PrintingSystem.PageSettings.PrinterName = _ReportPrinter;
             link.PaperKind = PaperKind.A4;
 
             link.Landscape = true;
