@@ -7,7 +7,6 @@ using System.Globalization;
 using System.Windows.Forms;
 using memdb;
 using memdb.controls;
-using Microsoft.VisualBasic.CompilerServices;
 
 namespace rental.Master.Donation;
 
@@ -146,12 +145,12 @@ public class DonationEdit : UserControl
 
         aCustomer.BrowseClick += delegate {
             // Multi-select is enabled, but only the single row returned is applied.
-            DataRow dataRow = Customer.OnShowListing("選擇會員", pMultiSelect: true, pEnableAdd: true);
-            if (dataRow != null)
+            DataRow _SelectedRow = Customer.OnShowListing("選擇會員", pMultiSelect: true, pEnableAdd: true);
+            if (_SelectedRow != null)
             {
-                aCustomer.AutoID = Conversions.ToLong(dataRow["_auto_id"]);
-                aCustomer.ItemName = dataRow["cus_name"].ToString();
-                aCustomerCode.Text = dataRow["cus_code"].ToString();
+                aCustomer.AutoID = Convert.ToInt64(_SelectedRow["_auto_id"]);
+                aCustomer.ItemName = _SelectedRow["cus_name"].ToString();
+                aCustomerCode.Text = _SelectedRow["cus_code"].ToString();
             }
         };
         // This keeps the code box in step with the cleared member selection.
@@ -159,12 +158,12 @@ public class DonationEdit : UserControl
             aCustomerCode.Text = "";
         };
         aCOA.BrowseClick += delegate {
-            DataRow dataRow = ChartOfAccountEdit.OnShowListing("選擇機構", -1L, pForSelection: true);
-            if (dataRow != null)
+            DataRow _SelectedRow = ChartOfAccountEdit.OnShowListing("選擇機構", -1L, pForSelection: true);
+            if (_SelectedRow != null)
             {
-                aCOA.AutoID = Conversions.ToLong(dataRow["_auto_id"]);
-                aCOA.ItemName = dataRow["coa_name"].ToString();
-                aCOACode.Text = dataRow["coa_code"].ToString();
+                aCOA.AutoID = Convert.ToInt64(_SelectedRow["_auto_id"]);
+                aCOA.ItemName = _SelectedRow["coa_name"].ToString();
+                aCOACode.Text = _SelectedRow["coa_code"].ToString();
             }
         };
         aCOA.ClearClick += delegate {
@@ -186,15 +185,15 @@ public class DonationEdit : UserControl
             aNumber1.Text = pDataRow["don_number1"].ToString();
             aNumber2.Text = pDataRow["don_number2"].ToString();
             // Missing reference IDs load as -1, the same "none" value that ClearData uses.
-            aCustomer.AutoID = Conversions.ToLong(main.GetValue(pDataRow, "don_cus_auto_id", -1));
+            aCustomer.AutoID = Convert.ToInt64(main.GetValue(pDataRow, "don_cus_auto_id", -1));
             aCustomer.ItemName = pDataRow["cus_name"].ToString();
             aCustomerCode.Text = pDataRow["cus_code"].ToString();
-            aCOA.AutoID = Conversions.ToLong(main.GetValue(pDataRow, "don_coa_auto_id", -1));
+            aCOA.AutoID = Convert.ToInt64(main.GetValue(pDataRow, "don_coa_auto_id", -1));
             aCOA.ItemName = pDataRow["coa_name"].ToString();
             aCOACode.Text = pDataRow["coa_code"].ToString();
-            CompanyAutoID = Conversions.ToLong(main.GetValue(pDataRow, "don_comp_auto_id", -1));
+            CompanyAutoID = Convert.ToInt64(main.GetValue(pDataRow, "don_comp_auto_id", -1));
             aCompanyName.Text = pDataRow["comp_name1"].ToString();
-            DoneeAutoID = Conversions.ToLong(main.GetValue(pDataRow, "don_doe_auto_id", -1));
+            DoneeAutoID = Convert.ToInt64(main.GetValue(pDataRow, "don_doe_auto_id", -1));
             aDoneeName.Text = pDataRow["doe_name1"].ToString();
             aReceiptName.Text = pDataRow["don_name"].ToString();
             // The amount is shown with two decimals. A null amount shows as 0.
@@ -206,7 +205,7 @@ public class DonationEdit : UserControl
             }
 
             aNumber2.Text = pDataRow["don_number2"].ToString();
-            aIsOk.Checked = Conversions.ToInteger(main.GetValue(pDataRow, "don_status", 0)) == 1;
+            aIsOk.Checked = Convert.ToInt32(main.GetValue(pDataRow, "don_status", 0)) == 1;
             aPaymentRef.Text = main.GetValue(pDataRow, "don_payment_ref", "").ToString();
             aRemark.Text = main.GetValue(pDataRow, "don_remark", "").ToString();
             aUser.Text = main.GetValue(pDataRow, "usr_name", "").ToString();
@@ -269,18 +268,18 @@ public class DonationEdit : UserControl
 
     public bool SaveData(ref long pNewAutoID)
     {
-        long num = -1L;
-        long num2 = -1L;
+        long _AutoID = -1L;
+        long _CustomerDonationAutoID = -1L;
         bool result = false;
-        string text = "";
+        string _Sql = "";
         if (CurrentDataRow != null)
         {
-            num = Conversions.ToLong(CurrentDataRow["_auto_id"]);
+            _AutoID = Convert.ToInt64(CurrentDataRow["_auto_id"]);
         }
 
-        if (num == -1)
+        if (_AutoID == -1)
         {
-            text = @"INSERT INTO [Donation]
+            _Sql = @"INSERT INTO [Donation]
                                ([don_code]
                                ,[don_number1]
                                ,[don_number2]
@@ -344,7 +343,7 @@ public class DonationEdit : UserControl
             // The UPDATE has no @12 or @13, so editing never resets don_print_count or
             // don_print_datetime. Those two parameters are added for both statements but only the
             // INSERT reads them.
-            text = @"UPDATE [Donation]
+            _Sql = @"UPDATE [Donation]
                            SET [don_code] = @1
                               ,[don_number1] = @2
                               ,[don_number2] = @3
@@ -370,14 +369,14 @@ public class DonationEdit : UserControl
 
                          WHERE _auto_id = @0";
         }
-        if (!string.IsNullOrEmpty(text))
+        if (!string.IsNullOrEmpty(_Sql))
         {
             DateTime systemDateTime = Common.DBController.GetSystemDateTime();
             // The flag is true only for inserts, the same case in which ResultAutoID is read after
             // a successful Execute.
-            SeasonWorkshopCore.Database.CommandInfo commandInfo = new SeasonWorkshopCore.Database.CommandInfo(text, SeasonWorkshopCore.Database.CommandType.Text, num == -1);
-            // On insert num is -1 and the INSERT text never references @0.
-            commandInfo.AddParameter("@0", DbType.Int64, num);
+            SeasonWorkshopCore.Database.CommandInfo commandInfo = new SeasonWorkshopCore.Database.CommandInfo(_Sql, SeasonWorkshopCore.Database.CommandType.Text, _AutoID == -1);
+            // On insert _AutoID is -1 and the INSERT text never references @0.
+            commandInfo.AddParameter("@0", DbType.Int64, _AutoID);
             commandInfo.AddParameter("@1", DbType.String, aCode.Text);
             commandInfo.AddParameter("@2", DbType.String, aNumber1.Text);
             commandInfo.AddParameter("@3", DbType.String, aNumber2.Text);
@@ -402,21 +401,21 @@ public class DonationEdit : UserControl
             commandInfo.AddParameter("@18", DbType.DateTime, systemDateTime);
             commandInfo.AddParameter("@19", DbType.Int64, aCardType.GetValue(-1L));
             commandInfo.AddParameter("@20", DbType.String, aPaymentRef.Text);
-            // num2 is never changed from -1, so don_cud_auto_id is always written as -1 from this
-            // form.
-            commandInfo.AddParameter("@21", DbType.Int64, num2);
+            // _CustomerDonationAutoID is never changed from -1, so don_cud_auto_id is always written
+            // as -1 from this form.
+            commandInfo.AddParameter("@21", DbType.Int64, _CustomerDonationAutoID);
             commandInfo.AddParameter("@22", DbType.Int64, aCOA.AutoID);
             commandInfo.AddParameter("@23", DbType.String, aCOACode.Text);
             result = Common.DBController.Execute(commandInfo);
             if (result)
             {
-                if (num == -1)
+                if (_AutoID == -1)
                 {
                     pNewAutoID = commandInfo.ResultAutoID;
                 }
                 else
                 {
-                    pNewAutoID = num;
+                    pNewAutoID = _AutoID;
                 }
             }
         }
@@ -430,7 +429,7 @@ public class DonationEdit : UserControl
         // The default range is the current calendar month. The start is day 1, and the end is one
         // day before day 1 of the next month.
         _Search.StartDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1);
-        _Search.EndDate = _Search.StartDate.AddMonths(1).AddDays(-1.0);
+        _Search.EndDate = _Search.StartDate.AddMonths(1).AddDays(-1);
         DevExpress.XtraGrid.GridControl _Grid = Common.GetNewGridControl(Common.GetFont(12f, FontStyle.Regular), true);
         DevExpress.XtraGrid.Views.Grid.GridView _GridView = _Grid.MainView as DevExpress.XtraGrid.Views.Grid.GridView;
         _GridView.OptionsView.ShowFooter = true;
@@ -442,74 +441,73 @@ public class DonationEdit : UserControl
             {
                 _Grid.FindForm().Cursor = Cursors.WaitCursor;
             }
-            string text = "";
-            string str = "";
-            List<string> list = new List<string>();
+            string _Top = "";
+            string _Where = "";
+            List<string> _ConditionList = new List<string>();
             // The end date is pushed forward one day and compared with "<", so the whole last day
             // is included. For example, an end of the 31st becomes "before the 1st" of the next
             // month.
-            list.Add(string.Format(" (Donation.don_date >= '{0}' and Donation.don_date < '{1}') ", Common.ReplaceSqlQuote(_Search.StartDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), _Search.EndDate.AddDays(1.0).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture))));
+            _ConditionList.Add(string.Format(" (Donation.don_date >= '{0}' and Donation.don_date < '{1}') ", Common.ReplaceSqlQuote(_Search.StartDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), _Search.EndDate.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture))));
             if (!string.IsNullOrEmpty(_Search.CustomerCode))
             {
-                list.Add(string.Format(" Customer.cus_code like '%{0}%' ", Common.ReplaceSqlQuote(_Search.CustomerCode)));
+                _ConditionList.Add(string.Format(" Customer.cus_code like '%{0}%' ", Common.ReplaceSqlQuote(_Search.CustomerCode)));
             }
 
             if (!string.IsNullOrEmpty(_Search.CustomerName))
             {
-                list.Add(string.Format(" (Customer.cus_name like '%{0}%' or Customer.cus_othername like '%{0}%' or Customer.cus_alias like '%{0}%') ", Common.ReplaceSqlQuote(_Search.CustomerName)));
+                _ConditionList.Add(string.Format(" (Customer.cus_name like '%{0}%' or Customer.cus_othername like '%{0}%' or Customer.cus_alias like '%{0}%') ", Common.ReplaceSqlQuote(_Search.CustomerName)));
             }
 
             if (!string.IsNullOrEmpty(_Search.Tel))
             {
-                list.Add(string.Format(" (Customer.cus_tel like '%{0}%' or Customer.cus_tel2 like '%{0}%' or Customer.cus_tel3 like '%{0}%') ", Common.ReplaceSqlQuote(_Search.Tel)));
+                _ConditionList.Add(string.Format(" (Customer.cus_tel like '%{0}%' or Customer.cus_tel2 like '%{0}%' or Customer.cus_tel3 like '%{0}%') ", Common.ReplaceSqlQuote(_Search.Tel)));
             }
 
             if (!string.IsNullOrEmpty(_Search.Email))
             {
-                list.Add(string.Format(" (Customer.cus_email like '%{0}%') ", Common.ReplaceSqlQuote(_Search.Email)));
+                _ConditionList.Add(string.Format(" (Customer.cus_email like '%{0}%') ", Common.ReplaceSqlQuote(_Search.Email)));
             }
 
             if (!string.IsNullOrEmpty(_Search.HKID))
             {
-                list.Add(string.Format(" Customer.cus_hkid like '%{0}%' ", Common.ReplaceSqlQuote(_Search.HKID)));
+                _ConditionList.Add(string.Format(" Customer.cus_hkid like '%{0}%' ", Common.ReplaceSqlQuote(_Search.HKID)));
             }
 
             // -99 means no gender was chosen, and no gender filter is added.
             if (_Search.GetGenderAutoID() != -99)
             {
-                list.Add(string.Format(" Customer.cus_gender = {0} ", Common.ReplaceSqlQuote(_Search.GetGenderAutoID())));
+                _ConditionList.Add(string.Format(" Customer.cus_gender = {0} ", Common.ReplaceSqlQuote(_Search.GetGenderAutoID())));
             }
 
             // GetMemberAutoID's text is placed inside IN (...). Only memberships with cme_enabled
             // = 1 make a member match.
             if (!string.IsNullOrEmpty(_Search.GetMemberAutoID()))
             {
-                string item = string.Format(" (exists (select * from CustomerMembership where Customer._auto_id = CustomerMembership.cme_cus_auto_id \r\n\t\t\t\t\t\t\t\t\t\t\t\t\t    and CustomerMembership.cme_mem_auto_id in ({0})\r\n\t\t\t\t\t\t\t\t\t\t\t\t\t    and CustomerMembership.cme_enabled = 1\r\n\t\t\t\t\t\t\t\t\t\t\t\t\t    ))", _Search.GetMemberAutoID());
-                list.Add(item);
+                _ConditionList.Add(string.Format(" (exists (select * from CustomerMembership where Customer._auto_id = CustomerMembership.cme_cus_auto_id \r\n\t\t\t\t\t\t\t\t\t\t\t\t\t    and CustomerMembership.cme_mem_auto_id in ({0})\r\n\t\t\t\t\t\t\t\t\t\t\t\t\t    and CustomerMembership.cme_enabled = 1\r\n\t\t\t\t\t\t\t\t\t\t\t\t\t    ))", _Search.GetMemberAutoID()));
             }
 
             // The date condition is always added, so the list is never empty and every query has a
             // WHERE clause.
-            if (list.Count > 0)
+            if (_ConditionList.Count > 0)
             {
-                str = " where " + string.Join(" and ", list);
+                _Where = " where " + string.Join(" and ", _ConditionList);
             }
 
             // A count of zero or less adds no TOP clause and returns every match. Rows are ordered
             // by don_code, so TOP keeps the lowest codes.
             if (_Search.GetRecordCount() > 0)
             {
-                text = $" top {_Search.GetRecordCount()} ";
+                _Top = $" top {_Search.GetRecordCount()} ";
             }
             // The focused row is captured as a data-source index before the reload, so focus can
             // be restored on the refreshed data.
             int dataSourceRowIndex = _GridView.GetDataSourceRowIndex(_GridView.FocusedRowHandle);
-            string pSql = $"select {text} Donation.*\r\n                                                , Method.lst_name as method_name\r\n                                                , Type.lst_name as type_name\r\n                                                , Customer.cus_code, Customer.cus_name\r\n                                                , Company.comp_code, Company.comp_name1\r\n                                                , Donee.doe_code, Donee.doe_name1\r\n                                                , [User].usr_name\r\n                                                , ChartOfAccount.coa_code, ChartOfAccount.coa_name\r\n                                                from Donation\r\n                                                left join Listings Method on Method._auto_id = Donation.don_method_auto_id\r\n                                                left join Listings Type on Type._auto_id = Donation.don_type_auto_id\r\n                                                left join Customer on Customer._auto_id = Donation.don_cus_auto_id\r\n                                                left join Company on Company._auto_id = Donation.don_comp_auto_id\r\n                                                left join Donee on Donee._auto_id = Donation.don_doe_auto_id\r\n                                                left join [User] on [User]._auto_id = Donation.don_usr_auto_id\r\n                                                left join ChartOfAccount on ChartOfAccount._auto_id = Donation.don_coa_auto_id\r\n                                                \r\n                                                {str}\r\n\r\n                                                order by Donation.don_code";
-            DataTable dataTable = Common.DBController.Fill(pSql);
+            string _Sql = $"select {_Top} Donation.*\r\n                                                , Method.lst_name as method_name\r\n                                                , Type.lst_name as type_name\r\n                                                , Customer.cus_code, Customer.cus_name\r\n                                                , Company.comp_code, Company.comp_name1\r\n                                                , Donee.doe_code, Donee.doe_name1\r\n                                                , [User].usr_name\r\n                                                , ChartOfAccount.coa_code, ChartOfAccount.coa_name\r\n                                                from Donation\r\n                                                left join Listings Method on Method._auto_id = Donation.don_method_auto_id\r\n                                                left join Listings Type on Type._auto_id = Donation.don_type_auto_id\r\n                                                left join Customer on Customer._auto_id = Donation.don_cus_auto_id\r\n                                                left join Company on Company._auto_id = Donation.don_comp_auto_id\r\n                                                left join Donee on Donee._auto_id = Donation.don_doe_auto_id\r\n                                                left join [User] on [User]._auto_id = Donation.don_usr_auto_id\r\n                                                left join ChartOfAccount on ChartOfAccount._auto_id = Donation.don_coa_auto_id\r\n                                                \r\n                                                {_Where}\r\n\r\n                                                order by Donation.don_code";
+            DataTable _DataTable = Common.DBController.Fill(_Sql);
             // This computed column shows 是 only when don_status is 1, and an empty string
             // otherwise.
-            dataTable.Columns.Add("isok", typeof(string), "iif(don_status=1,'是','')");
-            _Grid.DataSource = new DataView(dataTable);
+            _DataTable.Columns.Add("isok", typeof(string), "iif(don_status=1,'是','')");
+            _Grid.DataSource = new DataView(_DataTable);
             // The old index may no longer exist after the reload. Any failure to restore focus is
             // ignored and the default focus is kept.
             try
@@ -560,7 +558,7 @@ public class DonationEdit : UserControl
         };
         Action _DeleteAction = delegate
         {
-            if (Common.CheckUserKey("donation-delete") && _GridView.GetDataRow(_GridView.FocusedRowHandle) != null && Common.DeleteRecord("Donation", Conversions.ToLong(_GridView.GetDataRow(_GridView.FocusedRowHandle)["_auto_id"])))
+            if (Common.CheckUserKey("donation-delete") && _GridView.GetDataRow(_GridView.FocusedRowHandle) != null && Common.DeleteRecord("Donation", Convert.ToInt64(_GridView.GetDataRow(_GridView.FocusedRowHandle)["_auto_id"])))
             {
                 _ReloadData();
             }
@@ -589,17 +587,17 @@ public class DonationEdit : UserControl
             }, null, Common.CheckUserKey("donation-delete"));
             _ListForm.AddButton("列印收據", "print", Keys.None, pImmediateClose: true, delegate
             {
-                DataRow dataRow = _GridView.GetDataRow(_GridView.FocusedRowHandle);
-                if (dataRow != null)
+                DataRow _SelectedRow = _GridView.GetDataRow(_GridView.FocusedRowHandle);
+                if (_SelectedRow != null)
                 {
-                    Report.Donation.DonationReceipt.PrintReport(Conversions.ToLong(dataRow["_auto_id"]), "列印收據", true);
+                    Report.Donation.DonationReceipt.PrintReport(Convert.ToInt64(_SelectedRow["_auto_id"]), "列印收據", true);
                 }
             }, null, Common.CheckUserKey("donation-print"));
             _ListForm.AddButton("匯入", "save", Keys.None, pImmediateClose: true, delegate
             {
                 using (ImportDonationForm importDonationForm = new ImportDonationForm())
                 {
-                    importDonationForm.Text = $"匯入捐款";
+                    importDonationForm.Text = "匯入捐款";
                     if (importDonationForm.ShowDialog() == DialogResult.OK)
                     {
                     }
@@ -684,21 +682,21 @@ public class DonationEdit : UserControl
 
     private void aDoneeSelect_Click(object sender, EventArgs e)
     {
-        DataRow dataRow = Donee.OnShowListing("選擇受助人", pEnableAdd: true);
-        if (dataRow != null)
+        DataRow _SelectedRow = Donee.OnShowListing("選擇受助人", pEnableAdd: true);
+        if (_SelectedRow != null)
         {
-            DoneeAutoID = Conversions.ToLong(dataRow["_auto_id"]);
-            aDoneeName.Text = dataRow["doe_name1"].ToString();
+            DoneeAutoID = Convert.ToInt64(_SelectedRow["_auto_id"]);
+            aDoneeName.Text = _SelectedRow["doe_name1"].ToString();
         }
     }
 
     private void aCompanySelect_Click(object sender, EventArgs e)
     {
-        DataRow dataRow = Company.OnShowListing("選擇機構", pEnableAdd: true);
-        if (dataRow != null)
+        DataRow _SelectedRow = Company.OnShowListing("選擇機構", pEnableAdd: true);
+        if (_SelectedRow != null)
         {
-            CompanyAutoID = Conversions.ToLong(dataRow["_auto_id"]);
-            aCompanyName.Text = dataRow["comp_name1"].ToString();
+            CompanyAutoID = Convert.ToInt64(_SelectedRow["_auto_id"]);
+            aCompanyName.Text = _SelectedRow["comp_name1"].ToString();
         }
     }
 
@@ -756,12 +754,12 @@ public class DonationEdit : UserControl
         {
             // The match on cus_code is exact, and only the first row is used if codes repeat. The
             // box is rewritten with the stored code.
-            DataTable dataTable = Common.DBController.Fill(string.Format("select Customer._auto_id , Customer.cus_code, Customer.cus_name \r\n                                                                                from Customer where Customer.cus_code = '{0}'", Common.ReplaceSqlQuote(aCustomerCode.Text)));
-            if (dataTable.Rows.Count > 0)
+            DataTable _Result = Common.DBController.Fill(string.Format("select Customer._auto_id , Customer.cus_code, Customer.cus_name \r\n                                                                                from Customer where Customer.cus_code = '{0}'", Common.ReplaceSqlQuote(aCustomerCode.Text)));
+            if (_Result.Rows.Count > 0)
             {
-                aCustomer.AutoID = Conversions.ToLong(dataTable.Rows[0]["_auto_id"]);
-                aCustomer.ItemName = dataTable.Rows[0]["cus_name"].ToString();
-                aCustomerCode.Text = dataTable.Rows[0]["cus_code"].ToString();
+                aCustomer.AutoID = Convert.ToInt64(_Result.Rows[0]["_auto_id"]);
+                aCustomer.ItemName = _Result.Rows[0]["cus_name"].ToString();
+                aCustomerCode.Text = _Result.Rows[0]["cus_code"].ToString();
             }
             else if (pEmptyBrowse)
             {
@@ -790,12 +788,12 @@ public class DonationEdit : UserControl
     {
         if (!string.IsNullOrEmpty(aCOACode.Text))
         {
-            DataTable dataTable = Common.DBController.Fill(string.Format("select ChartOfAccount._auto_id , ChartOfAccount.coa_code, ChartOfAccount.coa_name \r\n                                                                                from ChartOfAccount where ChartOfAccount.coa_code = '{0}'", Common.ReplaceSqlQuote(aCOACode.Text)));
-            if (dataTable.Rows.Count > 0)
+            DataTable _Result = Common.DBController.Fill(string.Format("select ChartOfAccount._auto_id , ChartOfAccount.coa_code, ChartOfAccount.coa_name \r\n                                                                                from ChartOfAccount where ChartOfAccount.coa_code = '{0}'", Common.ReplaceSqlQuote(aCOACode.Text)));
+            if (_Result.Rows.Count > 0)
             {
-                aCOA.AutoID = Conversions.ToLong(dataTable.Rows[0]["_auto_id"]);
-                aCOA.ItemName = dataTable.Rows[0]["coa_name"].ToString();
-                aCOACode.Text = dataTable.Rows[0]["coa_code"].ToString();
+                aCOA.AutoID = Convert.ToInt64(_Result.Rows[0]["_auto_id"]);
+                aCOA.ItemName = _Result.Rows[0]["coa_name"].ToString();
+                aCOACode.Text = _Result.Rows[0]["coa_code"].ToString();
             }
             else if (pEmptyBrowse)
             {
