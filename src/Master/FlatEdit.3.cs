@@ -188,7 +188,7 @@ namespace rental.Master
                 {
                     // flat_type 2 is a parking space; the wording changes and references are
                     // copied instead of the mortgage being described.
-                    if (Convert.ToInt32(lDataRow["flat_type"]) == 2)
+                    if (Convert.ToInt32(lDataRow["flat_type"]) == (int)EventType.Car)
                     {
                         lEventName = "車牌";
                         lMsg = "事件資料將複製至新的記錄。";
@@ -338,15 +338,15 @@ namespace rental.Master
                 {
                     // Copied into a local per iteration so each button's lambda captures its own
                     // group id.
-                    long _AutoID = Convert.ToInt64(lGroupRow["_auto_id"]);
+                    long _GroupAutoID = Convert.ToInt64(lGroupRow["_auto_id"]);
                     var lCaption = String.Format("{0}記錄", lGroupRow["grp_name"].ToString().Replace("項目", ""));
                     // Parking spaces show only account group 2; units show every group.
-                    if (pType == EventType.Car && _AutoID != 2) continue;
-                    string lPayKey = "group-" + _AutoID.ToString() + "-pay";
+                    if (pType == EventType.Car && _GroupAutoID != 2) continue;
+                    string lPayKey = "group-" + _GroupAutoID.ToString() + "-pay";
                     _ListForm.AddButton(lCaption, "money", Keys.None, true,
                         new EventHandler<ButtonClickArgs>((sender, e) =>
                         {
-                            e.Args = new InvoiceEdit.InvoiceArgs("", _AutoID, _FlatAutoID, false, ExpenseType.Normal);
+                            e.Args = new InvoiceEdit.InvoiceArgs("", _GroupAutoID, _FlatAutoID, false, ExpenseType.Normal);
                             InvoiceEdit.OnShowListing(sender, e, pType);
                         }), null,
                         (pDataRow != null && Common.CheckUserKey(lPayKey)), "");
@@ -408,8 +408,8 @@ namespace rental.Master
                 {
                     if (lFlatCode.LastIndexOf("-") >= 0)
                     {
-                        var lStr = lFlatCode.Substring(lFlatCode.LastIndexOf("-") + 1);
-                        if (int.TryParse(lStr, out lResult)) lResult++;
+                        var lSuffix = lFlatCode.Substring(lFlatCode.LastIndexOf("-") + 1);
+                        if (int.TryParse(lSuffix, out lResult)) lResult++;
                     }
                 }
             }
@@ -576,7 +576,7 @@ namespace rental.Master
                 // copied only for parking spaces (flat_type 2), matching the message shown in
                 // OnStopRent.
                 lFlag &= CopyMortgage(Convert.ToInt64(pDataRow["_auto_id"]), lInfo.ResultAutoID);
-                if (Convert.ToInt32(pDataRow["flat_type"]) == 2)
+                if (Convert.ToInt32(pDataRow["flat_type"]) == (int)EventType.Car)
                 {
                     CopyRef(Convert.ToInt64(pDataRow["_auto_id"]), lInfo.ResultAutoID);
                 }
@@ -741,25 +741,25 @@ namespace rental.Master
                 DataTable lSumTable = lMortgageTool.GetMortgageSummary(lFlatAutoID, null, null);
                 decimal lPaid = 0;
                 decimal lOut = 0;
-                decimal lCount1 = 0;
-                decimal lCount2 = 0;
+                decimal lPaidCount = 0;
+                decimal lOutCount = 0;
                 foreach (DataRow lRow in lSumTable.Rows)
                 {
                     if (Convert.ToInt32(lRow["sumtype"]) == 0)
                     {
                         lOut = lOut + Convert.ToDecimal(lRow["total"]);
-                        lCount2 = lCount2 + Convert.ToDecimal(lRow["totalcount"]);
+                        lOutCount = lOutCount + Convert.ToDecimal(lRow["totalcount"]);
                     }
                     else if (Convert.ToInt32(lRow["sumtype"]) == 1)
                     {
                         lPaid = lPaid + Convert.ToDecimal(lRow["total"]);
-                        lCount1 = lCount1 + Convert.ToDecimal(lRow["totalcount"]);
+                        lPaidCount = lPaidCount + Convert.ToDecimal(lRow["totalcount"]);
                     }
                 }
                 aMortgageMonthPaid.SetValue(lPaid.ToString(), "n2");
                 aMortgageMonthOutstanding.SetValue(lOut.ToString(), "n2");
                 aMortgageMonthTotal.SetValue((lPaid + lOut).ToString(), "n2");
-                aMortgageMonthPeriod.Text = String.Format("{0} / {1}", lCount2, (lCount2 + lCount1));
+                aMortgageMonthPeriod.Text = String.Format("{0} / {1}", lOutCount, (lOutCount + lPaidCount));
             }
         }
 
@@ -788,8 +788,8 @@ namespace rental.Master
                     if (lDataRow["status"].ToString() == "停租")
                     {
                         string lFlatCode = lDataRow["flat_code"].ToString();
-                        int IndexOfValue = lFlatCode.LastIndexOf("-");
-                        if (IndexOfValue >= 0) lFlatCode = lFlatCode.Substring(0, IndexOfValue);
+                        int lDashIndex = lFlatCode.LastIndexOf("-");
+                        if (lDashIndex >= 0) lFlatCode = lFlatCode.Substring(0, lDashIndex);
                         Common.ShowMessage(String.Format("物業狀態已「停租」，請選擇相關物業: {0}！", lFlatCode), Message.MessageType.Information);
                         return;
                     }

@@ -430,8 +430,8 @@ namespace rental.Master
                                                     and flat.flat_block = '{4}') ", Common.ReplaceSqlQuote(new object[] { pAutoID, r["flat_blg_auto_id"], r["flat_number"], r["flat_floor"], r["flat_block"] }));
                 }
             }
-            sql += string.Format(" and exp_type = {0}", 1);
-            sql2 += string.Format(" and exp_type = {0}", 1);
+            sql += string.Format(" and exp_type = {0}", (int)ExpenseType.Normal);
+            sql2 += string.Format(" and exp_type = {0}", (int)ExpenseType.Normal);
 
             // The setting is inserted as-is inside IN (...), so it must be a comma-separated list
             // of account ids.

@@ -504,7 +504,7 @@ namespace rental.Master
         {
             // {0} is the source unit id and {1} the new unit id; the new id is written as a
             // literal in the select list so the copied row belongs to the new unit.
-            string ret = @"INSERT INTO [FlatRef]
+            string aCommand = @"INSERT INTO [FlatRef]
                             ([ref_flat_auto_id]
                             ,[ref_1]
                             ,[ref_2]
@@ -604,7 +604,7 @@ namespace rental.Master
                      from [FlatRef] where [ref_flat_auto_id] = {0}";
             // "top 1" copies at most one reference row. If the source unit has none, the insert
             // adds nothing, and whether aRet is then true depends on ExecuteQuery.
-            bool aRet = Common.DBController.ExecuteQuery(string.Format(ret, pAutoID, pNewFlatAutoID));
+            bool aRet = Common.DBController.ExecuteQuery(string.Format(aCommand, pAutoID, pNewFlatAutoID));
             if (aRet)
             {
                 CopyEvent(pAutoID, pNewFlatAutoID);
@@ -686,8 +686,8 @@ namespace rental.Master
             {
                 // A missing setting gives -1, which would match no payment rows in the update
                 // below.
-                long _Long = Common.GetSetting<long>("coa_mortgage", -1);
-                long _LongInterest = Common.GetSetting<long>("coa_mortgage_int", -1);
+                long _MortgageAutoID = Common.GetSetting<long>("coa_mortgage", -1);
+                long _MortgageIntAutoID = Common.GetSetting<long>("coa_mortgage_int", -1);
 
                 // This is an update, not a copy, so the payments under that account move off the
                 // source unit and belong only to the new unit afterwards.
@@ -695,7 +695,7 @@ namespace rental.Master
                                         set flp_flat_auto_id = {2}
                                         where flp_flat_auto_id = {0}
                                         and flp_coa_auto_id = {1}
-                                        ", pAutoID, _Long, pNewFlatAutoID);
+                                        ", pAutoID, _MortgageAutoID, pNewFlatAutoID);
                 ret = Common.DBController.ExecuteQuery(_Command);
             }
 
