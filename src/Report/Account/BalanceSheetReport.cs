@@ -38,11 +38,11 @@ namespace rental.Report.Account
             Common.AddNewColumn(view, "類別名稱", "kindname", 100, DevExpress.Utils.FormatType.None, "", DevExpress.Utils.HorzAlignment.Near);
             Common.AddNewColumn(view, "金額", "balance", 150, DevExpress.Utils.FormatType.Numeric, "n2", DevExpress.Utils.HorzAlignment.Far);
 
-            ((DevExpress.XtraGrid.Views.Base.ColumnView)view).Columns["kindname"].FieldNameSortGroup = "index";
-            ((DevExpress.XtraGrid.Views.Base.ColumnView)view).Columns["kindname"].Group();
+            view.Columns["kindname"].FieldNameSortGroup = "index";
+            view.Columns["kindname"].Group();
             // Each kind always shows a subtotal footer.
             view.OptionsView.GroupFooterShowMode = DevExpress.XtraGrid.Views.Grid.GroupFooterShowMode.VisibleAlways;
-            view.GroupSummary.Add(DevExpress.Data.SummaryItemType.Sum, "balance", ((DevExpress.XtraGrid.Views.Base.ColumnView)view).Columns["balance"], "{0:n2}");
+            view.GroupSummary.Add(DevExpress.Data.SummaryItemType.Sum, "balance", view.Columns["balance"], "{0:n2}");
         }
         #endregion
 
@@ -67,8 +67,7 @@ namespace rental.Report.Account
             StockData.Columns.Add("index", typeof(int));
             foreach(DataRow row in StockData.Rows)
             {
-                int temp_int = Convert.ToInt32(row["coa_kind"]);
-                ChartOfAccountKind kind = (ChartOfAccountKind)temp_int;
+                ChartOfAccountKind kind = (ChartOfAccountKind)Convert.ToInt32(row["coa_kind"]);
                 if (kind == ChartOfAccountKind.Asset)
                     row["index"] = 0;
                 else if (kind == ChartOfAccountKind.Liability)
@@ -90,10 +89,10 @@ namespace rental.Report.Account
             decimal ProfitBalance = 0;
             // Compute returns DBNull when there are no revenue or expense rows, and the profit
             // then stays 0.
-            var FilteredRow = ProfitData.Compute("sum(balance)", "");
-            if (FilteredRow != DBNull.Value)
+            var ProfitSum = ProfitData.Compute("sum(balance)", "");
+            if (ProfitSum != DBNull.Value)
             {
-                decimal.TryParse(FilteredRow.ToString(), out ProfitBalance);                
+                decimal.TryParse(ProfitSum.ToString(), out ProfitBalance);                
             }
 
             // A value of -1 means no profit account is configured, and the profit is then left off
@@ -101,26 +100,26 @@ namespace rental.Report.Account
             long coa_pl = Common.GetSetting<long>("coa_pl", -1);
             if (coa_pl > -1)
             {
-                DataTable plHistoryData = Common.DBController.Fill(string.Format("select * from ChartOfAccount where _auto_id = {0}", coa_pl));
+                DataTable plAccountData = Common.DBController.Fill(string.Format("select * from ChartOfAccount where _auto_id = {0}", coa_pl));
                 // The profit is posted only when the configured account exists in ChartOfAccount.
-                if (plHistoryData.Rows.Count > 0)
+                if (plAccountData.Rows.Count > 0)
                 {
                     // The view must be sorted on _auto_id for Find to work. If the profit account
                     // is not among the loaded rows, the profit is never posted.
                     DataView view = new DataView(StockData);
                     view.Sort = "_auto_id";
-                    int radIdx = view.Find(coa_pl);
-                    if (radIdx >= 0) //找到對應DataRow
+                    int plRowIndex = view.Find(coa_pl);
+                    if (plRowIndex >= 0) //找到對應DataRow
                     {
                         // Profit is added to the credit side of the equity account. The row's
                         // computed balance (dr - cr) then reflects it with no further step. For
                         // example, cr 1000 plus profit 200 gives cr 1200 and balance -1200.
-                        COA coa = new COA(ChartOfAccountKind.Equity, Convert.ToDecimal(view[radIdx]["dr"]), Convert.ToDecimal(view[radIdx]["cr"]));
+                        COA coa = new COA(ChartOfAccountKind.Equity, Convert.ToDecimal(view[plRowIndex]["dr"]), Convert.ToDecimal(view[plRowIndex]["cr"]));
                         coa.CR += ProfitBalance;
                         coa.CalculateBalance();
 
-                        view[radIdx]["dr"] = coa.DR;
-                        view[radIdx]["cr"] = coa.CR;
+                        view[plRowIndex]["dr"] = coa.DR;
+                        view[plRowIndex]["cr"] = coa.CR;
                     }
                 }
             }
@@ -142,8 +141,8 @@ namespace rental.Report.Account
             // By default the sheet covers the first year from the system start date, ending the
             // day before the anniversary.
             _Search.Date = _SystemStartDate.AddYears(1).AddDays(-1);            
-            DateTime _SystemEndtDate = _Search.Date;
-            _Grid.LoadData(pCaption + _Search.GetFilterTitle("{r}"), _SystemStartDate, _SystemEndtDate, _Search.GetOwnerAutoID(), _Search.GetFlatAutoID(), (int)_Search.GetEventType());
+            DateTime _SystemEndDate = _Search.Date;
+            _Grid.LoadData(pCaption + _Search.GetFilterTitle("{r}"), _SystemStartDate, _SystemEndDate, _Search.GetOwnerAutoID(), _Search.GetFlatAutoID(), (int)_Search.GetEventType());
 
             _Search.OnSearch += (sender, e)=>
             {

@@ -102,55 +102,55 @@ namespace rental.Report.Account
 
             // One Mortgage instance serves every row, and its COA ids are loaded once before the
             // loop.
-            Mortgage _Hire = new Mortgage();
-            _Hire.LoadCOAAutoID();
+            Mortgage _Mortgage = new Mortgage();
+            _Mortgage.LoadCOAAutoID();
 
             DateTime _TodayDate = Common.DBController.GetSystemDateTime().Date;
-            foreach (DataRow _temp in _DT.Rows)
+            foreach (DataRow _FlatRow in _DT.Rows)
             {
                 // Only Flat.* supplies an _auto_id column in this query, so this is the property's
                 // id and the summaries are fetched per property.
-                long _mor_auto_id = Convert.ToInt64(_temp["_auto_id"]);
-                DataTable _MSdt = _Hire.GetMortgageSummary(_mor_auto_id);
-                decimal _flat_price = 0, _totalamount = 0, _totalinterest = 0, _totalinteresttoday = 0;
-                decimal _count = 0, _count2 = 0;
+                long _flat_auto_id = Convert.ToInt64(_FlatRow["_auto_id"]);
+                DataTable _MSdt = _Mortgage.GetMortgageSummary(_flat_auto_id);
+                decimal _totalamounttoday = 0, _totalamount = 0, _totalinterest = 0, _totalinteresttoday = 0;
+                decimal _count = 0, _counttoday = 0;
                 DateTime _totaldate = _TodayDate;
                 DataRow _row;
 
-                foreach (DataRow _temp2 in _MSdt.Rows)
+                foreach (DataRow _SummaryRow in _MSdt.Rows)
                 {
                     // Rows with sumtype 0 feed the capital, interest and month count behind the
                     // remaining years. Rows with sumtype 1 feed the paid total. Rows of any other
                     // sumtype are ignored.
-                    if (Convert.ToInt32(_temp2["sumtype"]) == 0)
+                    if (Convert.ToInt32(_SummaryRow["sumtype"]) == 0)
                     {
-                        _totalamount += Convert.ToDecimal(_temp2["totalamount"]);
-                        _totalinterest += Convert.ToDecimal(_temp2["totalinterest"]);
-                        _count += Convert.ToDecimal(_temp2["totalcount"]);
+                        _totalamount += Convert.ToDecimal(_SummaryRow["totalamount"]);
+                        _totalinterest += Convert.ToDecimal(_SummaryRow["totalinterest"]);
+                        _count += Convert.ToDecimal(_SummaryRow["totalcount"]);
                     }
-                    else if (Convert.ToInt32(_temp2["sumtype"]) == 1)
+                    else if (Convert.ToInt32(_SummaryRow["sumtype"]) == 1)
                     {
-                        _flat_price += Convert.ToDecimal(_temp2["totalamount"]);
-                        _totalinteresttoday += Convert.ToDecimal(_temp2["totalinterest"]);
-                        _count2 += Convert.ToDecimal(_temp2["totalcount"]);
+                        _totalamounttoday += Convert.ToDecimal(_SummaryRow["totalamount"]);
+                        _totalinteresttoday += Convert.ToDecimal(_SummaryRow["totalinterest"]);
+                        _counttoday += Convert.ToDecimal(_SummaryRow["totalcount"]);
                     }
                 }
                 // The paid total is the principal plus interest from the sumtype 1 rows.
-                _temp["mortgagepaid"] = _flat_price + _totalinteresttoday;
-                _temp["mortgagecapital"] = _totalamount;
-                _temp["mortgageinterest"] = _totalinterest;
+                _FlatRow["mortgagepaid"] = _totalamounttoday + _totalinteresttoday;
+                _FlatRow["mortgagecapital"] = _totalamount;
+                _FlatRow["mortgageinterest"] = _totalinterest;
                 // This converts months to years with decimal division, so 90 months gives 7.50.
-                _temp["mortgageyear"] = _count / 12;
+                _FlatRow["mortgageyear"] = _count / 12;
                 // This shows sumtype-0 months over all months, so 90 and 150 give "90 / 240".
-                _temp["mortgageperiod"] = string.Format("{0} / {1}", _count, _count2 + _count);
+                _FlatRow["mortgageperiod"] = string.Format("{0} / {1}", _count, _counttoday + _count);
 
-                _row = _Hire.GetMortgageLastDate(_mor_auto_id, Mortgage.MortgageDateType.LastDate);
+                _row = _Mortgage.GetMortgageLastDate(_flat_auto_id, Mortgage.MortgageDateType.LastDate);
                 // With no last-date row the end date stays DBNull and shows blank.
-                if (_row != null) _temp["mortgageenddate"] = _row["flp_date"];
+                if (_row != null) _FlatRow["mortgageenddate"] = _row["flp_date"];
 
                 // The lease period is filled only when both dates exist; otherwise it stays empty.
-                if (!_temp.IsNull("flat_startdate") && !_temp.IsNull("flat_enddate"))
-                    _temp["rentdate"] = string.Format("{0} - {1}", Convert.ToDateTime(_temp["flat_startdate"]).ToString("yyyy/MM/dd"), Convert.ToDateTime(_temp["flat_enddate"]).ToString("yyyy/MM/dd"));
+                if (!_FlatRow.IsNull("flat_startdate") && !_FlatRow.IsNull("flat_enddate"))
+                    _FlatRow["rentdate"] = string.Format("{0} - {1}", Convert.ToDateTime(_FlatRow["flat_startdate"]).ToString("yyyy/MM/dd"), Convert.ToDateTime(_FlatRow["flat_enddate"]).ToString("yyyy/MM/dd"));
             }
 
 

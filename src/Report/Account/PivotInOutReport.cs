@@ -90,19 +90,19 @@ namespace rental.Report.Account
                 lWhere += string.Format(" and Flat.flat_own_auto_id = {0}", pOwnerAutoID);
 
             string lOnSql = "Building on Building._auto_id = Flat.flat_blg_auto_id";
-            string lTenantOnSql = "Building.blg_name";
-            string lTenantOnSql1 = "Building.blg_name";
+            string lBuildingField = "Building.blg_name";
+            string lBuildingGroupField = "Building.blg_name";
 
-            if (pEventType == 2)
+            if (pEventType == (int)EventType.Car)
             {
                 // When the event type is 2, Flat is joined a second time under the alias Building,
                 // so blg_name carries the flat code and each flat becomes its own group column
                 // instead of its building.
                 lOnSql = "Flat Building on Building._auto_id = Flat._auto_id";
-                lTenantOnSql = "Building.flat_code as blg_name";
+                lBuildingField = "Building.flat_code as blg_name";
                 // A group by cannot use the select alias, so this holds the same expression as
-                // lTenantOnSql without "as blg_name".
-                lTenantOnSql1 = "Building.flat_code";
+                // lBuildingField without "as blg_name".
+                lBuildingGroupField = "Building.flat_code";
             }
 
             // The mortgage branch takes precedence over pIncome. The mortgage call below passes
@@ -116,7 +116,7 @@ namespace rental.Report.Account
                                                 CONVERT(datetime, null) as exp_date
                                                 , '供款' as exp_remark
                                                 , CONVERT(datetime, null) as inv_paydate
-                                                , " + lTenantOnSql + @"
+                                                , " + lBuildingField + @"
                                                 , CONVERT(bigint, -1) as _auto_id
                                                 , '' as flat_code
                                                 , sum(FlatPayment.flp_total) as exp_amount
@@ -127,7 +127,7 @@ namespace rental.Report.Account
                                         where FlatPayment.flp_date >= '{0}' and FlatPayment.flp_date < '{1}' 
                                         and FlatPayment.flp_pay_auto_id = 0
                                         " + lWhere + @"
-                                        group by " + lTenantOnSql1,
+                                        group by " + lBuildingGroupField,
                                         _StartDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), _EndDate.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
 
                 DataTable lDataTable1 = Common.DBController.Fill(lSql1);
@@ -143,7 +143,7 @@ namespace rental.Report.Account
                                         FlatExpense.exp_date
                                         , FlatExpense.exp_remark
                                         , Invoice.inv_paydate
-                                        , " + lTenantOnSql + @"
+                                        , " + lBuildingField + @"
                                         , Flat._auto_id
                                         , Flat.flat_code
                                         , FlatExpense.exp_amount
@@ -164,7 +164,7 @@ namespace rental.Report.Account
                                 GLDetails.gd_remark as exp_remark
                                 , GLMaster.gl_date as exp_date
                                 , GLMaster.gl_date as inv_paydate
-                                , " + lTenantOnSql + @"
+                                , " + lBuildingField + @"
                                 , Flat._auto_id
                                 , Flat.flat_code
                                 , (GLDetails.gd_cr - GLDetails.gd_dr) as exp_amount
@@ -173,7 +173,7 @@ namespace rental.Report.Account
                                 inner join Flat on Flat._auto_id = GLMaster.gl_flat_auto_id
                                 inner join " + lOnSql + @"
                                 inner join ChartOfAccount on ChartOfAccount._auto_id = GLDetails.gd_coa_auto_id
-                                where ChartOfAccount.coa_kind = " + 4 + @"
+                                where ChartOfAccount.coa_kind = " + (int)ChartOfAccountKind.Income + @"
                                 and GLMaster.gl_date >= '{0}' and  GLMaster.gl_date < '{1}' 
                                 " + lWhere,
                                                    _StartDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), _EndDate.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
@@ -187,7 +187,7 @@ namespace rental.Report.Account
                                         PaymentLot.plot_date as exp_date
                                         , Flat.flat_code + ' - ' + ChartOfAccount.coa_othername as exp_remark
                                         , PaymentLot.plot_date as inv_paydate
-                                        , " + lTenantOnSql + @"
+                                        , " + lBuildingField + @"
                                         , Flat._auto_id
                                         , FlatPayment.flp_remark as flat_code
                                         , FlatPayment.flp_total as exp_amount
@@ -209,7 +209,7 @@ namespace rental.Report.Account
                                  Flat.flat_code + ' - ' + ChartOfAccount.coa_othername as exp_remark
                                 , GLMaster.gl_date as exp_date
                                 , GLMaster.gl_date as inv_paydate
-                                , " + lTenantOnSql + @"
+                                , " + lBuildingField + @"
                                 , Flat._auto_id
                                 , GLDetails.gd_remark as flat_code
                                 , (GLDetails.gd_dr - GLDetails.gd_cr) as exp_amount
@@ -218,7 +218,7 @@ namespace rental.Report.Account
                                 inner join Flat on Flat._auto_id = GLMaster.gl_flat_auto_id
                                 inner join " + lOnSql + @"
                                 inner join ChartOfAccount on ChartOfAccount._auto_id = GLDetails.gd_coa_auto_id
-                                where ChartOfAccount.coa_kind = " + 5 + @"
+                                where ChartOfAccount.coa_kind = " + (int)ChartOfAccountKind.Expense + @"
                                 and GLMaster.gl_date >= '{0}' and  GLMaster.gl_date < '{1}' 
                                 " + lWhere,
                                                    _StartDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), _EndDate.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
@@ -236,10 +236,10 @@ namespace rental.Report.Account
 
         public override List<SortField> GetSpreadSheetSortField()
         {
-            List<SortField> lSource = new List<SortField>();
-            lSource.Add(NewSortField(2, true));            
-            lSource.Add(NewSortField(1, true));
-            return lSource;
+            List<SortField> lSortFields = new List<SortField>();
+            lSortFields.Add(NewSortField(2, true));            
+            lSortFields.Add(NewSortField(1, true));
+            return lSortFields;
         }
 
         /// <summary>
@@ -448,10 +448,10 @@ namespace rental.Report.Account
             GetSpreadSheet().ActiveWorksheet.ActiveView.PaperKind = System.Drawing.Printing.PaperKind.A4;
             // The worksheet view and the print link both get margins of 80 left and right and 60
             // top and bottom. Keep the two sets in step.
-            GetSpreadSheet().ActiveWorksheet.ActiveView.Margins.Left = (float)(lMargin + 20);
-            GetSpreadSheet().ActiveWorksheet.ActiveView.Margins.Right = (float)(lMargin + 20);
-            GetSpreadSheet().ActiveWorksheet.ActiveView.Margins.Top = (float)(lMargin);
-            GetSpreadSheet().ActiveWorksheet.ActiveView.Margins.Bottom = (float)(lMargin);
+            GetSpreadSheet().ActiveWorksheet.ActiveView.Margins.Left = lMargin + 20;
+            GetSpreadSheet().ActiveWorksheet.ActiveView.Margins.Right = lMargin + 20;
+            GetSpreadSheet().ActiveWorksheet.ActiveView.Margins.Top = lMargin;
+            GetSpreadSheet().ActiveWorksheet.ActiveView.Margins.Bottom = lMargin;
             // FitToWidth 1 scales every building column onto one landscape page width.
             GetSpreadSheet().ActiveWorksheet.PrintOptions.FitToWidth = 1;
             GetSpreadSheet().ActiveWorksheet.PrintOptions.PrintGridlines = true;

@@ -830,7 +830,7 @@ namespace rental.Report.Account
                                         pEndDate,
                                         _ColumnName,
                                         pUseLastDate);
-                            if (_Date.HasValue && _Date.HasValue)
+                            if (_Date.HasValue)
                             {
                                 _DataRow[_Key] = _Date.Value;
                             }

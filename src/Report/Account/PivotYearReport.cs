@@ -71,7 +71,7 @@ namespace rental.Report.Account {
             string _joinBlg = @"Building on Building._auto_id = Flat.flat_blg_auto_id";
             string _field_blg = @"Building.blg_name";
             string _field_blg2 = @"Building.blg_name";
-            if (pEventType == 2) { //車
+            if (pEventType == (int)EventType.Car) { //車
                 // When the type is 2, the Building alias is the Flat table joined to itself, so
                 // blg_name becomes the unit's own flat_code. Both queries share this join text.
                 _joinBlg = @"Flat Building on Building._auto_id = Flat._auto_id";
@@ -133,7 +133,7 @@ namespace rental.Report.Account {
                                         where FlatExpense.exp_date >= '{0}' and FlatExpense.exp_date < '{1}' 
                                         and ChartOfAccount.coa_kind = {2}
                                         and Flat.flat_type = {3}"
-                                       , _StartDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), _EndDate.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), 4, pEventType);
+                                       , _StartDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), _EndDate.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), (int)ChartOfAccountKind.Income, pEventType);
             // The upper bound is the day after 31 December, compared with "<", so entries with a
             // time of day on 31 December are still counted. Example: year 2024 gives '2024/01/01'
             // to '2025/01/01'. Building is inner-joined here, so a unit with no matching building
@@ -203,8 +203,8 @@ namespace rental.Report.Account {
                 string _cusfax = _row["cus_fax"].ToString();
                 string _cusemail = _row["cus_email"].ToString();
                 string _cusaddr = _row["cus_address"].ToString();
-                string _p1 = "";
-                string _p2 = "";
+                string _owntelfax = "";
+                string _custelfax = "";
 
                 if (vET == EventType.Car) {
                     // Only car units read FlatRef. Where several reference rows match, only the
@@ -215,21 +215,21 @@ namespace rental.Report.Account {
                 // Tel and fax are joined with " / " only when both are present. Example: "2345
                 // 6789 / 2345 0000". Either one alone is shown without a separator.
                 if (!string.IsNullOrEmpty(_tel))
-                    _p1 += _tel;
+                    _owntelfax += _tel;
                 if (!string.IsNullOrEmpty(_fax)) {
-                    if (string.IsNullOrEmpty(_p1))
-                        _p1 += _fax;
+                    if (string.IsNullOrEmpty(_owntelfax))
+                        _owntelfax += _fax;
                     else
-                        _p1 += " / " + _fax;
+                        _owntelfax += " / " + _fax;
                 }
 
                 if (!string.IsNullOrEmpty(_custel))
-                    _p2 += _custel;
+                    _custelfax += _custel;
                 if (!string.IsNullOrEmpty(_cusfax)) {
-                    if (string.IsNullOrEmpty(_p2))
-                        _p2 += _cusfax;
+                    if (string.IsNullOrEmpty(_custelfax))
+                        _custelfax += _cusfax;
                     else
-                        _p2 += " / " + _cusfax;
+                        _custelfax += " / " + _cusfax;
                 }
 
                 string _startend = "";
@@ -249,7 +249,7 @@ namespace rental.Report.Account {
                     }
                 }
 
-                Cell c1 = SetCellInfo(_Row, 0, _flatcode, "titlecenter");
+                Cell _codecell = SetCellInfo(_Row, 0, _flatcode, "titlecenter");
                 // Any flat_enabled value other than 1 replaces the lease text with the
                 // stopped-lease mark.
                 if (Convert.ToInt32(_row["flat_enabled"]) != 1) {
@@ -261,19 +261,19 @@ namespace rental.Report.Account {
 
                 if (vET == EventType.Flat) {
                     SetCellInfo(_Row, 1, string.Format("租: {0}", _rental.ToString("n0")), "defaultrownoborder");
-                    string _gg = "";
+                    string _charges = "";
                     // A charge appears only when it is above zero. Example: fee 1500 and rate 800
                     // give "管: 1,500 / 差: 800". When both are zero the cell is empty.
                     if (_fee > 0) {
-                        _gg += string.Format("管: {0}", _fee.ToString("n0"));
+                        _charges += string.Format("管: {0}", _fee.ToString("n0"));
                     }
                     if (_rate > 0) {
-                        if (string.IsNullOrEmpty(_gg))
-                            _gg += string.Format("差: {0}", _rate.ToString("n0"));
+                        if (string.IsNullOrEmpty(_charges))
+                            _charges += string.Format("差: {0}", _rate.ToString("n0"));
                         else
-                            _gg += string.Format(" / 差: {0}", _rate.ToString("n0"));
+                            _charges += string.Format(" / 差: {0}", _rate.ToString("n0"));
                     }
-                    SetCellInfo(_Row + 1, 1, _gg, "defaultrownoborder");
+                    SetCellInfo(_Row + 1, 1, _charges, "defaultrownoborder");
                     SetCellInfo(_Row + 2, 1, _flatremark, "defaultrownoborder");
                 }
                 else if (vET == EventType.Car) {
@@ -291,7 +291,7 @@ namespace rental.Report.Account {
 
                 if (vET == EventType.Flat) {
                     SetCellInfo(_Row, 2, string.Format("{0}", _cusname), "titlecenter");
-                    SetCellInfo(_Row + 1, 2, string.Format("{0}", _p2), "titlecenter");
+                    SetCellInfo(_Row + 1, 2, string.Format("{0}", _custelfax), "titlecenter");
                 }
                 else if (vET == EventType.Car) {
                     if (_dvRef.Count > 0) {
@@ -334,7 +334,7 @@ namespace rental.Report.Account {
                 // next.
                 GetSpreadSheet().ActiveWorksheet.Rows[_Row + 2].Borders.BottomBorder.Color = Color.Black;
                 GetSpreadSheet().ActiveWorksheet.Rows[_Row + 2].Borders.BottomBorder.LineStyle = BorderLineStyle.Medium;
-                vAllCell[_Row] = c1;
+                vAllCell[_Row] = _codecell;
                 // Each unit occupies a block of three rows: row 0 holds the code, name and pay
                 // date; row 1 holds the lease, charges and amount; row 2 holds the remarks.
                 _Row += 3;
@@ -342,10 +342,10 @@ namespace rental.Report.Account {
         }
 
         public override List<SortField> GetSpreadSheetSortField() {
-            List<SortField> list = new List<SortField>();
-            list.Add(NewSortField(2, true));
-            list.Add(NewSortField(1, true));
-            return list;
+            List<SortField> _SortFields = new List<SortField>();
+            _SortFields.Add(NewSortField(2, true));
+            _SortFields.Add(NewSortField(1, true));
+            return _SortFields;
         }
 
         /// <summary>

@@ -82,14 +82,14 @@ namespace rental.Report.Account
 
         public override void PrintPreview(bool pPreview)
         {
-            string[] _ary = GridViewCaption.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
-            if (_ary.Length >= 3)
+            string[] _Captions = GridViewCaption.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+            if (_Captions.Length >= 3)
             {
-                TBReport.PrintReport(_ary[0], _ary[1] + "\r\n" + _ary[2], MainDataView, pPreview);
+                TBReport.PrintReport(_Captions[0], _Captions[1] + "\r\n" + _Captions[2], MainDataView, pPreview);
             }
-            else if (_ary.Length >= 2)
+            else if (_Captions.Length >= 2)
             {
-                TBReport.PrintReport(_ary[0], _ary[1], MainDataView, pPreview);
+                TBReport.PrintReport(_Captions[0], _Captions[1], MainDataView, pPreview);
             }
             else
             {

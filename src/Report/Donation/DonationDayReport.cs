@@ -52,8 +52,8 @@ namespace rental.Report.Donation
         /// </summary>
         public void LoadData(string pCaption, DateTime pStartDate, DateTime pEndDate, long pCustomerAutoID)
         {
-            string branchSql = "";
-            if (pCustomerAutoID > 0) branchSql = string.Format(" and Donation.don_cus_auto_id = {0} ", pCustomerAutoID);
+            string customerSql = "";
+            if (pCustomerAutoID > 0) customerSql = string.Format(" and Donation.don_cus_auto_id = {0} ", pCustomerAutoID);
 
             _StartDate = pStartDate;
             _EndDate = pEndDate;
@@ -82,7 +82,7 @@ namespace rental.Report.Donation
                                                  , ChartOfAccount.coa_name, ChartOfAccount.coa_othername
                                                  , Listings.lst_name
                                                  , Donation.don_date
-                                                ", pStartDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), pEndDate.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), branchSql);
+                                                ", pStartDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), pEndDate.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), customerSql);
 
             DataTable _DataSource = Common.DBController.Fill(SqlCmd);
 

@@ -48,8 +48,8 @@ namespace rental.Report.Donation
             _StartDate = pStartDate;
             _EndDate = pEndDate;
 
-            string branchSql = "";
-            if (pCustomerAutoID > 0) branchSql = string.Format(" and Donation.don_cus_auto_id = {0} ", pCustomerAutoID);
+            string customerSql = "";
+            if (pCustomerAutoID > 0) customerSql = string.Format(" and Donation.don_cus_auto_id = {0} ", pCustomerAutoID);
 
             // Line breaks in the caption are flattened before each "{r}" becomes a break, so the
             // marker is the only way to split the title.
@@ -75,7 +75,7 @@ namespace rental.Report.Donation
                                                  , ChartOfAccount.coa_name, ChartOfAccount.coa_othername
                                                  , Listings.lst_name
                                                  , year(Donation.don_date), month(Donation.don_date)
-                                                ", pStartDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), pEndDate.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), branchSql);
+                                                ", pStartDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), pEndDate.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), customerSql);
 
             DataTable _DataSource = Common.DBController.Fill(SqlCmd);
             // The month label is built here from the year and month returned by the query, because
