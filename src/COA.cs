@@ -161,8 +161,7 @@ namespace rental
                                 ", pStartDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), pEndDate.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), strCOA, strWhere);
 			}
 			
-			DataTable rs = Common.DBController.Fill(sql);
-			return rs;
+			return Common.DBController.Fill(sql);
 		}
 		
 		/// <summary>
@@ -194,8 +193,7 @@ namespace rental
                                 group by flp_coa_auto_id, flp_bank_auto_id, ListingsBank.lst_coa_auto_id
                                 ", pStartDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), pEndDate.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), strCOA, strWhere);
 			
-			DataTable rs = Common.DBController.Fill(sql);
-			return rs;
+			return Common.DBController.Fill(sql);
 		}
 		
 		/// <summary>
@@ -227,8 +225,7 @@ namespace rental
                                 group by gd_coa_auto_id
                                 ", pStartDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), pEndDate.AddDays(1).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture), strCOA, strWhere);
 			
-			DataTable rs = Common.DBController.Fill(sql);
-			return rs;
+			return Common.DBController.Fill(sql);
 		}
 
 		/// <summary>
@@ -375,16 +372,15 @@ namespace rental
 		/// Returns paid invoice income minus the GL net debit for one account and flat. For
 		/// example, a GL DR of 10 and CR of 40 with invoices of 100 gives 30 + 100 = 130.
 		/// </summary>
-		public static decimal GetCOAIncome(long _COAOthers, DateTime _StartDate, DateTime _EndDate, long _AutoID, long pAccountGroup, ChartOfAccountKind? pAccountType = null)
+		public static decimal GetCOAIncome(long pCOAAutoID, DateTime pStartDate, DateTime pEndDate, long pFlatAutoID, long pAccountGroup, ChartOfAccountKind? pAccountType = null)
 		{
-			decimal GetCOAIncomeRet = default(decimal);
 			decimal Diff = 0;
 			decimal GLDiff = 0;
 			decimal FinalDiff = 0;
 			
-			DataTable rs = GetGL(_StartDate, _EndDate, _COAOthers, -1, _AutoID, -1, pAccountType);
+			DataTable rs = GetGL(pStartDate, pEndDate, pCOAAutoID, -1, pFlatAutoID, -1, pAccountType);
 			
-			DataTable rsInvoice = GetIncome(_StartDate, _EndDate, _COAOthers, true, -1, _AutoID, pAccountGroup: pAccountGroup, pAccountType: pAccountType);
+			DataTable rsInvoice = GetIncome(pStartDate, pEndDate, pCOAAutoID, true, -1, pFlatAutoID, pAccountGroup: pAccountGroup, pAccountType: pAccountType);
 			
 			decimal TmpDiff = 0;
 			object vTemp = null;
@@ -407,22 +403,20 @@ namespace rental
 			}
 			FinalDiff = GLDiff * -1 + Diff;
 
-			GetCOAIncomeRet = FinalDiff;
-			return GetCOAIncomeRet;
+			return FinalDiff;
 		}
 		/// <summary>
 		/// Returns the GL net debit plus the payment principal for one account and flat. Interest
 		/// is not included.
 		/// </summary>
-		public static decimal GetCOAPayment(long _COAOthers, DateTime _StartDate, DateTime _EndDate, long _AutoID, bool pNoMortgage, ChartOfAccountKind? pAccountType = null)
+		public static decimal GetCOAPayment(long pCOAAutoID, DateTime pStartDate, DateTime pEndDate, long pFlatAutoID, bool pNoMortgage, ChartOfAccountKind? pAccountType = null)
 		{
-			decimal GetCOAPaymentRet = default(decimal);
 			decimal Diff = 0;
 			decimal GLDiff = 0;
 			decimal FinalDiff = 0;
 			
-			DataTable rs = GetGL(_StartDate, _EndDate, _COAOthers, pFlatAutoID: _AutoID, pAccountType: pAccountType);
-			DataTable rsInvoice = GetPayment(_StartDate, _EndDate, _COAOthers, pFlatAutoID: _AutoID, pNoMortgage: pNoMortgage, pAccountType: pAccountType);
+			DataTable rs = GetGL(pStartDate, pEndDate, pCOAAutoID, pFlatAutoID: pFlatAutoID, pAccountType: pAccountType);
+			DataTable rsInvoice = GetPayment(pStartDate, pEndDate, pCOAAutoID, pFlatAutoID: pFlatAutoID, pNoMortgage: pNoMortgage, pAccountType: pAccountType);
 			
 
 			decimal TmpDiff = 0;
@@ -443,8 +437,7 @@ namespace rental
 			}
 			FinalDiff = GLDiff + Diff;
 			
-			GetCOAPaymentRet = FinalDiff;
-			return GetCOAPaymentRet;
+			return FinalDiff;
 		}
 	}
 }

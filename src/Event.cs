@@ -31,7 +31,7 @@ namespace rental
 		public static DateTime? GetEventDate(DateTime? pStartDate, DateTime? pEndDate, string pEventName, bool pUseLastDate)
 		{
 
-			DateTime? strRet = null;
+			DateTime? _Result = null;
 
 			string RowFilters = string.Format("eve_remark like '%{0}%'", Common.ReplaceSqlQuote(pEventName));
 			if (pStartDate != null)
@@ -52,19 +52,19 @@ namespace rental
 				{
 					if (!_EventDataView[_EventDataView.Count - 1].Row.IsNull("eve_startdate"))
 					{
-						strRet = Convert.ToDateTime(_EventDataView[_EventDataView.Count - 1]["eve_startdate"]);
+						_Result = Convert.ToDateTime(_EventDataView[_EventDataView.Count - 1]["eve_startdate"]);
 					}
 				}
 				else
 				{
 					if (!_EventDataView[0].Row.IsNull("eve_startdate"))
 					{
-						strRet = Convert.ToDateTime(_EventDataView[0]["eve_startdate"]);
+						_Result = Convert.ToDateTime(_EventDataView[0]["eve_startdate"]);
 					}
 				}
 			}
 
-			return strRet;
+			return _Result;
 		}
 	}
 	

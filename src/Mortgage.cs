@@ -182,7 +182,6 @@ namespace rental
         /// <returns></returns>
         public static bool InsertMortgage(long pFlatAutoID, long pCOAAutoID, long pBankAutoID, long pPayAutoID, DateTime pDate, decimal pAmount, decimal pRate, decimal pTotal)
         {
-            bool Result = false;
             string DBString = "INSERT INTO [FlatPayment]\r\n" +
                            "           ([flp_flat_auto_id]\r\n" +
                            "           ,[flp_coa_auto_id]\r\n" +
@@ -216,8 +215,7 @@ namespace rental
             Command.AddParameter("@8", System.Data.DbType.String, "");
             Command.AddParameter("@9", System.Data.DbType.Int64, -1);
             Command.AddParameter("@10", System.Data.DbType.Int64, pBankAutoID);
-            Result = Common.DBController.Execute(Command);
-            return Result;
+            return Common.DBController.Execute(Command);
         }
 
         /// <summary>

@@ -98,9 +98,9 @@ namespace rental
             //declare Log folder.
             try
             {
-                string pLogFolder = Common.GetAppPath("log");
+                string _LogFolder = Common.GetAppPath("log");
                 // Failure to create the log folder is ignored and does not stop startup.
-                if (!Directory.Exists(pLogFolder)) Directory.CreateDirectory(pLogFolder);
+                if (!Directory.Exists(_LogFolder)) Directory.CreateDirectory(_LogFolder);
             }
             catch (Exception) { }
 

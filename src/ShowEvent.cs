@@ -192,9 +192,9 @@ namespace rental
             DataTable _Dt = Common.DBController.Fill(_SqlCmd);
             foreach (DataRow _Row in _Dt.Rows)
             {
-                string pText = _Row["eve_remark"].ToString();
+                string _Text = _Row["eve_remark"].ToString();
                 string _Flat = _Row["flat_code"].ToString();
-                string pTitle = "";
+                string _Title = "";
                 Color _ForeColor = Color.White;
                 Color _BackColor = Color.RoyalBlue;
                 // Colours are read only when both columns are non-null. A -1 in either keeps that
@@ -214,23 +214,22 @@ namespace rental
                 DateTime _EventDate = Convert.ToDateTime(_Row["eve_startdate"]);
                 EventType _EventType = EventType.Flat;
                 // Events with an empty remark are skipped and not counted.
-                if (!string.IsNullOrEmpty(pText))
+                if (!string.IsNullOrEmpty(_Text))
                 {
                     if (Enum.TryParse(_Row["eve_type"].ToString(), out _EventType))
                     {
-                        pTitle = Common.GetEventCaption(_EventType);
+                        _Title = Common.GetEventCaption(_EventType);
                     }
 
-                    // A single space keeps pTitle[0] valid for the icon letter when the event type
+                    // A single space keeps _Title[0] valid for the icon letter when the event type
                     // does not parse or has no caption.
-                    if (string.IsNullOrEmpty(pTitle))
-                        pTitle = " ";
-                    string _CaptionStr = string.Format("{1}", pTitle, _Flat);
-                    pText = string.Format("\r\n{0}\r\n{1}", _EventDate.ToString("yyyy/MM/dd"), pText);
-                    AlertInfo _Info = new AlertInfo(_CaptionStr, pText);
+                    if (string.IsNullOrEmpty(_Title))
+                        _Title = " ";
+                    string _CaptionStr = string.Format("{1}", _Title, _Flat);
+                    _Text = string.Format("\r\n{0}\r\n{1}", _EventDate.ToString("yyyy/MM/dd"), _Text);
+                    AlertInfo _Info = new AlertInfo(_CaptionStr, _Text);
                     //设置自定义图片：
-                    Bitmap _Bitmap = GetBackImage(pTitle[0].ToString(), _ForeColor, _BackColor, new Size(32, 32));
-                    _Info.Image = _Bitmap;
+                    _Info.Image = GetBackImage(_Title[0].ToString(), _ForeColor, _BackColor, new Size(32, 32));
                     EventCount++;
                     _Alert.Show(pForm, _Info);
                 }

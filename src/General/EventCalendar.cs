@@ -140,28 +140,28 @@ namespace rental.General
             // Number of week rows in the grid. The span always runs Sunday to Saturday, so it is
             // 4, 5 or 6 weeks. A 30-day month starting on a Saturday gives 1 + 30 + 4 = 35 days,
             // so 5 rows.
-            int _Row = (Convert.ToInt32(_LastWeekDate.Subtract(_FirstWeekDate).TotalDays) + 1) / 7;
+            int _RowCount = (Convert.ToInt32(_LastWeekDate.Subtract(_FirstWeekDate).TotalDays) + 1) / 7;
             DateTime _CurrentDate = _FirstWeekDate;
             float _Top = 0;
             float _Left = 0;
             // One pixel is taken off so the right and bottom borders stay inside the drawn area, and
             // the rows share the height below the 25 px day-name header.
             float _Width = (ClientRectangle.Width - 1f) / 7f;
-            float _Height = (ClientRectangle.Height - 1f - 25) / _Row;
+            float _Height = (ClientRectangle.Height - 1f - 25) / _RowCount;
             for (int i = 0; i < 7; i++)
             {
-                RectangleF _FirstRect = new RectangleF(_Left + _Width * i, _Top, _Width, 25);
-                e.Graphics.DrawRectangle(new Pen(Color.Black), _FirstRect.X, _FirstRect.Y, _FirstRect.Width, _FirstRect.Height);
-                string _String = "";
-                if (i == 0) _String = "星期日";
-                else if (i == 1) _String = "星期一";
-                else if (i == 2) _String = "星期二";
-                else if (i == 3) _String = "星期三";
-                else if (i == 4) _String = "星期四";
-                else if (i == 5) _String = "星期五";
-                else if (i == 6) _String = "星期六";
-                if (i == 0) e.Graphics.DrawString(_String, Font, new SolidBrush(Color.Red), _FirstRect, Common.GetStringFormat());
-                else e.Graphics.DrawString(_String, Font, new SolidBrush(Color.Black), _FirstRect, Common.GetStringFormat());
+                RectangleF _HeaderRect = new RectangleF(_Left + _Width * i, _Top, _Width, 25);
+                e.Graphics.DrawRectangle(new Pen(Color.Black), _HeaderRect.X, _HeaderRect.Y, _HeaderRect.Width, _HeaderRect.Height);
+                string _DayName = "";
+                if (i == 0) _DayName = "星期日";
+                else if (i == 1) _DayName = "星期一";
+                else if (i == 2) _DayName = "星期二";
+                else if (i == 3) _DayName = "星期三";
+                else if (i == 4) _DayName = "星期四";
+                else if (i == 5) _DayName = "星期五";
+                else if (i == 6) _DayName = "星期六";
+                if (i == 0) e.Graphics.DrawString(_DayName, Font, new SolidBrush(Color.Red), _HeaderRect, Common.GetStringFormat());
+                else e.Graphics.DrawString(_DayName, Font, new SolidBrush(Color.Black), _HeaderRect, Common.GetStringFormat());
             }
             _Top += 25;
             while (_CurrentDate <= _LastWeekDate)

@@ -37,8 +37,8 @@ namespace rental.Master
                     // conversion.
                     if (!dr.IsNull("coa_kind"))
                     {
-                        int s = Convert.ToInt32(dr["coa_kind"]);
-                        dr["kindname"] = ((ChartOfAccountKind)s).ToString();
+                        int kind = Convert.ToInt32(dr["coa_kind"]);
+                        dr["kindname"] = ((ChartOfAccountKind)kind).ToString();
                     }
                     else
                     {
@@ -98,34 +98,34 @@ namespace rental.Master
 
         public static void OnEdit(object sender, ButtonClickArgs e)
         {
-            var sv = e.ContentControl as grid;
-            if (sv != null)
+            var _Grid = e.ContentControl as grid;
+            if (_Grid != null)
             {
-                var dr = sv.GetDataRow();
+                var dr = _Grid.GetDataRow();
                 if (dr != null)
                 {
                     bool r = ShowEditForm(dr);
-                    if (r) sv.ReloadData();
+                    if (r) _Grid.ReloadData();
                 }
             }            
         }
 
         public static void OnAdd(object sender, ButtonClickArgs e)
         {
-            var sv = e.ContentControl as grid;
-            if (sv != null)
+            var _Grid = e.ContentControl as grid;
+            if (_Grid != null)
             {
                 bool r = ShowEditForm(null);
-                if (r) sv.ReloadData();
+                if (r) _Grid.ReloadData();
             }
         }
 
         public static void OnDelete(object sender, ButtonClickArgs e)
         {
-            var sv = e.ContentControl as grid;
-            if (sv != null)
+            var _Grid = e.ContentControl as grid;
+            if (_Grid != null)
             {
-                var dr = sv.GetDataRow();
+                var dr = _Grid.GetDataRow();
                 if (dr != null)
                 {
                     long id = Convert.ToInt64(dr["_auto_id"]);
@@ -139,7 +139,7 @@ namespace rental.Master
                     }
                         ))
                     {
-                        sv.ReloadData();
+                        _Grid.ReloadData();
                     }
                 }
             }
@@ -178,13 +178,13 @@ namespace rental.Master
 
         public static void OnSaveData(object sender, ButtonClickArgs e)
         {
-            var mc = e.ContentControl as BankEdit;
-            if (mc != null)
+            var _EditControl = e.ContentControl as BankEdit;
+            if (_EditControl != null)
             {                
-                if (mc.IsValid())
+                if (_EditControl.IsValid())
                 {
                     long newid = -1;
-                    if (mc.SaveData(ref newid))
+                    if (_EditControl.SaveData(ref newid))
                     {
                         // Setting DialogResult closes the dialog only when validation and saving
                         // both succeed; otherwise the form stays open for correction.

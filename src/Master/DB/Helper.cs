@@ -799,13 +799,13 @@ namespace rental.Master.DB
 
         public static void ResetCustomerNo()
         {
-            string _InvoiceCode = "CH";
-            System.Data.DataTable _DataTable = Common.DBController.Fill("select isnull(max(cus_code),0) as max_code from Customer where cus_code like '" + _InvoiceCode + "%' ");
+            string _Prefix = "CH";
+            System.Data.DataTable _DataTable = Common.DBController.Fill("select isnull(max(cus_code),0) as max_code from Customer where cus_code like '" + _Prefix + "%' ");
             if (_DataTable.Rows.Count > 0)
             {
                 if (!string.IsNullOrEmpty(_DataTable.Rows[0]["max_code"].ToString()))
                 {
-                    string _Value = _DataTable.Rows[0]["max_code"].ToString().Replace(_InvoiceCode,"");
+                    string _Value = _DataTable.Rows[0]["max_code"].ToString().Replace(_Prefix,"");
                     int _Number = 0;
                     if (int.TryParse(_Value, out _Number))
                     {
