@@ -203,6 +203,12 @@ namespace rental.Tests
                 // the month and a plain name the first event from the month on.
                 Assert.Equal("|李氏|B-1|3000|2000|" + new DateTime(2024, 3, 6) + "|" + new DateTime(2024, 6, 1), _Lines[_Other + 2]);
                 Assert.StartsWith("|陳氏|AB123", _Lines[_Cars + 2]);
+                Ui.Click(_Window, "列印");
+            }, _Preview =>
+            {
+                // The columns past the page width come on further pages.
+                Assert.True(Ui.All(_Preview).OfType<PictureBox>().Count() > 1);
+                _Preview.Close();
             });
         }
 

@@ -529,6 +529,7 @@ namespace rental.Report
             _Link.Margins = new System.Drawing.Printing.Margins((int)_Sheet.ActiveView.Margins.Left, (int)_Sheet.ActiveView.Margins.Right, (int)_Sheet.ActiveView.Margins.Top, (int)_Sheet.ActiveView.Margins.Bottom);
             _Link.PaperKind = _Sheet.ActiveView.PaperKind;
             _Link.Landscape = _Sheet.ActiveView.Orientation == PageOrientation.Landscape;
+            _Link.PrintingSystem.PageSettings.PrinterName = _PrinterName;
             if (pPreview)
                 _Link.ShowPreviewDialog();
             else

@@ -87,14 +87,17 @@ namespace DevExpress.XtraSpreadsheet
         }
 
         /// <summary>
-        /// Draws the rows from pFirstRow that fit in pBounds, scaled so that the columns fit its
-        /// width; gives the first row left for the next page, or -1 when all are drawn.
+        /// Draws the page that starts at pFirstRow and pFirstColumn: the rows that fit the height of
+        /// pBounds and, scaled to its width when the sheet is fitted to the width, all columns, else
+        /// the whole columns that fit it. Moves both to the next page, down and then over, and
+        /// gives false when this was the last page.
         /// </summary>
-        internal int DrawPage(Graphics pGraphics, RectangleF pBounds, int pFirstRow)
+        internal bool DrawPage(Graphics pGraphics, RectangleF pBounds, ref int pFirstRow, ref int pFirstColumn)
         {
             DevExpress.Spreadsheet.Worksheet _Sheet = ActiveWorksheet;
             SizeF _Size = _Sheet.GetSheetSize();
-            float _Scale = _Sheet.PrintOptions.FitToWidth > 0 || _Sheet.PrintOptions.FitToPage ? Math.Min(1f, pBounds.Width / Math.Max(1f, _Size.Width)) : 1f;
+            bool _Fitted = _Sheet.PrintOptions.FitToWidth > 0 || _Sheet.PrintOptions.FitToPage;
+            float _Scale = _Fitted ? Math.Min(1f, pBounds.Width / Math.Max(1f, _Size.Width)) : 1f;
             int _LastRow = pFirstRow;
             float _Height = 0;
             int _RowCount = _Sheet.GetRowCount();
@@ -104,14 +107,28 @@ namespace DevExpress.XtraSpreadsheet
                 _LastRow++;
             }
             if (_LastRow == pFirstRow && _LastRow < _RowCount) _LastRow++;
+            int _ColumnCount = _Sheet.GetColumnCount();
+            int _LastColumn = _Fitted ? _ColumnCount : pFirstColumn;
+            float _Width = 0;
+            while (_LastColumn < _ColumnCount && _Width + _Sheet.GetColumnWidth(_LastColumn) <= pBounds.Width)
+            {
+                _Width += _Sheet.GetColumnWidth(_LastColumn);
+                _LastColumn++;
+            }
+            if (_LastColumn == pFirstColumn && _LastColumn < _ColumnCount) _Width = _Sheet.GetColumnWidth(_LastColumn++);
+            float _Left = 0;
+            for (int c = 0; c < pFirstColumn; c++) _Left += _Sheet.GetColumnWidth(c);
             System.Drawing.Drawing2D.GraphicsState _State = pGraphics.Save();
             pGraphics.TranslateTransform(pBounds.Left, pBounds.Top);
             pGraphics.ScaleTransform(_Scale, _Scale);
+            if (!_Fitted) pGraphics.IntersectClip(new RectangleF(0, 0, _Width + 1, _Height + 1));
             float _Top = _Sheet.GetRowTop(pFirstRow);
-            pGraphics.TranslateTransform(0, -_Top);
+            pGraphics.TranslateTransform(-_Left, -_Top);
             _Sheet.Draw(pGraphics, pFirstRow, _LastRow - 1, _Sheet.PrintOptions.PrintGridlines);
             pGraphics.Restore(_State);
-            return _LastRow < _RowCount ? _LastRow : -1;
+            pFirstRow = _LastRow < _RowCount ? _LastRow : 0;
+            if (_LastRow >= _RowCount) pFirstColumn = _LastColumn;
+            return _LastRow < _RowCount || _LastColumn < _ColumnCount;
         }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for DevExpress.XtraPrinting (PrintingSystem and PrintableComponentLink, which page a
 // component for preview and printing), which cannot be had here. The link pages the spreadsheet
 // stand-in through WinForms printing: the paper, orientation and margins as given, the columns
-// scaled to the page width.
+// scaled to the page width when the sheet is fitted to it, else paged as the rows are.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -101,14 +101,15 @@ namespace DevExpress.XtraPrinting
             SpreadsheetControl _Sheet = Component as SpreadsheetControl;
             Rectangle _Bounds = SheetBounds();
             Margins _Margins = Margins ?? PrintingSystem.PageMargins;
-            int _NextRow = 0;
-            while (_Sheet != null && _NextRow >= 0)
+            int _NextRow = 0, _NextColumn = 0;
+            bool _More = _Sheet != null;
+            while (_More)
             {
                 Bitmap _Page = new Bitmap(_Bounds.Right + _Margins.Right, _Bounds.Bottom + _Margins.Bottom);
                 using (Graphics _Graphics = Graphics.FromImage(_Page))
                 {
                     _Graphics.Clear(Color.White);
-                    _NextRow = _Sheet.DrawPage(_Graphics, _Bounds, _NextRow);
+                    _More = _Sheet.DrawPage(_Graphics, _Bounds, ref _NextRow, ref _NextColumn);
                 }
                 _Images.Add(_Page);
             }
@@ -135,13 +136,12 @@ namespace DevExpress.XtraPrinting
             _Document.DefaultPageSettings.Margins = new Margins(_Margins.Left, _Margins.Right, _Margins.Top, _Margins.Bottom);
             _Document.OriginAtMargins = false;
             _Document.PrintController = new BaseGround.Report.TableReport.PagePrintController();
-            int _NextRow = 0;
-            _Document.BeginPrint += (sender, e) => _NextRow = 0;
+            int _NextRow = 0, _NextColumn = 0;
+            _Document.BeginPrint += (sender, e) => _NextRow = _NextColumn = 0;
             _Document.PrintPage += (sender, e) =>
             {
                 SpreadsheetControl _Sheet = Component as SpreadsheetControl;
-                _NextRow = _Sheet == null ? -1 : _Sheet.DrawPage(e.Graphics, SheetBounds(), _NextRow);
-                e.HasMorePages = _NextRow >= 0;
+                e.HasMorePages = _Sheet != null && _Sheet.DrawPage(e.Graphics, SheetBounds(), ref _NextRow, ref _NextColumn);
             };
             return _Document;
         }
